@@ -1,0 +1,8 @@
+using UnityEngine;
+
+static class Program
+{
+	static void Main()
+	{
+	}
+}
