@@ -5,7 +5,6 @@ using System.Xml.Linq;
 using UnityEngine;
 using DG.Tweening;
 using System.Collections;
-using SimpleJSON;
 
 using System.Globalization;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using DRALEVO.JsonModelClasses;
 using System.Linq;
 using System.Xml.Linq;
 using System.Collections;

@@ -1,10 +1,7 @@
 using UnityEngine;
 using System.Collections;
-using SimpleJSON;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using P31RestKit;
-using DRALEVO.JsonModelClasses;
 
 #pragma warning disable 0067
 #pragma warning disable 0218

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using DRALEVO.JsonModelClasses;
 using UnityEngine;
 using UnityEngine.UI;
 

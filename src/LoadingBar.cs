@@ -1,6 +1,5 @@
 using UnityEngine;
 using DG.Tweening;
-using Watermelon;
 
 public class LoadingBar : MonoBehaviour
 {

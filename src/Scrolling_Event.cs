@@ -2,8 +2,6 @@ using UnityEngine;
 using DG.Tweening;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using CielaSpike;
-using UnityEngine.SocialPlatforms.Impl;
 
 /// <summary>
 /// Parallax for landscape: each listed layer moves by the content's vertical scroll delta times its

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
-using UnityEngine.SocialPlatforms;
 using UnityEngine.UI;
 /// <summary>
 /// Banner carousel that auto-slides every 5 seconds and reverses at either end (ping-pong), also

@@ -27,7 +27,7 @@ namespace UnityEngine
 		{
 			this.name = name;
 			components.Add(new RectTransform { gameObject = this });
-			Loop.AddRoot(this);
+			if (register) Loop.AddRoot(this);
 		}
 
 		public Transform transform { get { return (Transform)components[0]; } }

@@ -99,7 +99,7 @@ namespace UnityEngine
 				copy.name = srcRoot.name + "(Clone)";
 				foreach (var pair in map.ToList())
 					if (pair.Key is Component from) CopyFields(from, pair.Value, map);
-				if (parent != null) copy.transform.SetParent(parent, false);
+				if (parent != null) copy.transform.SetParent(parent, false); else Loop.AddRoot(copy);
 				copy.Activate();
 				return original is GameObject ? copy : (Object)map[original];
 			}
