@@ -408,7 +408,7 @@ public class LevelTournament_LevelFailed : MonoBehaviour
         yield return new WaitForSeconds(0.5f);
         if (GameController.instance.isSoundEnabled)
         {
-            ExtentionMethod.audio_playOneShot(transform, CrossMarkAudio);
+            ExtenstionMethods.audio_playOneShot(transform, CrossMarkAudio);
         }
         LevelContainer.Find("Level-Back").Find("failParticle").transform.position = t.transform.position;
         LevelContainer.Find("Level-Back").Find("failParticle").gameObject.SetActive(true);

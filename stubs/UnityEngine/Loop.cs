@@ -63,7 +63,7 @@ namespace UnityEngine
 		internal static void Track(Task t) { lock (tracked) tracked.Add(t); }
 
 		/// <summary>Runs an action on the main thread at the next frame.</summary>
-		internal static void Post(Action a) { Task.Factory.StartNew(a, default, TaskCreationOptions.None, scheduler); }
+		internal static void Post(Action a) { Task.Factory.StartNew(() => Guard(a), default, TaskCreationOptions.None, scheduler); }
 
 		internal static void After(float seconds, Action a) { timers.Add(new Timer { action = a, due = Time.time + seconds, repeat = -1 }); }
 
