@@ -379,7 +379,7 @@ public class EpisodeScreenManager : MonoBehaviour
 		if (getSpotAdGame() != string.Empty)
 		{
 			BottomButtons.Find("btn-spotad").gameObject.SetActive(true);
-			if (LocaleManager.instance.currentLocale != LocaleManager.Locale.English)
+			if (LocaleManager.instance.currentLocale != LocaleManager.Locales.EN)
 			{
 				BottomButtons.Find("btn-spotad/comment").gameObject.SetActive(false);
 			}

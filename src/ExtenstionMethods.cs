@@ -1,8 +1,10 @@
+using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
-/// Small helpers shared by the screens: lenient number parsing, layers for a whole hierarchy and
-/// one-shot sounds that respect the sound switch.
+/// Small helpers shared by the screens: lenient number parsing, layers for a whole hierarchy,
+/// one-shot sounds that respect the sound switch, and localised texts with their placeholders filled.
 /// </summary>
 public static class ExtenstionMethods
 {
@@ -37,5 +39,14 @@ public static class ExtenstionMethods
 		if (source == null)
 			source = obj.gameObject.AddComponent<AudioSource> ();
 		source.PlayOneShot (clip);
+	}
+
+	/// <summary>Sets the text of that id in the current language, each token replaced by its value.</summary>
+	public static void SetFormattedTextWithId (this Text text, string id, List<TextFormation> formations)
+	{
+		string value = LocaleManager.instance.GetLocaleString (id) ?? string.Empty;
+		foreach (TextFormation formation in formations)
+			value = value.Replace (formation.token, formation.value);
+		text.text = value;
 	}
 }

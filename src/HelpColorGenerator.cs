@@ -140,7 +140,7 @@ public class HelpColorGenerator : MonoBehaviour {
 
         // The extra title text is only cloned for English. The circle's x position further down
         // uses the same locale check, so the two must change together.
-        if (LocaleManager.instance.currentLocale == Locale.ENGLISH)
+        if (LocaleManager.instance.currentLocale == LocaleManager.Locales.EN)
         {
             GameObject text2 = GameObject.Instantiate(text1) as GameObject;
             text2.transform.parent = gp.transform;
@@ -159,7 +159,7 @@ public class HelpColorGenerator : MonoBehaviour {
 
         GameObject circle = gp.transform.Find("circle").gameObject;
         circle.SetActive(true);
-        if (LocaleManager.instance.currentLocale == Locale.ENGLISH)
+        if (LocaleManager.instance.currentLocale == LocaleManager.Locales.EN)
             circle.transform.localPosition = new Vector3(-1.98f, 0.8f, circle.transform.localPosition.z);
         else
         circle.transform.localPosition = new Vector3(0, 0.8f, circle.transform.localPosition.z);

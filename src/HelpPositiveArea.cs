@@ -121,7 +121,7 @@ public class HelpPositiveArea : MonoBehaviour
 		
 		// Only the AMERICA locale gets a second text line with the area name above the help text.
 		// The circle moves left to -1.98 to make room for it, and other locales center it at 0.
-		if(LocaleManager.instance.currentLocale == Locale.AMERICA)
+		if(LocaleManager.instance.currentLocale == LocaleManager.Locales.EN)
 		{
 			// The copy is made from the help text after the LocaleText component has already been
 			// added, so it may carry a LocaleText of its own before the next AddComponent.
@@ -141,7 +141,7 @@ public class HelpPositiveArea : MonoBehaviour
 		
 		GameObject circle = HelpBox.transform.Find("circle").gameObject;
 		circle.SetActive(true);
-		if(LocaleManager.instance.currentLocale == Locale.AMERICA)
+		if(LocaleManager.instance.currentLocale == LocaleManager.Locales.EN)
 		{
 			circle.transform.localPosition = new Vector3(-1.98f,0.8f,circle.transform.localPosition.z);
 

@@ -182,7 +182,7 @@ public class HelpRobot : MonoBehaviour {
 		girl.gameObject.SetActive (false);
 		// Only for the hi_IN locale, a copy of the help text object is added above the main text
 		// and bound to a separate text ID.
-		if (LocaleManager.instance.currentLocale == LocaleManager.LocaleCode.hi_IN) {
+		if (LocaleManager.instance.currentLocale == LocaleManager.Locales.IN) {
 			GameObject helptextObjHindi=(GameObject)Instantiate(helptextObj);
 			helptextObjHindi.transform.parent = helpDialog.transform;
 			TextMesh helptextHindi = helptextObjHindi.GetComponent<TextMesh> ();
@@ -203,7 +203,7 @@ public class HelpRobot : MonoBehaviour {
 		circle.SetActive (true);
 		// In hi_IN the circle moves left to -1.98 so it sits beside the extra text line. Other
 		// locales centre it.
-		if (LocaleManager.instance.currentLocale == LocaleManager.LocaleCode.hi_IN) {
+		if (LocaleManager.instance.currentLocale == LocaleManager.Locales.IN) {
 			circle.transform.localPosition = new Vector3 (-1.98f, 0.8f, circle.transform.localPosition.z);
 		} else {
 			circle.transform.localPosition = new Vector3 (0, 0.8f, circle.transform.localPosition.z);
@@ -404,7 +404,7 @@ public class HelpRobot : MonoBehaviour {
         helpText.characterSize = 0.08f;
         Transform girl = helpDialog.transform.Find("girl");
         girl.gameObject.SetActive(false);
-        if (LocaleManager.instance.currentLocale == LocaleManager.LocaleCode.hi_IN)
+        if (LocaleManager.instance.currentLocale == LocaleManager.Locales.IN)
         {
             GameObject helptextObjHindi = (GameObject)Instantiate(helptextObj);
             helptextObjHindi.transform.parent = helpDialog.transform;
@@ -423,7 +423,7 @@ public class HelpRobot : MonoBehaviour {
 
         GameObject circle = helpDialog.transform.Find("circle").gameObject;
         circle.SetActive(true);
-        if (LocaleManager.instance.currentLocale == LocaleManager.LocaleCode.hi_IN)
+        if (LocaleManager.instance.currentLocale == LocaleManager.Locales.IN)
         {
             circle.transform.localPosition = new Vector3(-1.98f, 0.8f, circle.transform.localPosition.z);
         }
@@ -597,7 +597,7 @@ public class HelpRobot : MonoBehaviour {
         helpText.characterSize = 0.08f;
         Transform girl = helpDialog.transform.Find("girl");
         girl.gameObject.SetActive(false);
-        if (LocaleManager.instance.currentLocale == LocaleManager.LocaleCode.hi_IN)
+        if (LocaleManager.instance.currentLocale == LocaleManager.Locales.IN)
         {
             GameObject helptextObjHindi = (GameObject)Instantiate(helptextObj);
             helptextObjHindi.transform.parent = helpDialog.transform;
@@ -616,7 +616,7 @@ public class HelpRobot : MonoBehaviour {
 
         GameObject circle = helpDialog.transform.Find("circle").gameObject;
         circle.SetActive(true);
-        if (LocaleManager.instance.currentLocale == LocaleManager.LocaleCode.hi_IN)
+        if (LocaleManager.instance.currentLocale == LocaleManager.Locales.IN)
         {
             circle.transform.localPosition = new Vector3(-1.98f, 0.8f, circle.transform.localPosition.z);
         }

@@ -162,7 +162,7 @@ public class HelpSpreadJam : MonoBehaviour {
 				
                 // In English a second text object shows the item name. The circle below is shifted
                 // left to make room for it.
-                if (LocaleManager.instance.currentLocale == localeEnum.nameEN)
+                if (LocaleManager.instance.currentLocale == LocaleManager.Locales.EN)
 				{
 					// A clone of helpText, so it inherits its font, size and LocaleText.
 					GameObject helpName = GameObject.Instantiate(helpText) as GameObject;
@@ -185,7 +185,7 @@ public class HelpSpreadJam : MonoBehaviour {
 				
                 // Must use the same locale test as the name text above, or the circle overlaps the
                 // name.
-                if (LocaleManager.instance.currentLocale == localeEnum.nameEN)
+                if (LocaleManager.instance.currentLocale == LocaleManager.Locales.EN)
 					circle.transform.localPosition = new Vector3(-1.98f, 0.8f, circle.transform.localPosition.z);
 				else 
 					circle.transform.localPosition = new Vector3(0, 0.8f, circle.transform.localPosition.z);

@@ -244,7 +244,7 @@ public class LevelTournament_LevelFailed : MonoBehaviour
         }
 
         // Only the Hindi locale swaps the reason text to the locale's current font.
-        if (LocaleManager.instance.currentLocale == LocaleManager.Locales.HIN)
+        if (LocaleManager.instance.currentLocale == LocaleManager.Locales.IN)
             txtReason.font = LocaleManager.instance.CurrentFont;
 
         txtScore.GetComponent<s_ScoreAnimation>().Score = failed_Data.score;

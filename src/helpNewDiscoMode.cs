@@ -174,7 +174,7 @@ public class helpNewDiscoMode : MonoBehaviour {
 
     // Russian text is split into two meshes. The clone holds the first line next to the circle,
     // and the main text is made smaller to fit.
-    if (LocaleManager.instance.currentLocale == Locale.Ru) {
+    if (LocaleManager.instance.currentLocale == LocaleManager.Locales.RU) {
       GameObject TextClone = Instantiate(helpTextObject) as GameObject;
       TextClone.transform.parent = helpDialog.transform;
       TextMesh TextCloneTextMesh = TextClone.GetComponent<TextMesh>();
@@ -199,7 +199,7 @@ public class helpNewDiscoMode : MonoBehaviour {
     circleObject.SetActive(true);
 
     // With the Russian layout the circle moves left to make room for the cloned text on its right.
-    if (LocaleManager.instance.currentLocale == Locale.Ru) {
+    if (LocaleManager.instance.currentLocale == LocaleManager.Locales.RU) {
       circleObject.transform.localPosition = new Vector3(-1.6f, 0.66f, circleObject.transform.localPosition.z);
     } else {
       circleObject.transform.localPosition = new Vector3(0f, 0.66f, circleObject.transform.localPosition.z);

@@ -159,7 +159,7 @@ public class helpNewGift : MonoBehaviour
 		
 		
 		//Text2
-		if(LocaleManager.instance.currentLocale == Locale.EN)
+		if(LocaleManager.instance.currentLocale == LocaleManager.Locales.EN)
 		{
 			GameObject HelpText2 = (GameObject)Instantiate( HelpText);
 			HelpText2.transform.parent = helpDialog.transform;
@@ -179,7 +179,7 @@ public class helpNewGift : MonoBehaviour
 		//candy bg circle
 		GameObject circle_1 = helpDialog.transform.Find("circle").gameObject;
 		circle_1.SetActive(true);
-		if(LocaleManager.instance.currentLocale == Locale.EN)
+		if(LocaleManager.instance.currentLocale == LocaleManager.Locales.EN)
 		{
 			circle_1.transform.localPosition = new Vector3(-1.98f,0.8f,circle_1.transform.localPosition.z);
 		}

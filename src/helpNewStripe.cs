@@ -299,7 +299,7 @@ public class helpNewStripe : MonoBehaviour
 		helpText.gameObject.GetComponent<LocaleText> ().SetLocaleTextID ("help22", 5f);
 		// Traditional Chinese gets an extra text line (help23), and the circle is moved left to x
 		// -1.76 to make room for it.
-		if (LocaleManager.instance.currentLocale == LocaleManager.Locale.ZH_TW) {
+		if (LocaleManager.instance.currentLocale == LocaleManager.Locales.ZHtr) {
 			GameObject helptextObj1 = Instantiate(helptextObj);
 			helptextObj1.transform.parent = helpDialog.transform;
 			TextMesh helpText1 = helptextObj1.GetComponent<TextMesh> ();
@@ -313,7 +313,7 @@ public class helpNewStripe : MonoBehaviour
 		line.transform.localScale = new Vector3 (0.8f, 1f, 1f);
 		GameObject circle = helpDialog.transform.Find ("circle").gameObject;
 		circle.SetActive (true);
-		if (LocaleManager.instance.currentLocale == LocaleManager.Locale.ZH_TW) {
+		if (LocaleManager.instance.currentLocale == LocaleManager.Locales.ZHtr) {
 			circle.transform.localPosition = new Vector3 (-1.76f, 0.87f, circle.transform.localPosition.z);
 		} else {
 			circle.transform.localPosition = new Vector3 (0, 0.87f, circle.transform.localPosition.z);

@@ -197,7 +197,7 @@ public class helpPowerBreaker : MonoBehaviour
 
         // The Japanese locale adds a separate title line cloned from the help text, and the circle
         // is moved left to make room for it.
-        if (LocaleManager.instance.currentLocale == LocaleManager.AppLocale.JP)
+        if (LocaleManager.instance.currentLocale == LocaleManager.Locales.JA)
         {
             GameObject helptextName = GameObject.Instantiate<GameObject>(helptextObj);
             helptextName.transform.parent = helpDialog.transform;
@@ -214,7 +214,7 @@ public class helpPowerBreaker : MonoBehaviour
 
         GameObject circle = helpDialog.transform.Find("circle").gameObject;
         circle.SetActive(true);
-        if (LocaleManager.instance.currentLocale == LocaleManager.AppLocale.JP)
+        if (LocaleManager.instance.currentLocale == LocaleManager.Locales.JA)
         {
             circle.transform.localPosition = new Vector3(-1.98f, 0.8f, circle.transform.localPosition.z);
         }
@@ -448,7 +448,7 @@ public class helpPowerBreaker : MonoBehaviour
         helpText.gameObject.AddComponent<LocaleText>();
         helpText.gameObject.GetComponent<LocaleText>().SetLocaleTextID("txtPowerBreaker", 5);
 
-        if (LocaleManager.instance.currentLocale == LocaleManager.AppLocale.JP)
+        if (LocaleManager.instance.currentLocale == LocaleManager.Locales.JA)
         {
             GameObject helptextName = GameObject.Instantiate<GameObject>(helptextObj);
             helptextName.transform.parent = helpDialog.transform;
@@ -465,7 +465,7 @@ public class helpPowerBreaker : MonoBehaviour
 
         GameObject circle = helpDialog.transform.Find("circle").gameObject;
         circle.SetActive(true);
-        if (LocaleManager.instance.currentLocale == LocaleManager.AppLocale.JP)
+        if (LocaleManager.instance.currentLocale == LocaleManager.Locales.JA)
         {
             circle.transform.localPosition = new Vector3(-1.76f, 0.87f, circle.transform.localPosition.z);
         }
