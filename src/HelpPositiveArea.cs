@@ -119,7 +119,7 @@ public class HelpPositiveArea : MonoBehaviour
 		Transform girl = HelpBox.transform.Find("girl");
 		girl.gameObject.SetActive(false);
 		
-		// Only the AMERICA locale gets a second text line with the area name above the help text.
+		// Only the EN locale gets a second text line with the area name above the help text.
 		// The circle moves left to -1.98 to make room for it, and other locales center it at 0.
 		if(LocaleManager.instance.currentLocale == LocaleManager.Locales.EN)
 		{

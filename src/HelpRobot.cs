@@ -180,7 +180,7 @@ public class HelpRobot : MonoBehaviour {
 		// instead.
 		Transform girl = helpDialog.transform.Find ("girl");
 		girl.gameObject.SetActive (false);
-		// Only for the hi_IN locale, a copy of the help text object is added above the main text
+		// Only for the IN locale, a copy of the help text object is added above the main text
 		// and bound to a separate text ID.
 		if (LocaleManager.instance.currentLocale == LocaleManager.Locales.IN) {
 			GameObject helptextObjHindi=(GameObject)Instantiate(helptextObj);
@@ -201,7 +201,7 @@ public class HelpRobot : MonoBehaviour {
 
 		GameObject circle = helpDialog.transform.Find ("circle").gameObject;
 		circle.SetActive (true);
-		// In hi_IN the circle moves left to -1.98 so it sits beside the extra text line. Other
+		// In IN the circle moves left to -1.98 so it sits beside the extra text line. Other
 		// locales centre it.
 		if (LocaleManager.instance.currentLocale == LocaleManager.Locales.IN) {
 			circle.transform.localPosition = new Vector3 (-1.98f, 0.8f, circle.transform.localPosition.z);

@@ -319,8 +319,8 @@ public class helpNewBomb : MonoBehaviour
 		helpText.gameObject.AddComponent<LocaleText>();
 		helpText.gameObject.GetComponent<LocaleText>().SetLocaleTextID("helpLT3", 4.5f);
 		
-		if (LocaleManager.instance.currentLocale == LocaleManager.Locales.Thai) {
-			// Thai gets a second text object, cloned from the first, showing helpLT2.
+		if (LocaleManager.instance.currentLocale == LocaleManager.Locales.EN) {
+			// English gets a second text object, cloned from the first, showing helpLT2.
 			GameObject helpText2 = Object.Instantiate(helptextObj) as GameObject;
 			helpText2.transform.parent = helpDialog.transform;
 			TextMesh helpText2Mesh = helpText2.GetComponent<TextMesh>();
@@ -342,8 +342,8 @@ public class helpNewBomb : MonoBehaviour
 		//add circle
 		GameObject circle = helpDialog.transform.Find ("circle").gameObject;
 		circle.SetActive (true);
-		// In Thai the cloned text sits beside the circle, so the circle moves left.
-		if (LocaleManager.instance.currentLocale == LocaleManager.Locales.Thai) {
+		// In English the cloned text sits beside the circle, so the circle moves left.
+		if (LocaleManager.instance.currentLocale == LocaleManager.Locales.EN) {
 			circle.transform.localPosition = new Vector3 (-1.41f, 0.84f, circle.transform.localPosition.z);
 		} else {
 			circle.transform.localPosition = new Vector3 (0.0f, 0.84f, circle.transform.localPosition.z);

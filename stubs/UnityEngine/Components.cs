@@ -11,6 +11,8 @@ namespace UnityEngine
 
 	public class AudioClip : Object { }
 
+	public class Font : Object { }
+
 	public class TextAsset : Object
 	{
 		public string text;
@@ -36,6 +38,7 @@ namespace UnityEngine
 	public class TextMesh : Component
 	{
 		public string text = "";
+		public Font font;
 		public float characterSize = 1;
 		public Color color = Color.white;
 	}

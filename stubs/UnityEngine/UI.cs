@@ -85,6 +85,7 @@ namespace UnityEngine.UI
 	public class Text : Graphic
 	{
 		public string text = "";
+		public Font font;
 	}
 
 	public class Image : Graphic
