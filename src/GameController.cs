@@ -281,4 +281,50 @@ public class GameController : MonoBehaviour
 	{
 		Debug.Log ("Analytics screen: " + screenName);
 	}
+
+	// ---- energy and coins ----
+
+	/// <summary>Whether infinite lives are running (until the end time kept in the game data).</summary>
+	public bool CheckForInfiniteEnergy ()
+	{
+		long end;
+		long.TryParse (GameDataManager.instance.getGameDataField ("InfiniteEnergy"), out end);
+		return end > s_Energy.instance.GetCurrentTimeStamp ();
+	}
+
+	/// <summary>Takes the cost of one play; refused when fewer lives are left. Leaving full lives starts the refill.</summary>
+	public void DeductEnergy ()
+	{
+		if (s_Energy.Energy < s_Energy.EnergyDecuctionSlot)
+			return;
+		if (s_Energy.Energy >= s_Energy.Full_Energy)
+			GameDataManager.instance.setGameDataField ("EnergyTime", s_Energy.instance.GetCurrentTimeStamp ().ToString ());
+		s_Energy.Energy -= s_Energy.EnergyDecuctionSlot;
+		UpdateEnergy ();
+	}
+
+	/// <summary>Gives lives back, up to full.</summary>
+	public void EnergyPlus (int energy)
+	{
+		s_Energy.Energy = Math.Min (s_Energy.Energy + energy, s_Energy.Full_Energy);
+		UpdateEnergy ();
+	}
+
+	/// <summary>Saves the lives and shows them on every lives display on screen.</summary>
+	public void UpdateEnergy ()
+	{
+		GameDataManager.instance.setGameDataField ("Energy", s_Energy.Energy.ToString ());
+		foreach (s_EnergyButton display in UICanvas.GetComponentsInChildren<s_EnergyButton> ())
+			display.CheckForInfinteEnergy ();
+	}
+
+	/// <summary>Adds coins to Coins, saves them and shows them on every coin label (txt-coins) on screen.</summary>
+	public void UpdateGameCurrencyFromConstans (int coins)
+	{
+		Coins += coins;
+		GameDataManager.instance.setGameDataField ("Coins", Coins.ToString ());
+		foreach (UnityEngine.UI.Text label in UICanvas.GetComponentsInChildren<UnityEngine.UI.Text> ())
+			if (label.name == "txt-coins")
+				label.text = Coins.ToString ();
+	}
 }
