@@ -1,25 +1,42 @@
-// The start: does the engine's part of launching the game (the boot scene's objects), then hands
-// standard input to the player (commands: see README.md).
+// The start: does the engine's part of launching the game (the boot scene's objects and their
+// references), then hands standard input to the player (commands: see README.md).
 using System;
 using UnityEngine;
 
 public static class Program
 {
-	public static void Main()
+	public static void Main ()
 	{
-		Boot();
-		Player.Run(Console.In);
+		Boot ();
+		Player.Run (Console.In);
 	}
 
 	/// <summary>Creates the boot objects and runs the first frame.</summary>
-	public static void Boot()
+	public static void Boot ()
 	{
-		Loop.Run(() =>
-		{
-			var camera = new GameObject("Main Camera");
-			camera.tag = "MainCamera";
-			camera.AddComponent<Camera>();
+		if (Environment.GetEnvironmentVariable ("GAME_HOSTS") == null)
+			Environment.SetEnvironmentVariable ("GAME_HOSTS", "api.example=" + GameServer.Start ());
+		Loop.Run (() => {
+			GameObject cameras = new GameObject ("Cameras");
+			GameObject mainCamera = new GameObject ("Main Camera");
+			mainCamera.tag = "MainCamera";
+			mainCamera.AddComponent<Camera> ();
+			mainCamera.transform.SetParent (cameras.transform);
+			GameObject uiCamera = new GameObject ("UICamera");
+			uiCamera.transform.SetParent (cameras.transform);
+			GameObject canvas = new GameObject ("UICanvas");
+			canvas.AddComponent<Canvas> ().worldCamera = uiCamera.AddComponent<Camera> ();
+
+			new GameObject ("OrientationDetector").AddComponent<OrientationDetector> ();
+			new GameObject ("GameDataManager").AddComponent<GameDataManager> ();
+			GameObject root = new GameObject ("GameController");
+			GameController controller = root.AddComponent<GameController> ();
+			controller.UICanvas = canvas;
+			controller.UICamera = uiCamera.GetComponent<Camera> ();
+			controller.BackgroundMusic = root.AddComponent<AudioSource> ();
+			controller.BackgroundMusic.clip = Resources.Load<AudioClip> ("Sounds/BackgroundMusic");
+			controller.BackgroundMusic.loop = true;
 		});
-		Loop.Step();
+		Loop.Step ();
 	}
 }
