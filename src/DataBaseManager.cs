@@ -5,9 +5,117 @@ using Amazon.DynamoDBv2.Model;
 using System;
 using System.Linq;
 using System.Xml.Linq;
+using System.IO;
+using System.Reflection;
 
+/// <summary>
+/// The player's data on the game's DynamoDB server: at launch the player's levels are fetched and
+/// merged with the local ones, then the server's events are looked up (level tournament, level gift
+/// event, blast tournament) and the cross-promotion banners; also the counters the events keep
+/// there, the friends' levels and scores, and the common loading overlay.
+/// </summary>
 public partial class DataBaseManager : MonoBehaviour
 {
+    public static DataBaseManager instance;
+    /// <summary>The player's id on the server ("region:guid"), made once on this device.</summary>
+    public static string UniqueId = string.Empty;
+    /// <summary>Seconds a request may take before it is given up.</summary>
+    public static float DefaultRequestTime = 10f;
+    /// <summary>A newer version of the game is out.</summary>
+    public static event Action OnUpdateAvailable;
+
+    public enum RequestStatus { Success, Exception }
+    public enum AdResponse { Completed, Failed }
+
+    IAmazonDynamoDB Client = new LocalDynamoDBClient();
+    /// <summary>One row a level: key Unique_Id (hash) and LevelNo (range).</summary>
+    string UserLevelTableName = "bp_userlevels";
+
+    public List<LevelData> lstUserServerLevelsData = new List<LevelData>();
+    int lastUnlockedBeforeSync;
+    /// <summary>Another player's data came onto this device (the map is rebuilt after the sync).</summary>
+    public bool isUserChanged;
+    int totalFetchedFriendsCounter;
+    int fetchedFriendsScoreCounter;
+    List<LevelTournamentDetails> lstLevelTournamentEvents = new List<LevelTournamentDetails>();
+    string levelTournamentExcludeVersion = string.Empty;
+    List<EpisodeLevelEventDetails> lstEpisodeLevelEvents = new List<EpisodeLevelEventDetails>();
+    string giftExcludeVersion = string.Empty;
+    /// <summary>The cross-promotion games whose images are shown.</summary>
+    public int numberOfImagesToDownload;
+    GameObject commonLoading;
+
+    void Awake()
+    {
+        instance = this;
+        if (!PlayerPrefs.HasKey("UniqueId"))
+        {
+            PlayerPrefs.SetString("UniqueId", Client.Config.RegionEndpoint.SystemName + ":" + Guid.NewGuid());
+        }
+        UniqueId = PlayerPrefs.GetString("UniqueId");
+    }
+
+    /// <summary>The sync starts once the player's user type is known.</summary>
+    void Start()
+    {
+        StartCoroutine(Singleton<IpAddressManager>.Instance.CheckForLocalUser((type) =>
+        {
+            if (Constants.AWSSync && GameController.instance.isInternetAvailable())
+            {
+                lstUserServerLevelsData.Clear();
+                GetUserServerLevels(null);
+            }
+        }));
+    }
+
+    /// <summary>Reads the player's levels from the server, page by page, then merges them.</summary>
+    void GetUserServerLevels(Dictionary<string, AttributeValue> lastKeyEvaluated)
+    {
+        var request = new QueryRequest
+        {
+            TableName = UserLevelTableName,
+            KeyConditionExpression = "Unique_Id = :v_id",
+            ExpressionAttributeValues = new Dictionary<string, AttributeValue> { { ":v_id", new AttributeValue { S = UniqueId } } },
+            ExclusiveStartKey = lastKeyEvaluated
+        };
+        Client.QueryAsync(request, (result) =>
+        {
+            if (result.Exception != null)
+            {
+                DebugLogs("GetUserServerLevels", result.Exception.Message);
+                return;
+            }
+            foreach (var item in result.Response.Items)
+            {
+                lstUserServerLevelsData.Add(FillLevelData(item));
+            }
+            if (result.Response.LastEvaluatedKey != null && result.Response.LastEvaluatedKey.Count > 0)
+            {
+                GetUserServerLevels(result.Response.LastEvaluatedKey);
+            }
+            else
+            {
+                CompareServerLevels();
+                UpdateUserData();
+            }
+        });
+    }
+
+    /// <summary>A level row of the server: each attribute into the LevelData field of that name.</summary>
+    LevelData FillLevelData(Dictionary<string, AttributeValue> attributeList)
+    {
+        LevelData levelData = new LevelData { Unique_Id = UniqueId, FB_Id = FacebookHelper.instance.MeId };
+        foreach (var attribute in attributeList)
+        {
+            FieldInfo field = typeof(LevelData).GetField(attribute.Key);
+            if (field != null)
+            {
+                field.SetValue(levelData, field.FieldType == typeof(int) ? (object)attribute.Value.N.TryParseInt(0) : attribute.Value.S);
+            }
+        }
+        return levelData;
+    }
+
     #region OTHERS
     /// <summary>
     /// Merges the fetched server levels with the local XML level nodes, keeping the higher score.
@@ -660,6 +768,229 @@ public partial class DataBaseManager : MonoBehaviour
                 }));
             }
         }
+    }
+    #endregion
+
+    #region HELPERS
+    public void DebugLogs(string method, string message)
+    {
+        Debug.Log("DataBaseManager " + method + " : " + message);
+    }
+
+    /// <summary>The first part of the id's guid, e.g. "us-east-1:3f2a9c1e-..." gives "3f2a9c1e".</summary>
+    public string GetShortUniqueId(string uniqueId)
+    {
+        return uniqueId.Substring(uniqueId.IndexOf(':') + 1).Split('-')[0];
+    }
+
+    /// <summary>Rewards written "Type_count,Type_count", e.g. "Coin_50,InfiniteLife_2".</summary>
+    public List<RewardDetails> GetRewardsList(string[] rewards)
+    {
+        List<RewardDetails> lstRewards = new List<RewardDetails>();
+        foreach (string reward in rewards.Where(r => r != string.Empty))
+        {
+            lstRewards.Add(new RewardDetails((GameRewardType)Enum.Parse(typeof(GameRewardType), reward.Split('_')[0]), reward.Split('_')[1].TryParseInt(1)));
+        }
+        return lstRewards;
+    }
+
+    /// <summary>The sync is done.</summary>
+    void EnableWifiSuccess()
+    {
+        DebugLogs("Sync", "levels synced for " + UniqueId);
+    }
+
+    /// <summary>The events run on the server: a saved level tournament is resumed before a new one is looked for.</summary>
+    void CheckForTournaments()
+    {
+        Singleton<LevelTournamentManager>.Instance.InitLevelTournament();
+        GetLevelTournamentDetails();
+        GetEpisodeLevelEventDetails();
+        Singleton<TournamentController>.Instance.InitTournament();
+    }
+
+    /// <summary>The maker's other games to promote (table other_game_banner).</summary>
+    void CheckForSpotAdBanners()
+    {
+        Client.ScanAsync(new ScanRequest { TableName = "other_game_banner" }, (result) =>
+        {
+            if (result.Exception != null)
+            {
+                DebugLogs("CheckForSpotAdBanners", result.Exception.Message);
+                return;
+            }
+            List<OtherGamesBanner> banners = result.Response.Items.Select(item => new OtherGamesBanner
+            {
+                GameName = item.ContainsKey("GameName") ? item["GameName"].S : null,
+                PackageName = item.ContainsKey("PackageName") ? item["PackageName"].S : null,
+                OtherGamePriority = item.ContainsKey("OtherGamePriority") ? item["OtherGamePriority"].S ?? item["OtherGamePriority"].N : null
+            }).ToList();
+            numberOfImagesToDownload = banners.Count;
+            GameDataManager.instance.SetSpotAds(banners);
+        });
+    }
+
+    /// <summary>The folder of the images the Facebook shares post.</summary>
+    void CheckIfDirectoryExists()
+    {
+        Directory.CreateDirectory(FacebookHelper.instance.FBPost_Image_Path);
+    }
+
+    /// <summary>Writes the player's profile row (bp_userprofile), which friends read: name, level, coins and Facebook id.</summary>
+    public void UpdateUserData()
+    {
+        if (GameController.instance.isInternetAvailable() && Constants.AWSSync)
+        {
+            var updateItemRequest = new UpdateItemRequest
+            {
+                TableName = "bp_userprofile",
+                Key = new Dictionary<string, AttributeValue> { { "Unique_Id", new AttributeValue { S = UniqueId } } },
+                UpdateExpression = "SET #n = :name, LastUnlockedLevel = :level, Coin = :coin",
+                ExpressionAttributeNames = new Dictionary<string, string> { { "#n", "Name" } },
+                ExpressionAttributeValues = new Dictionary<string, AttributeValue>
+                {
+                    { ":name", new AttributeValue { S = GameDataManager.instance.GetUserName() } },
+                    { ":level", new AttributeValue { N = GameController.LastUnlockedLevel.ToString() } },
+                    { ":coin", new AttributeValue { N = GameController.Coins.ToString() } }
+                }
+            };
+            // An empty FB_Id cannot go into the FB_Id-index, so it is written only when logged in.
+            if (FacebookHelper.instance.MeId != string.Empty)
+            {
+                updateItemRequest.UpdateExpression += ", FB_Id = :fb";
+                updateItemRequest.ExpressionAttributeValues.Add(":fb", new AttributeValue { S = FacebookHelper.instance.MeId });
+            }
+            Client.UpdateItemAsync(updateItemRequest, (result) =>
+            {
+                if (result.Exception != null)
+                {
+                    DebugLogs("UpdateUserData", result.Exception.Message);
+                }
+            });
+        }
+    }
+
+    /// <summary>Counts a rewarded video watched or failed on the player's profile row.</summary>
+    public void UpdateAdViewData(AdResponse response)
+    {
+        UpdateUserTournamentCount("VideoAd_" + response);
+    }
+
+    public void UpdateGiftEventUserCount(int eventId)
+    {
+        AddToGiftEvent(eventId.ToString(), "TotalUsers", null);
+    }
+
+    public void UpdateGiftButtonClick(string eventId)
+    {
+        AddToGiftEvent(eventId, "GiftButtonClick", null);
+    }
+
+    /// <summary>With doCheckForEvent, the next gift event is looked for once the completion is counted.</summary>
+    public void UpdateGiftEventCompleteUser(string eventId, bool doCheckForEvent)
+    {
+        AddToGiftEvent(eventId, "Total_Completed", () =>
+        {
+            if (doCheckForEvent)
+            {
+                GetEpisodeLevelEventDetails();
+            }
+        });
+    }
+
+    /// <summary>Adds 1 to a counter of the gift event (bp_gift_tournament_details).</summary>
+    void AddToGiftEvent(string eventId, string attribute, Action onDone)
+    {
+        if (GameController.instance.isInternetAvailable() && Constants.AWSSync && eventId.TryParseInt(0) > 0)
+        {
+            var updateItemRequest = new UpdateItemRequest
+            {
+                TableName = "bp_gift_tournament_details",
+                Key = new Dictionary<string, AttributeValue> { { "Id", new AttributeValue { N = eventId } } },
+                UpdateExpression = "ADD #a :val",
+                ExpressionAttributeNames = new Dictionary<string, string> { { "#a", attribute } },
+                ExpressionAttributeValues = new Dictionary<string, AttributeValue> { { ":val", new AttributeValue { N = "1" } } }
+            };
+            Client.UpdateItemAsync(updateItemRequest, (result) =>
+            {
+                if (result.Exception != null)
+                {
+                    DebugLogs("AddToGiftEvent " + attribute, result.Exception.Message);
+                }
+                else if (onDone != null)
+                {
+                    onDone();
+                }
+            });
+        }
+    }
+
+    /// <summary>
+    /// One friend's score on the level (their row of the user-levels table), into
+    /// FacebookHelper.lstPlayingFriendLevelData; once every friend's answer is in, the listeners hear.
+    /// </summary>
+    void GetUserFriendsLevelsScoreHelper(QueryRequest request, Dictionary<string, AttributeValue> lastKeyEvaluated, string uniqueId, int levelNo, int totalFriends)
+    {
+        request.TableName = UserLevelTableName;
+        request.KeyConditionExpression = "Unique_Id = :v_id AND LevelNo = :v_level";
+        request.ExpressionAttributeValues = new Dictionary<string, AttributeValue>
+        {
+            { ":v_id", new AttributeValue { S = uniqueId } },
+            { ":v_level", new AttributeValue { N = levelNo.ToString() } }
+        };
+        request.ExclusiveStartKey = lastKeyEvaluated;
+        Client.QueryAsync(request, (result) =>
+        {
+            if (result.Exception != null)
+            {
+                DebugLogs("GetUserFriendsLevelsScoreHelper", result.Exception.Message);
+                return;
+            }
+            FacebookHelper helper = FacebookHelper.instance;
+            foreach (var item in result.Response.Items)
+            {
+                LevelData levelData = FillLevelData(item);
+                int friendIndex = helper.lstServerFriendData.FindIndex(f => f.uniqueId == uniqueId);
+                string friendId = friendIndex > -1 ? helper.lstServerFriendData[friendIndex].id : levelData.FB_Id;
+                int index = helper.lstPlayingFriendLevelData.FindIndex(f => f.id == friendId && f.level == levelNo);
+                if (index > -1)
+                {
+                    helper.lstPlayingFriendLevelData[index].score = levelData.LevelScore;
+                }
+                else
+                {
+                    helper.lstPlayingFriendLevelData.Add(new FacebookHelper.PlayingFriendsLevelData(friendId, friendIndex, levelNo, levelData.LevelScore));
+                }
+            }
+            if (result.Response.LastEvaluatedKey != null && result.Response.LastEvaluatedKey.Count > 0)
+            {
+                GetUserFriendsLevelsScoreHelper(request, result.Response.LastEvaluatedKey, uniqueId, levelNo, totalFriends);
+            }
+            else if (++fetchedFriendsScoreCounter == totalFriends)
+            {
+                helper.CallOnLevelScoreFetched();
+            }
+        });
+    }
+
+    /// <summary>The common loading overlay, with touch off, while a store or server answer is awaited.</summary>
+    public void EnableCommonLoading(bool underCanvas)
+    {
+        if (commonLoading == null)
+        {
+            commonLoading = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/LoadingBar", underCanvas);
+        }
+        GameController.instance.DisableTouch();
+    }
+
+    public void DisableCommonLoading()
+    {
+        if (commonLoading != null)
+        {
+            Destroy(commonLoading);
+            commonLoading = null;
+        }
+        GameController.instance.EnableTouch();
     }
     #endregion
 }

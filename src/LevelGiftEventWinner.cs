@@ -35,9 +35,9 @@ public class LevelGiftEventWinner : MonoBehaviour
 		// and the login handler still subscribed below.
 		LevelGiftEventRewards RewardDetails = Singleton<LevelGiftEventController>.Instance.GetCompletedLevelRewardDetails ();
 		if (RewardDetails != null) {
-			// Any tier other than Bronze or Silver falls to the third box, so a new tier value
+			// Any tier other than Wood or Silver falls to the third box, so a new tier value
 			// would show as the top box.
-			if (RewardDetails.GiftType == LevelGiftEventController.GiftboxType.Bronze) {
+			if (RewardDetails.GiftType == LevelGiftEventController.GiftboxType.Wood) {
 				levelGift = 1;
 				Giftbox_1.SetActive (true);
 				Giftbox_1.transform.parent.Find ("Image-dhakkan").gameObject.SetActive (true);

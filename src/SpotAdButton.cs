@@ -38,7 +38,7 @@ public class SpotAdButton : MonoBehaviour
 		LocaleManager.OnLocaleChangedEvent += OnLocaleChanged;
 
 		GameName.gameObject.SetActive (false);
-		if(LocaleManager.instance.currentLocale == LocaleManager.Locales.English) {
+		if(LocaleManager.instance.currentLocale == LocaleManager.Locales.EN) {
 			GameName.gameObject.SetActive (true);
 		}
         animationCalledFromEnable = true;
@@ -94,7 +94,7 @@ public class SpotAdButton : MonoBehaviour
 	void OnLocaleChanged(LocaleManager.Locales obj)
 	{
 		GameName.gameObject.SetActive (false);
-		if(obj == LocaleManager.Locales.English) {
+		if(obj == LocaleManager.Locales.EN) {
 			GameName.gameObject.SetActive (true);
 		}
 	}
