@@ -184,3 +184,24 @@ namespace UnityEngine
 		}
 	}
 }
+
+namespace UnityEngine
+{
+	/// <summary>Unity's immediate-mode GUI: nothing is drawn and nobody clicks it, so controls keep their values.</summary>
+	public static class GUI
+	{
+		public delegate void WindowFunction(int id);
+
+		public static Matrix4x4 matrix;
+
+		public static Rect Window(int id, Rect rect, WindowFunction func, string title) { return rect; }
+
+		public static bool Button(Rect rect, string text) { return false; }
+
+		public static string TextField(Rect rect, string text, int maxLength) { return text; }
+
+		public static void Label(Rect rect, string text) { }
+
+		public static bool Toggle(Rect rect, bool value, string text) { return value; }
+	}
+}
