@@ -54,9 +54,7 @@ public class EpisodeScreenFrameMove : MonoBehaviour
                 this.transform.audio_playOneShot(LevelUnlockSound);
             }
 
-            // Started by name, so it matches the method through reflection; renaming
-            // SetLevelUnlockParticle breaks this call without a compile error.
-            yield return StartCoroutine("SetLevelUnlockParticle",LevelObject);
+            yield return StartCoroutine(SetLevelUnlockParticle(LevelObject,true));
             yield return new WaitForSeconds(1f);
             MovePath = false;
         }

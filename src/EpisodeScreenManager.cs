@@ -56,6 +56,9 @@ public class EpisodeScreenManager : MonoBehaviour
 	[HideInInspector]
 	public bool isFromWatchVideo;
 
+	[HideInInspector]
+	public bool isFromLevelComplete;
+
 	public Transform btn_5LevelTournament;
 
 	public Transform btn_10LevelTournament;
@@ -379,7 +382,7 @@ public class EpisodeScreenManager : MonoBehaviour
 		if (getSpotAdGame() != string.Empty)
 		{
 			BottomButtons.Find("btn-spotad").gameObject.SetActive(true);
-			if (LocaleManager.instance.currentLocale != LocaleManager.Locale.English)
+			if (LocaleManager.instance.currentLocale != LocaleManager.Locales.EN)
 			{
 				BottomButtons.Find("btn-spotad/comment").gameObject.SetActive(false);
 			}
@@ -980,7 +983,7 @@ public class EpisodeScreenManager : MonoBehaviour
 			}
 			else if (isEventLevel)
 			{
-				yield return StartCoroutine("SetRefrencesForEpsiodeContainer", true);
+				yield return SetRefrencesForEpsiodeContainer(true);
 				yield return StartCoroutine("ResetLevelProgressForEvent");
 				StartCoroutine("AfterResetLevelProgress", TournamentCompleted);
 			}
@@ -1579,7 +1582,7 @@ public class EpisodeScreenManager : MonoBehaviour
 	{
 		GameController.instance.DisableTouchForDelay(0.6f);
 		GameObject loading = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/LoadingTips/Loading_indicator_boost", false, false);
-		loading.GetComponent<LoadingBoost>().LoadingDelay = 0.1f;
+		loading.GetComponent<LoadingIndicator>().LoadingDelay = 0.1f;
 		GameController.instance.PushWindow(loading);
 		Resources.UnloadUnusedAssets();
 		yield return new WaitForSeconds(0f);
@@ -1601,7 +1604,7 @@ public class EpisodeScreenManager : MonoBehaviour
 				Constants.LevelNo = levelNo.ToString();
 			}
 			GameObject loading2 = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/LoadingTips/Loading_indicator_boost", false, false);
-			loading2.GetComponent<LoadingBoost>().LoadingDelay = 0.1f;
+			loading2.GetComponent<LoadingIndicator>().LoadingDelay = 0.1f;
 			GameController.instance.PushWindow(loading2);
 		}
 		else

@@ -10,6 +10,9 @@ using System.Collections.Generic;
 /// </summary>
 public class EpisodeScreen_Buttons : MonoBehaviour
 {
+	public static EpisodeScreen_Buttons instance;
+	[System.NonSerialized]
+	public bool isTrophyBtnPressed;
 	public RectTransform SliderObject;
 	public UnityEngine.UI.Image disableBGForSetting;
 	public UnityEngine.UI.Image icon_settings;
@@ -148,6 +151,11 @@ public class EpisodeScreen_Buttons : MonoBehaviour
 		
 	}
 	
+	
+	void Awake()
+	{
+		instance = this;
+	}
 	
 	/// <summary>
 	/// Resets the settings slider to closed each time the screen is shown. The backgrounds turn
@@ -501,10 +509,8 @@ public class EpisodeScreen_Buttons : MonoBehaviour
 		if(GameController.LastUnlockedLevel > Constants.instance.SpecialEventUnlockLevels)
 		{
 			ClickedChristmasButton = true;
-			// StartCoroutine runs StateManager up to its first yield before _isSpecialEpisode is
-			// set below.
-			EpisodeScreenManager.instance.StartCoroutine("StateManager");
 			EpisodeScreenManager.instance.EpisodeData._isSpecialEpisode =true;
+			EpisodeScreenManager.instance.StartCoroutine("StateManager");
 			
 			
 			

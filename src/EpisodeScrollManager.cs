@@ -120,11 +120,9 @@ public class EpisodeScrollManager : MonoBehaviour {
         {
             foreach (int i in levelsWithGiftBox)
             {
-                // Looks up lowercase "level-" names, while the rest of this class looks up
-                // "Level-".
-                if (levelContainer.transform.Find("level-" + i) != null)
+                if (levelContainer.transform.Find("Level-" + i) != null)
                 {
-                    Transform levelTransform = levelContainer.transform.Find("level-" + i).Find("FreeGiftBox");
+                    Transform levelTransform = levelContainer.transform.Find("Level-" + i).Find("FreeGiftBox");
                     if (levelTransform != null)
                     {
                         if (lastunlockedlevel >= i)
@@ -496,7 +494,7 @@ public class EpisodeScrollManager : MonoBehaviour {
             else
             {
                 // Skips the move if the content is already tweening, so tweens never pile up.
-                if (!DG.Tweening.DOTween.IsTweening(episodeContent))
+                if (!DG.Tweening.DOTween.IsTweening(episodeContent.GetComponent<RectTransform>()))
                     episodeContent.GetComponent<RectTransform>().DOAnchorPosY(pos_y, time);
             }
 

@@ -281,4 +281,28 @@ public class GameController : MonoBehaviour
 	{
 		Debug.Log ("Analytics screen: " + screenName);
 	}
+
+	// ---- map ----
+
+	/// <summary>
+	/// The mega bonus popup when the player comes back on a later day, once a day until it is claimed
+	/// (isDoneRetention3); 1 when it opened.
+	/// </summary>
+	public int CheckForMegaBonus ()
+	{
+		string today = DateTime.Now.ToString ("yyyyMMdd");
+		if (!PlayerPrefs.HasKey ("MegaBonusDay"))
+			PlayerPrefs.SetString ("MegaBonusDay", today);
+		if (PlayerPrefs.GetInt ("isDoneRetention3", 0) != 0 || PlayerPrefs.GetString ("MegaBonusDay") == today)
+			return 0;
+		PlayerPrefs.SetString ("MegaBonusDay", today);
+		PushWindow (SpawnPrefabFromResources ("Prefabs/Popups/p_RetentionReward"));
+		return 1;
+	}
+
+	/// <summary>The store page listing the maker's other games.</summary>
+	public void OpenMoreApplicationsPage ()
+	{
+		Application.OpenURL ("https://play.google.com/store/apps/developer?id=Example");
+	}
 }
