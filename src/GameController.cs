@@ -41,6 +41,7 @@ public class GameController : MonoBehaviour
 	public List<objectiveStatus> objList = new List<objectiveStatus> ();
 
 	List<string> screens = new List<string> ();
+	Dictionary<string, GameObject> spawnedScreens = new Dictionary<string, GameObject> ();
 	List<GameObject> windows = new List<GameObject> ();
 	bool touchAvailable = true;
 
@@ -75,11 +76,19 @@ public class GameController : MonoBehaviour
 
 	// ---- screens ----
 
-	/// <summary>Creates the screen view under UICanvas, named as the view; pushes it unless told not to.</summary>
+	/// <summary>
+	/// Shows the screen: the kept one when it was despawned before, else a new one from its view under
+	/// UICanvas, named as the view. Pushes it unless told not to.
+	/// </summary>
 	public GameObject SpawnUIScreen (string screenName, bool doPush = true)
 	{
-		GameObject screen = (GameObject)Instantiate (Resources.Load (screenName), UICanvas.transform);
-		screen.name = screenName;
+		GameObject screen;
+		if (!spawnedScreens.TryGetValue (screenName, out screen) || screen == null) {
+			screen = (GameObject)Instantiate (Resources.Load (screenName), UICanvas.transform);
+			screen.name = screenName;
+			spawnedScreens [screenName] = screen;
+		}
+		screen.SetActive (true);
 		if (doPush)
 			PushScreen (screenName);
 		return screen;
@@ -101,9 +110,10 @@ public class GameController : MonoBehaviour
 		return screens.Count > 0 ? screens [screens.Count - 1] : null;
 	}
 
+	/// <summary>Hides the screen and keeps it for its next spawn.</summary>
 	public void DespawnUIScreen (Transform screen)
 	{
-		Destroy (screen.gameObject);
+		screen.gameObject.SetActive (false);
 	}
 
 	// ---- windows ----

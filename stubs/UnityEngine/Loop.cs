@@ -260,37 +260,28 @@ namespace UnityEngine
 			foreach (var o in list) DestroyNow(o);
 		}
 
+		/// <summary>OnDisable to the whole intact hierarchy first, then OnDestroy, then the objects go.</summary>
 		internal static void DestroyNow(Object o)
 		{
 			if (o.destroyed) return;
-			if (o is GameObject go)
-			{
-				foreach (var g in go.transform.Walk(true).Reverse().ToList())
-				{
-					foreach (var c in g.components.ToList()) DestroyComponent(c);
-					g.destroyed = true;
-				}
-				var p = go.transform.parent;
-				if (p != null) p.children.Remove(go.transform); else roots.Remove(go);
-			}
-			else if (o is Component c) { DestroyComponent(c); c.gameObject.components.Remove(c); }
-			else o.destroyed = true;
-		}
-
-		static void DestroyComponent(Component c)
-		{
-			if (c.destroyed) return;
-			if (c is Behaviour b && b.awoken)
-			{
-				if (b.enabled && b.gameObject.activeInHierarchy) Message(b, "OnDisable");
-				Message(b, "OnDestroy");
-			}
-			c.destroyed = true;
-			if (c is MonoBehaviour m)
+			var go = o as GameObject;
+			var comps = go != null ? go.transform.Walk(true).SelectMany(g => g.components).ToList() : o is Component c ? new List<Component> { c } : new List<Component>();
+			foreach (var b in comps.OfType<Behaviour>().Where(b => b.awoken && b.enabled && b.gameObject.activeInHierarchy).ToList()) Message(b, "OnDisable");
+			foreach (var b in comps.OfType<Behaviour>().Where(b => b.awoken).ToList()) Message(b, "OnDestroy");
+			foreach (var m in comps.OfType<MonoBehaviour>())
 			{
 				StopCoroutines(m, x => true);
 				timers.RemoveAll(t => t.owner == m);
 			}
+			foreach (var x in comps) x.destroyed = true;
+			o.destroyed = true;
+			if (go != null)
+			{
+				foreach (var g in go.transform.Walk(true).ToList()) g.destroyed = true;
+				var p = go.transform.parent;
+				if (p != null) p.children.Remove(go.transform); else roots.Remove(go);
+			}
+			else if (o is Component comp) comp.gameObject.components.Remove(comp);
 		}
 
 		/// <summary>Tasks continued from game code come back here and run at the next frame.</summary>

@@ -152,18 +152,19 @@ namespace UnityEngine.UI
 
 		RectTransform View { get { return (RectTransform)transform; } }
 
-		/// <summary>0..1 over the room the content has to move in its view (content anchored at the top).</summary>
+		/// <summary>0..1 over the room the content has to move in its view, from the content's pivot and anchor.</summary>
 		public Vector2 normalizedPosition
 		{
 			get
 			{
 				var room = content.sizeDelta - View.sizeDelta;
-				return new Vector2(room.x > 0 ? -content.anchoredPosition.x / room.x : 0, room.y > 0 ? 1 - content.anchoredPosition.y / room.y : 0);
+				var y = content.pivot.y * content.sizeDelta.y - content.anchorMin.y * View.sizeDelta.y - content.anchoredPosition.y;
+				return new Vector2(room.x > 0 ? -content.anchoredPosition.x / room.x : 0, room.y > 0 ? y / room.y : 0);
 			}
 			set
 			{
 				var room = content.sizeDelta - View.sizeDelta;
-				content.anchoredPosition = new Vector2(room.x > 0 ? -value.x * room.x : 0, room.y > 0 ? (1 - value.y) * room.y : 0);
+				content.anchoredPosition = new Vector2(room.x > 0 ? -value.x * room.x : 0, room.y > 0 ? content.pivot.y * content.sizeDelta.y - content.anchorMin.y * View.sizeDelta.y - value.y * room.y : 0);
 				onValueChanged.Invoke(normalizedPosition);
 			}
 		}
