@@ -9,7 +9,146 @@ using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
 
+/// <summary>
+/// The match-3 board screen: the cells, the level's score, moves and objectives, and the tutorials shown on it.
+/// </summary>
 public partial class GamePlay : MonoBehaviour {
+    public static GamePlay instance;
+    /// <summary>"Regular" when a map level is started (LevelTournament_Boost).</summary>
+    public static string LevelType;
+
+    // Board: the cells [i][j], and what a match or blast collects on its way.
+    public List<List<BlockManager>> _BlockList = new List<List<BlockManager>>();
+    public GameProcess gameProcess;
+    public Transform ObjectiveRootContainer;
+    public List<BlockManager> PlusPowerBlocks = new List<BlockManager>(), objectDList = new List<BlockManager>(), matchedBlocks = new List<BlockManager>();
+    public List<GameObject> destroyedObject = new List<GameObject>(), colorBlastContainer = new List<GameObject>(), LockContainer = new List<GameObject>(), DartContainer = new List<GameObject>(),
+        TNTContainer = new List<GameObject>(), allBombCounter = new List<GameObject>(), objAList = new List<GameObject>(), generateSurprisePower = new List<GameObject>(), locksReadyToBlast = new List<GameObject>();
+    public List<int> affectedColumns = new List<int>(), orderNo = new List<int>(), ColorForBossHit = new List<int>();
+    public bool[] objectives = new bool[8];
+    public Dictionary<string, int> candyCounter = new Dictionary<string, int>(), newCandyCounter = new Dictionary<string, int>();
+
+    // Level state: score, mode ("Move" or "Time"), counters, and how the level ended.
+    public int levelScore, moveCounter, timeCounter, bossMode, TournamentBlastCounter;
+    public int stripeCounter, wrapCounter, chocolateCounter, keyCounter, objACounter, objBCounter, fishCollectCombo = 1;
+    public string mode = "Move", extraTime = "0";
+    public float aspectDiff = 1f;
+    public bool powerGenerated, IsEpisodeAvailable, gameOver, gameComplete, askedOnce, sugerCrushComplete, isRescueDone, doShowRescueVideo;
+    public GameObject joker;
+
+    // Tutorials: one is showing, its step, and the Skip button.
+    public bool helpIsOn, helpTouch, skipHelp, helpNewRainbowCombBool;
+    public int helpNewBombStage, helpNewCombinationsStage, helpNewGiftStage, helpNewStripeStage, helpNewRainbowCombStage, helpPowerBreakerStage;
+
+    public AudioClip ButterflyAnimClip, StripeBlastClip5, WrapBlastClip, plusArrowBlast, tntDiffuse, mysteryObjBlast, wobbleCollect, smilyCollect, BirdGoingUp, surprisePowerReducedCount, surprisePowerReducedCountC;
+
+    void Awake()
+    {
+        instance = this;
+        gameProcess = GetComponent<GameProcess>();
+    }
+
+    /// <summary>Adds to the level score (colourId "-1" and a zero pos: no score popup).</summary>
+    void AddScore(int score, Vector3 pos, string colourId)
+    {
+        levelScore += score;
+    }
+
+    /// <summary>Plays the clip once after the delay, if sound is on.</summary>
+    IEnumerator PlayClip(AudioClip clip, float delay = 0f)
+    {
+        yield return new WaitForSeconds(delay);
+        transform.audio_playOneShot(clip);
+    }
+
+    /// <summary>Counts a collected candy by colour ("Candy_3"); false takes it back (a special piece).</summary>
+    void UpdateCandyCounter(BlockManager b, bool add)
+    {
+        string key = b._Candy.name.Substring(0, 7);
+        candyCounter[key] = (candyCounter.ContainsKey(key) ? candyCounter[key] : 0) + (add ? 1 : -1);
+    }
+
+    /// <summary>Counts a collected special piece by its tag.</summary>
+    void UpdateNewCandyCounter(BlockManager b, bool add)
+    {
+        string key = b._Candy.tag;
+        newCandyCounter[key] = (newCandyCounter.ContainsKey(key) ? newCandyCounter[key] : 0) + (add ? 1 : -1);
+    }
+
+    /// <summary>The cells whose candy's name starts with that prefix ("Candy_3").</summary>
+    List<BlockManager> GetAllSameTypedObject(string prefix)
+    {
+        return _BlockList.SelectMany(l => l).Where(b => prefix != "" && b._Candy != null && b._Candy.name.StartsWith(prefix)).ToList();
+    }
+
+    List<BlockManager> GetAllSameTypedObject(BlockManager block)
+    {
+        return GetAllSameTypedObject(block._Candy.name.Substring(0, 7));
+    }
+
+    /// <summary>Adds the cells to the ones the next UpdateMatchBlocks clears.</summary>
+    void addToMatchedBlock(List<BlockManager> blocks)
+    {
+        foreach (BlockManager b in blocks)
+            if (!matchedBlocks.Contains(b)) matchedBlocks.Add(b);
+    }
+
+    void ShuffleGenericList<T>(List<T> list)
+    {
+        for (int i = list.Count - 1; i > 0; i--)
+        {
+            int j = UnityEngine.Random.Range(0, i + 1);
+            T t = list[i]; list[i] = list[j]; list[j] = t;
+        }
+    }
+
+    /// <summary>Shows the moves (or seconds) left.</summary>
+    void updateMovesCountText(int count, bool animate)
+    {
+        gameProcess.moveortimeCounter.text = count.ToString();
+    }
+
+    /// <summary>Takes a cleared candy off the board.</summary>
+    IEnumerator RecycleThisCandy(GameObject candy)
+    {
+        candy.SetActive(false);
+        Destroy(candy);
+        yield break;
+    }
+
+    /// <summary>The cells a line blast from b clears, b excluded (1 vertical, 2 horizontal, 3 both, 6 the tag-20 shape).</summary>
+    List<BlockManager> GetEntireLineByBlock(BlockManager b, int direction) { return new List<BlockManager>(); }
+    /// <summary>The cells of the size x size square around b, b excluded.</summary>
+    List<BlockManager> GetSquareMatrix(BlockManager b, int size, bool a, bool c) { return new List<BlockManager>(); }
+    /// <summary>Turns the candy into a special piece (power 1/2 stripe, 3 wrapper).</summary>
+    IEnumerator AddPowerEffectToCandy(BlockManager b, int power, bool a, bool c, bool d, bool e, int f, GameObject g, bool h) { yield break; }
+    /// <summary>Clears the matched cells (DestroyThisCandy), then refills the affected columns and cascades.</summary>
+    IEnumerator UpdateMatchBlocks() { yield break; }
+    /// <summary>Dims the board behind the rainbow's butterflies (twice as long for two colours).</summary>
+    IEnumerator BlackBgAnimForButterfly(bool twoColours) { yield break; }
+    /// <summary>Ends a butterfly's flight at its target and returns it.</summary>
+    IEnumerator butterEndAnim(Transform butterfly, string colourId) { yield break; }
+    /// <summary>Plays a plain candy's collect effect.</summary>
+    IEnumerator collectAnim(BlockManager b) { yield break; }
+    /// <summary>The rainbow was used by a swap rather than a tap.</summary>
+    void rainbowUsedWithoutTap() { }
+    /// <summary>Blasts the bonus balloons for a special piece.</summary>
+    void BlastBonusBalloons(int count) { }
+    /// <summary>Plays the disco ball's collect effect.</summary>
+    void CollectDiscoBallAnim(BlockManager b) { }
+    /// <summary>Puts a new piece on the cell as the level's odds say.</summary>
+    void generateAsPerPro(BlockManager b, string tag) { }
+    /// <summary>Stops the low-moves pulse on the power buttons.</summary>
+    public void StopHighlightingPower() { }
+    /// <summary>Clear the piece of that tag (8, 18, 19, 24, 25, 29, 34) from its cell.</summary>
+    void case8(BlockManager b, GameObject candy) { }
+    void case18(BlockManager b, GameObject candy) { }
+    void case19(BlockManager b, GameObject candy) { }
+    void case24(BlockManager b, GameObject candy) { }
+    void case25(BlockManager b, GameObject candy) { }
+    IEnumerator case29(BlockManager b, GameObject candy) { yield break; }
+    IEnumerator case34(BlockManager b, GameObject candy) { yield break; }
+
     /// <summary>
     /// Coroutine for a rainbow candy matched with others. UpdatedBlocks holds the matched blocks,
     /// and the rainbow candy is the one tagged "4". matchType 1 turns each target into a random

@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// The level's run on the GamePlay screen (same object as GamePlay): the colours in play, the offset
+/// between the board camera and the UI camera, and the moves or time counter text.
+/// </summary>
+public class GameProcess : MonoBehaviour
+{
+	public List<int> ColorComb = new List<int> ();
+	public float boardCamDiffX;
+	public float boardCamDiffY;
+	public TextMesh moveortimeCounter;
+}
