@@ -20,19 +20,26 @@ public static class Program
 			GameObject cameras = new GameObject ("Cameras");
 			GameObject mainCamera = new GameObject ("Main Camera");
 			mainCamera.tag = "MainCamera";
-			mainCamera.AddComponent<Camera> ();
 			mainCamera.transform.SetParent (cameras.transform);
-			GameObject uiCamera = new GameObject ("UICamera");
-			uiCamera.transform.SetParent (cameras.transform);
 			GameObject canvas = new GameObject ("UICanvas");
-			canvas.AddComponent<Canvas> ().worldCamera = uiCamera.AddComponent<Camera> ();
+			canvas.AddComponent<Canvas> ();
 
 			new GameObject ("OrientationDetector").AddComponent<OrientationDetector> ();
 			new GameObject ("GameDataManager").AddComponent<GameDataManager> ();
+			GameObject managers = new GameObject ("Managers");
+			managers.AddComponent<DataBaseManager> ();
+			managers.AddComponent<FacebookHelper> ();
+			managers.AddComponent<InAppoffersManager> ();
+			managers.AddComponent<StartupOfferController> ();
+			managers.AddComponent<spotAdmanager> ();
+			managers.AddComponent<MainMenuDataLoadAsync> ();
+			new GameObject ("FirebaseController").AddComponent<FirebaseController> ();
+			new GameObject ("GameAnalyticsController").AddComponent<GameAnalyticsController> ();
+
 			GameObject root = new GameObject ("GameController");
 			GameController controller = root.AddComponent<GameController> ();
 			controller.UICanvas = canvas;
-			controller.UICamera = uiCamera.GetComponent<Camera> ();
+			controller.UICamera = mainCamera.AddComponent<Camera> ();
 			controller.BackgroundMusic = root.AddComponent<AudioSource> ();
 			controller.BackgroundMusic.clip = Resources.Load<AudioClip> ("Sounds/BackgroundMusic");
 			controller.BackgroundMusic.loop = true;

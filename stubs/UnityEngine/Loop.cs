@@ -59,6 +59,16 @@ namespace UnityEngine
 			Run(Frame);
 		}
 
+		/// <summary>A new device session in this process (tests): every object goes, time starts again.</summary>
+		internal static void Reset()
+		{
+			Run(() => { foreach (var go in roots.ToList()) DestroyNow(go); });
+			coroutines.Clear();
+			timers.Clear();
+			Time.time = Time.unscaledTime = Time.realtimeSinceStartup = 0;
+			Time.timeScale = 1;
+		}
+
 		/// <summary>An outside operation (HTTP) whose result the next frame waits for.</summary>
 		internal static void Track(Task t) { lock (tracked) tracked.Add(t); }
 

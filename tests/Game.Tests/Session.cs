@@ -1,18 +1,42 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 
 /// <summary>
-/// Runs the start program as a player does: a fresh device folder, commands on standard input, the
-/// log on standard output.
+/// Runs the start program as a player does: a device folder of the test's own data, commands on
+/// standard input, the log on standard output. Sessions on one device follow each other like
+/// restarts of the game.
 /// </summary>
 public sealed class Session : IDisposable
 {
 	public readonly string DataDir = Path.Combine (Path.GetTempPath (), "game-test-" + Guid.NewGuid ().ToString ("N"));
+	public readonly Dictionary<string, string> Environment = new Dictionary<string, string> ();
 
 	public Session ()
 	{
 		Directory.CreateDirectory (DataDir);
+	}
+
+	/// <summary>A file in the device folder (PlayerPrefs.json, saved XML, a stand-in server's table).</summary>
+	public Session Write (string name, string content)
+	{
+		Directory.CreateDirectory (Path.GetDirectoryName (Path.Combine (DataDir, name)));
+		File.WriteAllText (Path.Combine (DataDir, name), content);
+		return this;
+	}
+
+	/// <summary>Saved progress: levels 1..last reached, each passed level with that score.</summary>
+	public Session Levels (int last, int score = 2000)
+	{
+		return Write ("LevelData.xml", "<Levels>" + string.Concat (Enumerable.Range (1, last).Select (i =>
+			"<level id=\"" + i + "\" status=\"1\" score=\"" + (i < last ? score : 0) + "\" ratings=\"" + (i < last ? 1 : 0) + "\" retry=\"0\" LevelType=\"Reguler\" RemainingMoves=\"0\" RemainingObjectives=\"\" TotalBoostPowerUsed=\"0\" TotalInGamePowerUsed=\"0\" TotalMultiRescueCount=\"0\" TotalRescueCount=\"0\" TotalSpentCoins=\"0\" />")) + "</Levels>");
+	}
+
+	public string Read (string name)
+	{
+		return File.ReadAllText (Path.Combine (DataDir, name));
 	}
 
 	public string Run (params string[] commands)
@@ -21,6 +45,8 @@ public sealed class Session : IDisposable
 			RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false
 		};
 		start.Environment ["GAME_DATA_DIR"] = DataDir;
+		foreach (var e in Environment)
+			start.Environment [e.Key] = e.Value;
 		using (var p = Process.Start (start)) {
 			var error = p.StandardError.ReadToEndAsync ();
 			p.StandardInput.Write (string.Join ("\n", commands) + "\nquit\n");
@@ -29,6 +55,14 @@ public sealed class Session : IDisposable
 			p.WaitForExit ();
 			return output + error.Result;
 		}
+	}
+
+	/// <summary>The lines the last `show` in a log printed, from the line naming that object on.</summary>
+	public static string Shown (string log, string command)
+	{
+		int at = log.LastIndexOf ("> " + command);
+		int end = log.IndexOf ("\n> ", at + 1);
+		return end < 0 ? log.Substring (at) : log.Substring (at, end - at);
 	}
 
 	public void Dispose ()
