@@ -35,6 +35,7 @@ public static class Program
 			managers.AddComponent<MainMenuDataLoadAsync> ();
 			new GameObject ("FirebaseController").AddComponent<FirebaseController> ();
 			new GameObject ("GameAnalyticsController").AddComponent<GameAnalyticsController> ();
+			new GameObject ("LanguageChangeHandler").AddComponent<LanguageChangeHandler> ();
 
 			GameObject root = new GameObject ("GameController");
 			GameController controller = root.AddComponent<GameController> ();

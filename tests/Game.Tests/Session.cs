@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using UnityEngine;
 
 /// <summary>
 /// Runs the start program as a player does: a device folder of the test's own data, commands on
@@ -55,6 +56,30 @@ public sealed class Session : IDisposable
 			p.WaitForExit ();
 			return output + error.Result;
 		}
+	}
+
+	/// <summary>
+	/// Boots the game in this process on this device folder (tests of the rules, and tests that make
+	/// their own calls into the game); its log is kept in Log.
+	/// </summary>
+	public Session Boot ()
+	{
+		System.Environment.SetEnvironmentVariable ("GAME_DATA_DIR", DataDir);
+		Loop.Reset ();
+		Screen.orientation = ScreenOrientation.Portrait;
+		UnityEngine.Debug.Out = Log;
+		Program.Boot ();
+		return this;
+	}
+
+	public readonly StringWriter Log = new StringWriter ();
+
+	/// <summary>Player commands in this process.</summary>
+	public string Do (params string[] commands)
+	{
+		foreach (string c in commands)
+			Player.Execute (c);
+		return Log.ToString ();
 	}
 
 	/// <summary>The lines the last `show` in a log printed, from the line naming that object on.</summary>
