@@ -179,7 +179,16 @@ namespace UnityEngine.UI
 			if (!vertical) delta.y = 0;
 			content.anchoredPosition += delta;
 			velocity = delta / Loop.FrameTime;
-			onValueChanged.Invoke(normalizedPosition);
+			KeepInside();
+		}
+
+		/// <summary>The content stops at its edges (Unity's clamped and elastic movement end there).</summary>
+		void KeepInside()
+		{
+			var n = normalizedPosition;
+			if (n.x >= 0 && n.x <= 1 && n.y >= 0 && n.y <= 1) { onValueChanged.Invoke(n); return; }
+			velocity = Vector2.zero;
+			normalizedPosition = new Vector2(Mathf.Clamp01(n.x), Mathf.Clamp01(n.y));
 		}
 
 		void LateUpdate()
@@ -188,7 +197,7 @@ namespace UnityEngine.UI
 			velocity *= (float)Math.Pow(decelerationRate, Loop.FrameTime);
 			if (Mathf.Abs(velocity.x) < 1 && Mathf.Abs(velocity.y) < 1) velocity = Vector2.zero;
 			content.anchoredPosition += velocity * Loop.FrameTime;
-			onValueChanged.Invoke(normalizedPosition);
+			KeepInside();
 		}
 	}
 }
