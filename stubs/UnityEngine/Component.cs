@@ -27,14 +27,6 @@ namespace UnityEngine
 
 		public T[] GetComponents<T>() { return go.GetComponents<T>(); }
 
-		public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
-
-		public T GetComponentInChildren<T>(bool includeInactive) { return go.GetComponentInChildren<T>(includeInactive); }
-
-		public T[] GetComponentsInChildren<T>() { return go.GetComponentsInChildren<T>(); }
-
-		public T[] GetComponentsInChildren<T>(bool includeInactive) { return go.GetComponentsInChildren<T>(includeInactive); }
-
 		public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
 
 		public void SendMessage(string method) { go.SendMessage(method); }
@@ -82,13 +74,7 @@ namespace UnityEngine
 			return co;
 		}
 
-		public void StopCoroutine(IEnumerator routine) { Loop.StopCoroutines(this, c => c.routine == routine); }
-
-		public void StopCoroutine(Coroutine routine) { Loop.StopCoroutines(this, c => c == routine); }
-
 		public void StopCoroutine(string method) { Loop.StopCoroutines(this, c => c.methodName == method); }
-
-		public void StopAllCoroutines() { Loop.StopCoroutines(this, c => true); }
 
 		public void Invoke(string method, float time) { Loop.AddInvoke(this, method, time, -1f); }
 

@@ -26,7 +26,6 @@ namespace UnityEngine
 	{
 		public bool enabled = true;
 		public int sortingOrder;
-		public string sortingLayerName = "Default";
 	}
 
 	public class SpriteRenderer : Renderer
@@ -46,14 +45,11 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public bool loop, mute;
-		public float volume = 1;
+		public bool loop;
 
-		public bool isPlaying { get; private set; }
+		public void Play() { }
 
-		public void Play() { isPlaying = clip != null; }
-
-		public void Stop() { isPlaying = false; }
+		public void Stop() { }
 
 		public void PlayOneShot(AudioClip clip) { }
 	}
@@ -73,11 +69,7 @@ namespace UnityEngine
 
 	public class ParticleSystem : Component
 	{
-		public bool isPlaying { get; private set; }
-
-		public void Play() { isPlaying = true; }
-
-		public void Stop() { isPlaying = false; }
+		public void Play() { }
 	}
 
 	public class Canvas : Behaviour
@@ -90,7 +82,7 @@ namespace UnityEngine
 	public class CanvasGroup : Component
 	{
 		public float alpha = 1;
-		public bool interactable = true, blocksRaycasts = true;
+		public bool interactable = true;
 	}
 
 	public class Camera : Behaviour
@@ -111,10 +103,6 @@ namespace UnityEngine
 
 		/// <summary>A screen point maps to the same world x,y.</summary>
 		public Ray ScreenPointToRay(Vector3 p) { return new Ray(new Vector3(p.x, p.y, -10), new Vector3(0, 0, 1)); }
-
-		public Vector3 ScreenToWorldPoint(Vector3 p) { return p; }
-
-		public Vector3 WorldToScreenPoint(Vector3 p) { return p; }
 	}
 
 	public struct Ray

@@ -10,7 +10,7 @@ namespace UnityEngine
 {
 	public static class Time
 	{
-		public static float time, deltaTime, unscaledTime, realtimeSinceStartup;
+		public static float time, deltaTime, realtimeSinceStartup;
 		public static float timeScale = 1f;
 		public static int frameCount;
 
@@ -21,7 +21,6 @@ namespace UnityEngine
 			frameCount++;
 			deltaTime = Loop.FrameTime * timeScale;
 			time += deltaTime;
-			unscaledTime += Loop.FrameTime;
 			realtimeSinceStartup += Loop.FrameTime;
 		}
 	}
@@ -35,14 +34,12 @@ namespace UnityEngine
 
 		public static void Log(object message) { lock (Out) Out.WriteLine(message); }
 
-		public static void LogWarning(object message) { Log(message); }
-
 		public static void LogError(object message) { Log("Error: " + message); }
 
 		public static void LogException(Exception e) { Log(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace); }
 	}
 
-	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = LandscapeLeft }
+	public enum ScreenOrientation { Portrait, LandscapeLeft, LandscapeRight, Landscape = LandscapeLeft }
 
 	public static class Screen
 	{
@@ -69,15 +66,13 @@ namespace UnityEngine
 		internal static void EndUpdate() { down.Clear(); }
 	}
 
-	public enum RuntimePlatform { WindowsEditor, IPhonePlayer, Android }
+	public enum RuntimePlatform { Android }
 
-	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+	public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
 	public static class Application
 	{
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-
-		public static bool isEditor { get { return false; } }
 
 		public static string persistentDataPath { get { Directory.CreateDirectory(DataDir); return DataDir; } }
 
@@ -140,8 +135,6 @@ namespace UnityEngine
 		}
 
 		public static void SetInt(string key, int value) { Set(key, value); }
-
-		public static void SetFloat(string key, float value) { Set(key, value); }
 
 		public static void SetString(string key, string value) { Set(key, value ?? ""); }
 

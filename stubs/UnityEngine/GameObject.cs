@@ -88,15 +88,9 @@ namespace UnityEngine
 
 		public T[] GetComponents<T>() { return components.Where(c => c is T && !c.destroyed).Cast<T>().ToArray(); }
 
-		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
-
-		public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)transform.Walk(includeInactive).Select(g => g.GetComponent(typeof(T))).FirstOrDefault(c => c != null); }
-
 		internal Component GetComponentInChildren(Type t) { return transform.Walk(false).Select(g => g.GetComponent(t)).FirstOrDefault(c => c != null); }
 
-		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
-
-		public T[] GetComponentsInChildren<T>(bool includeInactive) { return transform.Walk(includeInactive).SelectMany(g => g.GetComponents<T>()).ToArray(); }
+		public T[] GetComponentsInChildren<T>() { return transform.Walk(false).SelectMany(g => g.GetComponents<T>()).ToArray(); }
 
 		public T GetComponentInParent<T>()
 		{
@@ -118,14 +112,6 @@ namespace UnityEngine
 						var t = parts.Length == 1 ? go.transform : go.transform.Find(string.Join("/", parts.Skip(1)));
 						if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
 					}
-			return null;
-		}
-
-		public static GameObject FindWithTag(string tag)
-		{
-			foreach (var root in Loop.Roots().ToList())
-				foreach (var go in root.transform.Walk(false))
-					if (go.tag == tag) return go;
 			return null;
 		}
 

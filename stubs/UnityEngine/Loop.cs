@@ -65,7 +65,7 @@ namespace UnityEngine
 			Run(() => { foreach (var go in roots.ToList()) DestroyNow(go); });
 			coroutines.Clear();
 			timers.Clear();
-			Time.time = Time.unscaledTime = Time.realtimeSinceStartup = 0;
+			Time.time = Time.realtimeSinceStartup = 0;
 			Time.timeScale = 1;
 		}
 
@@ -235,19 +235,6 @@ namespace UnityEngine
 			Guard(() =>
 			{
 				if (m.Invoke(b, null) is IEnumerator e && b is MonoBehaviour mb) mb.StartCoroutine(e);
-			});
-		}
-
-		/// <summary>Sends a message with one argument to every behaviour (OnApplicationPause, ...).</summary>
-		public static void Broadcast(string name, object arg)
-		{
-			Run(() =>
-			{
-				foreach (var b in Behaviours().Where(b => b.isActiveAndEnabled))
-				{
-					var m = FindMethod(b.GetType(), name, 1);
-					if (m != null) Guard(() => m.Invoke(b, new[] { arg }));
-				}
 			});
 		}
 

@@ -44,8 +44,6 @@ namespace UnityEngine
 			else Loop.QueueDestroy(o);
 		}
 
-		public static void DestroyImmediate(Object o) { if (!IsNull(o)) Loop.DestroyNow(o); }
-
 		public static void DontDestroyOnLoad(Object o) { }
 
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
@@ -66,22 +64,6 @@ namespace UnityEngine
 		public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Clone(original, null); }
 
 		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Cloner.Clone(original, parent); }
-
-		public static Object Instantiate(Object original, Transform parent) { return Cloner.Clone(original, parent); }
-
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			var o = Cloner.Clone(original, null);
-			Cloner.TransformOf(o).position = position;
-			return o;
-		}
-
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-		{
-			var o = Cloner.Clone(original, parent);
-			Cloner.TransformOf(o).position = position;
-			return (T)o;
-		}
 	}
 
 	/// <summary>Instantiate: copies a hierarchy, its components and their serialized fields.</summary>

@@ -17,8 +17,6 @@ namespace UnityEngine
 
 		public Transform parent { get { return parentT; } set { SetParent(value, true); } }
 
-		public Transform root { get { var t = this; while (t.parentT != null) t = t.parentT; return t; } }
-
 		public int childCount { get { return children.Count; } }
 
 		public Vector3 lossyScale { get { return parentT == null ? localScale : Vector3.Scale(parentT.lossyScale, localScale); } }
@@ -86,8 +84,6 @@ namespace UnityEngine
 
 		public Transform GetChild(int i) { return children[i]; }
 
-		public int GetSiblingIndex() { return parentT == null ? 0 : parentT.children.IndexOf(this); }
-
 		public void SetSiblingIndex(int i)
 		{
 			if (parentT == null) return;
@@ -98,14 +94,6 @@ namespace UnityEngine
 		public void SetAsFirstSibling() { SetSiblingIndex(0); }
 
 		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-
-		public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.parentT) if (t == p) return true; return false; }
-
-		public void Translate(Vector3 v) { localPosition += v; }
-
-		public void Rotate(Vector3 euler) { localRotation = localRotation * Quaternion.Euler(euler); }
-
-		public void DetachChildren() { foreach (var c in children.ToList()) c.SetParent(null); }
 
 		public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 

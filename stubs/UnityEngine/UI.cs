@@ -116,11 +116,6 @@ namespace UnityEngine.UI
 		internal void Press() { if (interactable && isActiveAndEnabled) onClick.Invoke(); }
 	}
 
-	public class Toggle : Selectable
-	{
-		public bool isOn;
-	}
-
 	public class InputField : Selectable
 	{
 		public string text = "";
