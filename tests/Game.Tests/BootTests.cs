@@ -41,4 +41,17 @@ public class BootTests
 			Assert.Contains ("no active object LanguageChangeHandler", log);
 		}
 	}
+
+	[Fact]
+	public void OfflineTheMessagePopupShowsItsStringsAndCloses ()
+	{
+		using (var session = new Session ()) {
+			session.Environment ["GAME_OFFLINE"] = "1";
+			string log = session.Run ("wait 12", "tap btn-Sale", "wait 1", "show p_CommonPopup", "tap btn-close", "wait 1", "show p_CommonPopup");
+			string shown = Session.Shown (log, "show p_CommonPopup");
+			Assert.Contains ("txt-title \"Note\"", log);
+			Assert.Contains ("txt-message \"" + "No internet connection", log);
+			Assert.Contains ("no active object p_CommonPopup", shown);
+		}
+	}
 }
