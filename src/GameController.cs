@@ -163,7 +163,7 @@ public class GameController : MonoBehaviour
 	/// <summary>Closes the top popup, or when none is open, the top screen for the one below it.</summary>
 	public void OnCloseButtonPressed (bool playSound = false)
 	{
-		if (playSound && isSoundEnabled && ButtonClickSound != null)
+		if (playSound)
 			transform.audio_playOneShot (ButtonClickSound);
 		if (PeekWindow () != null) {
 			PopWindow ();
