@@ -48,7 +48,7 @@ public class VirtualEpisodeContent
     /// <summary>
     /// The isInitialized flag keeps InitializeEpisodeContent from running again for this section.
     /// </summary>
-    public void InitVirtialEpisode()
+    public virtual void InitVirtialEpisode()
     {
         if (!isInitialized)
         {
