@@ -39,6 +39,9 @@ public partial class GamePlay : MonoBehaviour {
     // Tutorials: one is showing, its step, and the Skip button.
     public bool helpIsOn, helpTouch, skipHelp, helpNewRainbowCombBool;
     public int helpNewBombStage, helpNewCombinationsStage, helpNewGiftStage, helpNewStripeStage, helpNewRainbowCombStage, helpPowerBreakerStage;
+    // Board input: swipes are taken only while gameInput is on and the board is not busy (canBeSwiped).
+    public bool gameInput = true, boardBusy;
+    public void EnableGameInput() { gameInput = true; } public void DisableGameInput() { gameInput = false; } public bool canBeSwiped() { return !boardBusy; } public void StartHint() { }
 
     public AudioClip ButterflyAnimClip, StripeBlastClip5, WrapBlastClip, plusArrowBlast, tntDiffuse, mysteryObjBlast, wobbleCollect, smilyCollect, BirdGoingUp, surprisePowerReducedCount, surprisePowerReducedCountC;
 

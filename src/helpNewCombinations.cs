@@ -284,9 +284,7 @@ public class helpNewCombinations : MonoBehaviour
 		block.gameObject.AddComponent<BoxCollider2D>();
 		block.gameObject.GetComponent<BoxCollider2D>().size = new Vector2(0.75f,0.75f);
 		
-		// StartCoroutine by name needs finishThisHelp to be an IEnumerator; as a void method the
-		// coroutine is not started and the overlay is not removed.
-		StartCoroutine("finishThisHelp");
+		finishThisHelp();
 	}
 	
 	/// <summary>

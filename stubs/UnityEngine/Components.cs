@@ -151,6 +151,14 @@ namespace UnityEngine
 		public static implicit operator bool(RaycastHit2D h) { return h.collider != null; }
 	}
 
+	/// <summary>Layer names, as the project's tag manager set them (the built-in ones, 9 UILayer, 13 BackgroundLayer).</summary>
+	public static class LayerMask
+	{
+		static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "", "UILayer", "", "", "", "BackgroundLayer" };
+
+		public static int NameToLayer(string name) { return System.Array.IndexOf(names, name); }
+	}
+
 	public static class Physics2D
 	{
 		/// <summary>The enabled collider on an active object, in the layer mask, whose bounds hold the point

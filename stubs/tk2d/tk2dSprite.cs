@@ -12,6 +12,7 @@ public class tk2dBaseSprite : MonoBehaviour
 {
 	static readonly List<string> ids = new List<string>();
 	public string spriteName = "";
+	public bool FlipX;
 
 	public int spriteId { get { return GetSpriteIdByName(spriteName); } set { spriteName = ids[value]; } }
 
