@@ -452,7 +452,7 @@ public class DailyRewards : MonoBehaviour {
 
         // The Twitter coin badge is hidden after any earlier Twitter share, because the 5-coin
         // bonus is paid only while TWDailySpinShare is 0.
-        if (PlayerPrefs.GetInt("isDailyRewardTwitterShare", 0) == 1)
+        if (PlayerPrefs.GetInt("TWDailySpinShare", 0) == 1)
         {
             if (ButtonContainer.Find("btn-TW-share") != null)
             {

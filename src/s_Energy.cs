@@ -4,7 +4,8 @@ using UnityEngine;
 /// <summary>
 /// The player's lives: how many are left, what one play costs and the most the refill gives. While
 /// below full, a life comes back every RefillTime seconds, counted from the time kept in the game
-/// data ("EnergyTime"), also across restarts.
+/// data ("EnergyTime"), also across restarts. On the map it opens the daily reward when it is due
+/// (ShowDailyBonus while it shows).
 /// </summary>
 public class s_Energy : MonoBehaviour
 {
@@ -15,6 +16,7 @@ public class s_Energy : MonoBehaviour
 
 	public bool ShowDailyBonus;
 	public int RefillTime = 1800;
+	GameObject dailyBonus;
 
 	void Awake ()
 	{
@@ -23,6 +25,10 @@ public class s_Energy : MonoBehaviour
 
 	void Update ()
 	{
+		// The daily reward opens over the map when it is due and no other popup is open.
+		ShowDailyBonus = dailyBonus != null;
+		if (!ShowDailyBonus && GameController.instance.PeekScreen () == "EpisodeScreen" && GameController.instance.PeekWindow () == null && DailyRewardManager.Instance.DailyRewardAvailable ())
+			ShowDailyBonus = dailyBonus = GameController.instance.SpawnPrefabFromResources ("Prefabs/Popups/DailyRewards", false, true);
 		if (Energy >= Full_Energy || GameDataManager.instance == null)
 			return;
 		long now = GetCurrentTimeStamp ();
