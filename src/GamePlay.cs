@@ -141,8 +141,11 @@ public partial class GamePlay : MonoBehaviour {
     void CollectDiscoBallAnim(BlockManager b) { }
     /// <summary>Puts a new piece on the cell as the level's odds say.</summary>
     void generateAsPerPro(BlockManager b, string tag) { }
-    /// <summary>Stops the low-moves pulse on the power buttons.</summary>
+    /// <summary>Stops (starts) the low-moves pulse on the power buttons.</summary>
     public void StopHighlightingPower() { }
+    public void StartHighlightingPower() { }
+    /// <summary>Runs the time level's countdown again (after a rescue).</summary>
+    public void startTimer() { }
     /// <summary>Clear the piece of that tag (8, 18, 19, 24, 25, 29, 34) from its cell.</summary>
     void case8(BlockManager b, GameObject candy) { }
     void case18(BlockManager b, GameObject candy) { }

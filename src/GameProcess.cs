@@ -11,4 +11,12 @@ public class GameProcess : MonoBehaviour
 	public float boardCamDiffX;
 	public float boardCamDiffY;
 	public TextMesh moveortimeCounter;
+	/// <summary>The level's result is being shown (a rescue clears it so the level can end again).</summary>
+	public bool levelResultCalled;
+
+	/// <summary>Restarts the idle hint on the board.</summary>
+	public void StartHint ()
+	{
+		GetComponent<GamePlay> ().StartHint ();
+	}
 }

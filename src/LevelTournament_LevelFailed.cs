@@ -320,7 +320,7 @@ public class LevelTournament_LevelFailed : MonoBehaviour
         {
             GameController.instance.DisableTouchForDelay(0.6f);
             GameController.instance.AddButtonTouchEffect(ClickedButton, true);
-            Invoke("OnMenuButton", GameController.instance.Invokedelay);
+            Invoke("OnClose", GameController.instance.Invokedelay);
         }
     }
 

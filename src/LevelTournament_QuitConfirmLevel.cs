@@ -136,9 +136,9 @@ public class LevelTournament_QuitConfirmLevel : MonoBehaviour
                 }
                 if (_remainingObjString.Length > 0)
                     _remainingObjString = _remainingObjString.Substring(0, _remainingObjString.Length - 1);
-                // int.Parse throws if CurrentEventLevelNo is not numeric. The failure reason is
+                // int.Parse throws if LevelNo is not numeric. The failure reason is
                 // always "Move".
-                GamePlayController.instance.OnLevelFailed(new LevelFailedData(int.Parse(Constants.CurrentEventLevelNo), ccms.levelScore, "Move", 0, _objList, _remainingObjString));
+                GamePlayController.instance.OnLevelFailed(new LevelFailedData(int.Parse(Constants.LevelNo), ccms.levelScore, "Move", 0, _objList, _remainingObjString));
             }
         }
     }

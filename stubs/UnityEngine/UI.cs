@@ -1,6 +1,7 @@
 // Stand-in for Unity's UI (UnityEngine.UI), UnityEngine.Events and UnityEngine.EventSystems: the state
-// the game sets on texts, images and buttons, Button.onClick with its view-bound calls, ScrollRect
-// scrolling with inertia, and the drag handler interfaces the player drives.
+// the game sets on texts, images and buttons, Button.onClick with its view-bound calls (and the
+// listeners code adds), ScrollRect scrolling with inertia, and the drag handler interfaces the player
+// drives.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -51,7 +52,12 @@ namespace UnityEngine.Events
 	[Serializable]
 	public class UnityEvent : UnityEventBase
 	{
-		public void Invoke() { InvokeCalls(null); }
+		readonly List<UnityAction> listeners = new List<UnityAction>();
+
+		public void Invoke() { InvokeCalls(null); foreach (var l in listeners.ToList()) Loop.Guard(() => l()); }
+		/// <summary>A call added by code (the view's calls stay).</summary>
+		public void AddListener(UnityAction call) { listeners.Add(call); }
+		public void RemoveAllListeners() { listeners.Clear(); }
 	}
 
 	[Serializable]

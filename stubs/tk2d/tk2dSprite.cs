@@ -13,6 +13,7 @@ public class tk2dBaseSprite : MonoBehaviour
 	static readonly List<string> ids = new List<string>();
 	public string spriteName = "";
 	public bool FlipX;
+	public Vector3 scale = Vector3.one;
 
 	public int spriteId { get { return GetSpriteIdByName(spriteName); } set { spriteName = ids[value]; } }
 
