@@ -3,6 +3,7 @@
 //   tap <path>             a Button runs its onClick; anything else gets a touch down and up at its
 //                          screen position (InputTouches' Gesture events); then one frame runs
 //   drag <path> <dx> <dy>  begin-drag/drag/end-drag handlers and ScrollRect scrolling, over 5 frames
+//   type <path> <text>     types the text into that InputField (its onValueChanged runs); then one frame
 //   back                   the device back key for one frame
 //   rotate portrait|landscape
 //   wait <seconds>         runs the frame loop for that much simulated time
@@ -52,6 +53,11 @@ namespace UnityEngine
 				case "tap":
 					var go = Find(arg);
 					if (go != null) Loop.Run(() => Tap(go));
+					Loop.Step();
+					break;
+				case "type":
+					var field = Find(arg.Split(' ')[0])?.GetComponent<InputField>();
+					if (field != null) Loop.Run(() => field.Type(arg.Contains(' ') ? arg.Substring(arg.IndexOf(' ') + 1) : ""));
 					Loop.Step();
 					break;
 				case "drag":
@@ -106,7 +112,7 @@ namespace UnityEngine
 			var sb = new StringBuilder(new string(' ', depth * 2)).Append(t.name);
 			foreach (var c in t.gameObject.components)
 			{
-				var text = c is Text x ? x.text : c is TextMesh m ? m.text : c is EasyFontTextMesh e ? e.text : null;
+				var text = c is Text x ? x.text : c is InputField f ? f.text : c is TextMesh m ? m.text : c is EasyFontTextMesh e ? e.text : null;
 				var sprite = c is Image i ? i.sprite?.name : c is SpriteRenderer r ? r.sprite?.name : c is tk2dBaseSprite s ? s.spriteName : null;
 				if (text != null) sb.Append(" \"").Append(text.Replace("\n", "\\n")).Append('"');
 				if (sprite != null) sb.Append(" [").Append(sprite).Append(']');

@@ -124,7 +124,13 @@ namespace UnityEngine.UI
 
 	public class InputField : Selectable
 	{
+		[Serializable] public class OnChangeEvent : UnityEvent<string> { }
+
 		public string text = "";
+		public OnChangeEvent onValueChanged = new OnChangeEvent();
+
+		/// <summary>The player's typing: the field takes the text and reports the change.</summary>
+		internal void Type(string value) { if (interactable && isActiveAndEnabled) { text = value; onValueChanged.Invoke(value); } }
 	}
 
 	public class Shadow : MonoBehaviour

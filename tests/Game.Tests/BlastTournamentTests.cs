@@ -1,0 +1,72 @@
+using System;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+/// <summary>Issue 16: the blast tournament (job 12) over the game server's stand-in.</summary>
+public class BlastTournamentTests
+{
+	/// <summary>A device whose game server holds tournament 7, ending that many seconds from now, with these players.</summary>
+	static Session Tournament (int seconds, params (string id, int score)[] players)
+	{
+		return new Session ().Write ("gameserver.json", "{\"Id\":7,\"StartTime\":\"2025-06-01T00:00:00Z\",\"EndTime\":\"" + DateTime.UtcNow.AddSeconds (seconds).ToString ("o") +
+			"\",\"Players\":[" + string.Join (",", players.Select (p => "{\"Id\":\"" + p.id + "\",\"Name\":\"" + p.id + "\",\"Score\":" + p.score + "}")) + "]}");
+	}
+
+	static int Timer (string log, string command)
+	{
+		return (int)TimeSpan.Parse (Regex.Match (Session.Shown (log, command), "txt-timer \"([0-9:]+)\"").Groups [1].Value).TotalSeconds;
+	}
+
+	static bool Open (string log, string popup)
+	{
+		return !Session.Shown (log, "show " + popup).Contains ("no active object");
+	}
+
+	[Fact]
+	public void AGuestJoinsNamesHimselfSeesTheRanksAndWinsAtTheEnd ()
+	{
+		using (var s = Tournament (90, ("Ann", 1200), ("Bob", 1200))) {
+			string log = s.Run ("wait 12", "show TournamentStartScreen", "tap btn-close", "wait 2", "show TournamentSetName", "type input-name Zed", "tap btn-send", "wait 2",
+				"show BlastTournamentContainer", "wait 5", "show  BlastTournamentContainer", "tap BlastTournamentContainer", "wait 2", "show Tournament/list", "prefs", "wait 90", "show Tournament_Winner");
+			Assert.Contains ("The blast tournament has started!", Session.Shown (log, "show TournamentStartScreen"));
+			Assert.Contains ("input-name", Session.Shown (log, "show TournamentSetName"));
+			Assert.Contains ("TournamentId = 7\n", log);
+			Assert.Contains ("TournamentSlotId = 1\n", log);
+			Assert.Contains ("GameUserName = Zed\n", log);
+			Assert.Contains ("\"Name\": \"Zed\"", s.Read ("gameserver.json"));
+			Assert.Equal (5, Timer (log, "show BlastTournamentContainer") - Timer (log, "show  BlastTournamentContainer"));
+			string board = Regex.Replace (Session.Shown (log, "show Tournament/list"), "\\s+", " ");
+			Assert.Matches ("badge-1 txt-badge \"1\" img-frame \\[tournament-gift-1\\] txt-name \"Ann\" reward-panel txt-reward \"1200\"", board);
+			Assert.Matches ("badge-1 txt-badge \"1\" img-frame \\[tournament-gift-1\\] txt-name \"Bob\" .*PlayerContainer badge-3 txt-badge \"3\" img-frame \\[tournament-gift-3\\] txt-name \"Zed\" reward-panel txt-reward \"0\"", board);
+			Assert.True (Open (log, "Tournament_Winner"));
+		}
+	}
+
+	[Fact]
+	public void BelowTheTopTenThePlayersRowShowsAtTheBottomWithoutAGiftAndTheEndClosesTheTournament ()
+	{
+		using (var s = Tournament (60, Enumerable.Range (1, 10).Select (i => ("P" + i, 100 * i)).ToArray ())) {
+			string log = s.Run ("wait 12", "tap btn-close", "wait 2", "tap btn-skip", "wait 2", "tap BlastTournamentContainer", "wait 2", "show BottomPanel", "wait 60", "show TournamentClosedScreen", "show Tournament_Winner");
+			string bottom = Regex.Replace (Session.Shown (log, "show BottomPanel"), "\\s+", " ");
+			Assert.Contains ("PlayerDetails badge-4 txt-badge \"11\" reward-panel", bottom);
+			Assert.True (Open (log, "TournamentClosedScreen"));
+			Assert.False (Open (log, "Tournament_Winner"));
+		}
+	}
+
+	[Fact]
+	public void ARestartResumesTheTimeLeftAndATournamentEndedMeanwhileEndsAtOnce ()
+	{
+		using (var s = Tournament (600, ("Ann", 50))) {
+			s.Run ("wait 12");
+			string log = s.Run ("wait 12", "show TournamentStartScreen", "show BlastTournamentContainer");
+			Assert.False (Open (log, "TournamentStartScreen"));
+			Assert.InRange (Timer (log, "show BlastTournamentContainer"), 450, 590);
+			s.Write ("gameserver.json", Regex.Replace (s.Read ("gameserver.json"), "\"EndTime\": \"[^\"]+\"", "\"EndTime\": \"2026-01-01T00:00:00Z\""));
+			log = s.Run ("wait 12", "show BlastTournamentContainer", "show Tournament_Winner");
+			Assert.False (Open (log, "BlastTournamentContainer"));
+			Assert.True (Open (log, "Tournament_Winner"));
+		}
+	}
+}
