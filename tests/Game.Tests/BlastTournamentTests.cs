@@ -6,10 +6,13 @@ using Xunit;
 /// <summary>Issue 16: the blast tournament (job 12) over the game server's stand-in.</summary>
 public class BlastTournamentTests
 {
-	/// <summary>A device whose game server holds tournament 7, ending that many seconds from now, with these players.</summary>
+	/// <summary>
+	/// A device (today's daily reward taken) whose game server holds tournament 7, ending that many
+	/// seconds from now, with these players.
+	/// </summary>
 	static Session Tournament (int seconds, params (string id, int score)[] players)
 	{
-		return new Session ().Write ("gameserver.json", "{\"Id\":7,\"StartTime\":\"2025-06-01T00:00:00Z\",\"EndTime\":\"" + DateTime.UtcNow.AddSeconds (seconds).ToString ("o") +
+		return new Session ().Write ("PlayerPrefs.json", "{\"LastDailyRewardCollectedDay\": " + DateTime.Now.DayOfYear + ", \"LastDailyRewardCollectedYear\": " + DateTime.Now.Year + "}").Write ("gameserver.json", "{\"Id\":7,\"StartTime\":\"2025-06-01T00:00:00Z\",\"EndTime\":\"" + DateTime.UtcNow.AddSeconds (seconds).ToString ("o") +
 			"\",\"Players\":[" + string.Join (",", players.Select (p => "{\"Id\":\"" + p.id + "\",\"Name\":\"" + p.id + "\",\"Score\":" + p.score + "}")) + "]}");
 	}
 
