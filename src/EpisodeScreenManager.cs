@@ -299,14 +299,15 @@ public class EpisodeScreenManager : MonoBehaviour
 	private void HandleOnLevelGiftEventCompleted()
 	{
 		// Event popups open only when this screen is on top with no window, outside events and
-		// with no boost screen pending. The queue flag is cleared so the popup does not show
-		// again.
+		// with no boost screen pending. The ended event is cleared (its queue flag too) so the
+		// popup does not show again, and its boxes leave the map.
 		if (GameController.instance.PeekScreen() != null && GameController.instance.PeekScreen() == base.transform.name && !isEventLevel && !EpisodeData._callBoostScreen && GameController.instance.PeekWindow() == null)
 		{
 			GameController.instance.DisableTouchForDelay(0.6f);
-			LevelGiftEventController.Instance.doShowCloseScreen = false;
+			LevelGiftEventController.Instance.CallOnGiftTimerComplete();
 			GameObject inst = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/LevelGiftEventClose", false, false);
 			GameController.instance.PushWindow(inst);
+			SetLevelGiftboxes(0f);
 		}
 	}
 
@@ -466,7 +467,7 @@ public class EpisodeScreenManager : MonoBehaviour
 			else if (LevelGiftEventController.Instance.doShowCloseScreen)
 			{
 				GameController.instance.DisableTouchForDelay(0.6f);
-				LevelGiftEventController.Instance.doShowCloseScreen = false;
+				LevelGiftEventController.Instance.CallOnGiftTimerComplete();
 				GameObject inst4 = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/LevelGiftEventClose", false, false);
 				GameController.instance.PushWindow(inst4);
 			}
@@ -1450,7 +1451,7 @@ public class EpisodeScreenManager : MonoBehaviour
 		else if (LevelGiftEventController.Instance.doShowCloseScreen)
 		{
 			GameController.instance.DisableTouchForDelay(0.6f);
-			LevelGiftEventController.Instance.doShowCloseScreen = false;
+			LevelGiftEventController.Instance.CallOnGiftTimerComplete();
 			GameObject inst15 = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/LevelGiftEventClose", false, false);
 			GameController.instance.PushWindow(inst15);
 		}
@@ -1664,7 +1665,7 @@ public class EpisodeScreenManager : MonoBehaviour
 			else if (LevelGiftEventController.Instance.doShowCloseScreen)
 			{
 				GameController.instance.DisableTouchForDelay(0.6f);
-				LevelGiftEventController.Instance.doShowCloseScreen = false;
+				LevelGiftEventController.Instance.CallOnGiftTimerComplete();
 				GameObject inst19 = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/LevelGiftEventClose", false, false);
 				GameController.instance.PushWindow(inst19);
 			}

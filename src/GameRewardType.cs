@@ -1,7 +1,7 @@
 /// <summary>
 /// What a reward gives. A power's value is its power id in the game data (Power_&lt;id&gt; on the
-/// boost screens); the names are also the names of the reward icons. Bomb, Rainbow, MovesPlus and
-/// Hammer are named by the level-gift fallback rewards.
+/// boost screens); the names are also the names of the reward icons. Bomb, Rainbow and Hammer
+/// are named by the level-gift fallback rewards.
 /// </summary>
 public enum GameRewardType
 {
@@ -18,6 +18,5 @@ public enum GameRewardType
 	InfiniteLife,
 	Bomb,
 	Rainbow,
-	MovesPlus,
 	Hammer
 }

@@ -49,7 +49,7 @@ public class LevelGiftEventController : Singleton<LevelGiftEventController>
 		// The fallback gives wood one item, silver two, gold three; AssignLevelGiftEvent and
 		// InitLevelGiftEvent index groups 0 to 2, so a saved string with fewer than three groups
 		// throws.
-		GiftEventRewards = PlayerPrefs.GetString ("GiftEventRewards", "Bomb_1;Rainbow_1,OnFire_1;Bomb_1,MovesPlus_1,Hammer_1");
+		GiftEventRewards = PlayerPrefs.GetString ("GiftEventRewards", "Bomb_1;Rainbow_1,OnFire_1;Bomb_1,Movesplus_1,Hammer_1");
 	}
 
 	/// <summary>

@@ -57,6 +57,7 @@ public class LevelGiftEventStart : MonoBehaviour
 				EpisodeScreenManager.instance.SetLevelGiftboxes (0, true);
 		}
 		else {
+			Singleton<LevelGiftEventController>.Instance.CallOnGiftTimerComplete ();
 			GameObject giftEventCloseScreen = GameController.instance.SpawnPrefabFromResources ("Prefabs/Popups/LevelGiftEventClose", false, false);
 			GameController.instance.PushWindow (giftEventCloseScreen);
 		}
