@@ -1,5 +1,6 @@
 // Stand-in for the AWS SDK for Unity's callback forms of the DynamoDB calls: the operation runs as a
-// Task, and the callback gets its response, or its exception, on the main thread at the next frame.
+// Task, and the callback gets its response, or its exception, on the main thread at the next frame
+// (which waits for it, as for HTTP).
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -46,11 +47,11 @@ namespace Amazon.DynamoDBv2
 		static void Answer<TRequest, TResponse>(Task<TResponse> task, AmazonServiceCallback<TRequest, TResponse> callback)
 			where TRequest : AmazonWebServiceRequest where TResponse : AmazonWebServiceResponse
 		{
-			task.ContinueWith(t => Loop.Post(() => Loop.Guard(() => callback(new AmazonServiceResult<TRequest, TResponse>
+			Loop.Track(task.ContinueWith(t => Loop.Post(() => Loop.Guard(() => callback(new AmazonServiceResult<TRequest, TResponse>
 			{
 				Response = t.IsCompletedSuccessfully ? t.Result : null,
 				Exception = t.Exception?.InnerException ?? (t.IsCanceled ? new TaskCanceledException(t) : null)
-			}))), TaskScheduler.Default);
+			}))), TaskScheduler.Default));
 		}
 	}
 }
