@@ -16,17 +16,19 @@ public class GiftEventTests
 			"\", \"Level_CapLimit_1\": \"2_3\", \"Level_CapLimit_2\": \"7_8\", \"Level_CapLimit_3\": \"15_16\", \"Rewards\": \"" + Rewards + "\"}]";
 	}
 
-	static string Saved (string levels)
+	/// <summary>Today's daily reward taken (its popup would come first); with levels, a saved event.</summary>
+	static string Prefs (string levels = "")
 	{
-		return "{\"GiftEventId\": \"3\", \"GiftEventLevels\": \"" + levels + "\", \"GiftEventRewards\": \"" + Rewards +
-			"\", \"GiftEventCompleteTime\": \"" + DateTime.Now.AddDays (2).ToString ("yyyy-MM-dd HH:mm:ss") + "\"}";
+		return "{\"LastDailyRewardCollectedDay\": " + DateTime.Now.DayOfYear + ", \"LastDailyRewardCollectedYear\": " + DateTime.Now.Year +
+			(levels == "" ? "" : ", \"GiftEventId\": \"3\", \"GiftEventLevels\": \"" + levels + "\", \"GiftEventRewards\": \"" + Rewards +
+			"\", \"GiftEventCompleteTime\": \"" + DateTime.Now.AddDays (2).ToString ("yyyy-MM-dd HH:mm:ss") + "\"") + "}";
 	}
 
 	[Fact]
 	public void ACurrentEventShowsItsBoxLevelsDropsTheBoxesAndCountsDown ()
 	{
 		using (var session = new Session ().Levels (15)) {
-			session.Write ("dynamodb/bp_gift_tournament_details.json", Row (72));
+			session.Write ("dynamodb/bp_gift_tournament_details.json", Row (72)).Write ("PlayerPrefs.json", Prefs ());
 			string log = session.Run ("wait 12", "show LevelGiftEventStart", "tap btn-ok", "wait 5",
 				"drag EpisodeContainer 0 -1000", "wait 2", "show " + Node + "18", "wait 2", "show " + Node + "18", "tap LevelGiftBox_Silver-22", "wait 1", "show LevelGiftEventScreen");
 			Assert.Matches ("txt-gift1 \"Level 18\"\\s+txt-gift2 \"Level 23\"\\s+txt-gift3 \"Level 31\"", Session.Shown (log, "show LevelGiftEventStart"));
@@ -46,7 +48,7 @@ public class GiftEventTests
 	{
 		foreach (var (level, hours) in new[] { (10, 72.0), (15, 1.0) })
 			using (var session = new Session ().Levels (level)) {
-				session.Write ("dynamodb/bp_gift_tournament_details.json", Row (hours));
+				session.Write ("dynamodb/bp_gift_tournament_details.json", Row (hours)).Write ("PlayerPrefs.json", Prefs ());
 				string log = session.Run ("wait 12", "show LevelGiftEventStart", "prefs GiftEventLevels");
 				Assert.Contains ("no active object LevelGiftEventStart", log);
 				Assert.DoesNotContain ("GiftEventLevels = 1", log);
@@ -58,7 +60,7 @@ public class GiftEventTests
 	public void APassedBoxIsClaimedAtLaunchOnlyTheHighestOneAndTheLastEndsTheEvent ()
 	{
 		using (var session = new Session ().Levels (24)) {
-			session.Write ("dynamodb/bp_gift_tournament_details.json", Row (72)).Write ("PlayerPrefs.json", Saved ("18,23,31"));
+			session.Write ("dynamodb/bp_gift_tournament_details.json", Row (72)).Write ("PlayerPrefs.json", Prefs ("18,23,31"));
 			string log = session.Run ("wait 12", "show LevelGiftEventWinner", "tap btn-claim", "wait 1", "prefs GiftEventLevels");
 			Assert.Contains ("Giftbox-2 [gift-box-silver]", Session.Shown (log, "show LevelGiftEventWinner"));
 			Assert.Contains ("GiftEventLevels = 0,0,31", log);
@@ -82,7 +84,7 @@ public class GiftEventTests
 	public void WhenTheTimeRunsOutTheClosePopupEndsTheEventAndTheBoxesLeave ()
 	{
 		using (var session = new Session ().Levels (15)) {
-			session.Write ("dynamodb/bp_gift_tournament_details.json", Row (72)).Write ("PlayerPrefs.json", Saved ("17,22,30"));
+			session.Write ("dynamodb/bp_gift_tournament_details.json", Row (72)).Write ("PlayerPrefs.json", Prefs ("17,22,30"));
 			session.Boot ().Do ("wait 12", "back", "wait 1");
 			Transform nodes = EpisodeScreenManager.instance._container_episodeLevel;
 			Assert.True (nodes.Find ("Level-18/LevelGiftBox_Wood-17") != null);
