@@ -99,13 +99,13 @@ public class LevelTournamentManager : Singleton<LevelTournamentManager>
                 else if(_repeatRemainingTime.TotalSeconds > 0)
                 {
                     print("Not Start ..");
-                    InvokeTournamentStartEvent(CurrentTournamentDetails.tournamentType);
                     if (!Singleton<TournamentManager>.Instance.CurrentActiveTournaments.Contains(CurrentTournamentDetails.tournamentType))
                         Singleton<TournamentManager>.Instance.CurrentActiveTournaments.Add(CurrentTournamentDetails.tournamentType);
                     Singleton<TournamentManager>.Instance.RunningTournamentName = CurrentTournamentDetails.tournamentType.ToString();
 
                     Singleton<LevelTournamentTimer>.Instance.RemainingTime = _remainingTime.TotalSeconds;
                     Singleton<LevelTournamentTimer>.Instance.StartTimer();
+                    InvokeTournamentStartEvent(CurrentTournamentDetails.tournamentType);
 
                     Singleton<LevelTournamentTimer_Repeat>.Instance.RemainingTime_Repeat = _repeatRemainingTime.TotalSeconds;
                     Singleton<LevelTournamentTimer_Repeat>.Instance.StartTimer_Repeat();
@@ -178,7 +178,6 @@ public class LevelTournamentManager : Singleton<LevelTournamentManager>
                     {
                         Singleton<TournamentManager>.Instance.isRepeatMode = true;
                     }
-                    InvokeTournamentStartEvent(CurrentTournamentDetails.tournamentType);
 
                     if (!Singleton<TournamentManager>.Instance.CurrentActiveTournaments.Contains(CurrentTournamentDetails.tournamentType))
                         Singleton<TournamentManager>.Instance.CurrentActiveTournaments.Add(CurrentTournamentDetails.tournamentType);
@@ -187,6 +186,7 @@ public class LevelTournamentManager : Singleton<LevelTournamentManager>
 
                     Singleton<LevelTournamentTimer>.Instance.RemainingTime = _remainingTime.TotalSeconds;
                     Singleton<LevelTournamentTimer>.Instance.StartTimer();
+                    InvokeTournamentStartEvent(CurrentTournamentDetails.tournamentType);
                 }
                 else
 				{

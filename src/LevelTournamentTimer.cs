@@ -44,7 +44,7 @@ public class LevelTournamentTimer : Singleton<LevelTournamentTimer>
                 OnLevelTournamentTimerUpdateEvent.Invoke("00:00:00");
             }
 
-            if (Singleton<LevelTournamentManager>.Instance != null)
+            if (Singleton<LevelTournamentManager>.Instance.CurrentTournamentDetails != null)
             {
                 Singleton<LevelTournamentManager>.Instance.InvokeTournamentCloseEvent(Singleton<LevelTournamentManager>.Instance.CurrentTournamentDetails.tournamentType);
             }

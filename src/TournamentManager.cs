@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -40,25 +41,30 @@ public class TournamentManager : Singleton<TournamentManager>
 	}
 
 	/// <summary>
-	/// After an event's levels are all done and a repeat round is queued (the "_Repeat" keys): restores
-	/// the event from those keys and counts down to the round's start, as a launch does.
+	/// After an event's levels are all done and a repeat round is queued (the "_Repeat" keys): the round
+	/// plays the same slot's levels in a new random order (saved in "levelTournament_randomlevels" as
+	/// "level_file:level_file:..."), and the event is restored from those keys and counts down to the
+	/// round's start, as a launch does.
 	/// </summary>
 	public void StartRepeatModeTimer ()
 	{
+		List<int> files = Enumerable.Range (1, PlayerPrefs.GetString ("LevelTournamentDetails_Repeat").Split (':') [1].TryParseInt (5)).OrderBy (i => Random.Range (0, 1000)).ToList ();
+		RandomlevelDetails.Clear ();
+		for (int i = 0; i < files.Count; i++)
+			RandomlevelDetails.Add (i + 1, files [i]);
+		PlayerPrefs.SetString ("levelTournament_randomlevels", string.Join (":", RandomlevelDetails.Select (o => o.Key + "_" + o.Value)));
 		StartCoroutine (Singleton<LevelTournamentManager>.Instance.InitLevelTournament_Repeat ());
 	}
 
 	/// <summary>
-	/// The set of levels for a new event of that type: the folders Xmls/Levels/Level5_&lt;n&gt; (or
-	/// Level10_&lt;n&gt;) are played in turn, each event the next one, back to 1 after the last.
+	/// The level slot of a new event of that type: the one TournamentLevelsManager (Resources
+	/// "TournamentLevelsManager") gives for the player's progress, i.e. the levels of
+	/// Xmls/Levels/Level5_&lt;slotId&gt; (or Level10_&lt;slotId&gt;). A new event plays them in order.
 	/// </summary>
 	public string GetNewLevelSlotId (TournamentTypes type)
 	{
-		string key = type + "_LastLevelSlot";
-		int slot = PlayerPrefs.GetInt (key, 0) + 1;
-		if (Resources.Load ("Xmls/Levels/" + type.ToString ().Replace ("_", string.Empty) + "_" + slot + "/Level-1") == null)
-			slot = 1;
-		PlayerPrefs.SetInt (key, slot);
-		return slot.ToString ();
+		RandomlevelDetails.Clear ();
+		TournamentLevelSlots slots = Resources.Load<TournamentLevelsManager> ("TournamentLevelsManager").lstAllSlots.Find (o => GameController.LastUnlockedLevel >= o.userProgress_Min && GameController.LastUnlockedLevel <= o.userProgress_Max);
+		return slots.lstSlotDetails.Find (o => o.tournamentType == type).slotId.ToString ();
 	}
 }
