@@ -1,0 +1,117 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Issue 15: the level tournament (job 11): start, event map, boost screen, repeat rounds, restore, closing.</summary>
+[Collection ("InProcess")]
+public class LevelTournamentTests
+{
+	const string Map5 = "EpisodeScreen-Content-1-Level_5/EpisodeContainer/LevelContainer/";
+
+	/// <summary>A player at that level with those coins, no startup offer, and a running event row of that type.</summary>
+	static Session Event (string type, int level = 15, int coins = 100)
+	{
+		string end = DateTime.Now.AddHours (72).ToString ("yyyy-MM-dd HH:mm:ss");
+		return new Session ().Levels (level)
+			.Write ("PlayerPrefs.json", "{\"AnyInAppDone\": 1, \"AppUpdated_Christmas_1.0.0\": 1}")
+			.Write ("GameData.xml", "<GameData Coins=\"" + coins + "\" Energy=\"5\">" + string.Concat (new[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11 }.Select (i => "<Power id=\"" + i + "\" status=\"1\" count=\"0\" />")) + "</GameData>")
+			.Write ("dynamodb/bp_level_tournament.json", "[{\"Id\": 7, \"StartDate\": \"2024-05-01 00:00:00\", \"EndDate\": \"" + end + "\", \"EventType\": \"" + type + "\", \"Rewards\": \"Coin_50,InfiniteLife_2\"}]");
+	}
+
+	[Fact]
+	public void TheStartPopupOpensTheEventMapWhoseLevelOpensTheBoostScreenAndPlay ()
+	{
+		using (var session = Event ("Level_5")) {
+			string log = session.Run ("wait 12", "show LevelTournament_5_Start", "tap btn-ok", "wait 4", "show " + Map5 + "Level-1",
+				"tap Level-1", "wait 2", "show ObjectiveContainer", "tap Power_8", "wait 1", "show Power_8", "tap btn-Play", "wait 3", "show UICanvas");
+			Assert.Contains ("Text \"50\"", Session.Shown (log, "show LevelTournament_5_Start"));
+			Assert.Contains ("Text \"2 hr\"", Session.Shown (log, "show LevelTournament_5_Start"));
+			Assert.Contains ("enable [level-current]", Session.Shown (log, "show " + Map5 + "Level-1"));
+			Assert.Contains ("txt-Count \"x6\"", Session.Shown (log, "show ObjectiveContainer"));
+			Assert.Contains ("Check", Session.Shown (log, "show Power_8"));
+			Assert.Contains ("GamePlay", Session.Shown (log, "show UICanvas"));
+			Assert.Contains ("Coins=\"80\"", session.Read ("GameData.xml"));
+		}
+	}
+
+	[Fact]
+	public void TooFewCoinsOpenTheShopAndTheSlotFollowsTheProgress ()
+	{
+		using (var session = Event ("Level_10", 60, 5)) {
+			session.Boot ().Do ("wait 12");
+			Assert.StartsWith ("Level_10:10:2:", PlayerPrefs.GetString ("LevelTournamentDetails"));
+			session.Do ("tap btn-ok", "wait 4", "tap Level-1", "wait 2", "tap Power_8", "wait 1");
+			Assert.NotNull (GameObject.Find ("ShopScreen"));
+			Assert.Null (GameObject.Find ("LevelTournament_10_Boost"));
+			Assert.Equal (5, GameController.Coins);
+
+			GameController.LastUnlockedLevel = 15;
+			Assert.Equal ("1", TournamentManager.Instance.GetNewLevelSlotId (TournamentTypes.Level_5));
+		}
+	}
+
+	[Fact]
+	public void AFinishedEventQueuesARepeatRoundOnlyWithTimeLeftAndFewerThanThreeRounds ()
+	{
+		using (var session = Event ("Level_5")) {
+			session.Boot ().Do ("wait 12", "tap btn-ok", "wait 4");
+			Complete ();
+			Assert.Equal (1, TournamentManager.Instance.RepeatModeCount);
+			Assert.Equal (150, GameController.Coins);
+			Assert.Equal (5, TournamentManager.Instance.RandomlevelDetails.Values.Distinct ().Count ());
+			Assert.InRange (LevelTournamentTimer_Repeat.Instance.RemainingTime_Repeat, 8900, 8940);
+			session.Do ("tap Level5Event-container", "wait 1");
+			Assert.NotNull (GameObject.Find ("LevelTournament_5_Rematch"));
+
+			session.Do ("tap btn-close", "wait 1");
+			LevelTournamentTimer_Repeat.Instance.RemainingTime_Repeat = 2;
+			session.Do ("wait 3");
+			Assert.False (PlayerPrefs.HasKey ("LevelTournamentDetails_Repeat"));
+			Assert.StartsWith ("Level_5:5:1:", PlayerPrefs.GetString ("LevelTournamentDetails"));
+			Assert.NotNull (GameObject.Find ("LevelTournament_5_Start"));
+
+			session.Do ("tap btn-close", "wait 1");
+			TournamentManager.Instance.RepeatModeCount = 3;
+			Complete ();
+			Assert.False (PlayerPrefs.HasKey ("LevelTournamentDetails_Repeat"));
+			Assert.Empty (TournamentManager.Instance.CurrentActiveTournaments);
+			Assert.Null (GameObject.Find ("Level5Event-container"));
+			LevelTournamentTimer.Instance.RemainingTime = 2;
+			Assert.DoesNotContain ("Exception", session.Do ("wait 3"));
+		}
+	}
+
+	/// <summary>All five event levels passed, then the event map: its complete popup, closed with OK.</summary>
+	static void Complete ()
+	{
+		LevelTournamentManager.Instance.StartTournamentLevels ();
+		for (int i = 1; i <= 5; i++)
+			(GameDataManager.instance.GetEventlevelNode (i, "Level_5") ?? GameDataManager.instance.CreateEventLevelNode (i, 1, "Level_5")).SetAttributeValue ("score", 3000);
+		GameDataManager.instance.GetEventLevelDetails ("Level_5");
+		EpisodeScreenManager.instance.StartCoroutine ("StateManager");
+		Player.Execute ("wait 8");
+		Assert.NotNull (GameObject.Find ("LevelTournament_5_Complete"));
+		Player.Execute ("tap btn-ok");
+		Player.Execute ("wait 3");
+	}
+
+	[Fact]
+	public void ARestartRestoresTheRunningEventAndItsEndOnTheEventMapShowsTheClosedPopup ()
+	{
+		using (var session = Event ("Level_5")) {
+			session.Run ("wait 12");
+			System.IO.File.Delete (System.IO.Path.Combine (session.DataDir, "dynamodb/bp_level_tournament.json"));
+			session.Boot ().Do ("wait 12");
+			Assert.NotNull (GameObject.Find ("Level5Event-container"));
+			Assert.InRange (LevelTournamentTimer.Instance.RemainingTime, 71 * 3600, 72 * 3600);
+
+			session.Do ("tap Level5Event-container", "wait 4");
+			LevelTournamentTimer.Instance.RemainingTime = 2;
+			session.Do ("wait 3", "show LevelTournament_Closed", "tap btn-close", "wait 4");
+			Assert.Contains ("img-level5", Session.Shown (session.Log.ToString (), "show LevelTournament_Closed"));
+			Assert.Equal (string.Empty, TournamentManager.Instance.GetCurrentRunningLevelTournamentName ());
+			Assert.NotNull (GameObject.Find ("EpisodeScreen-Content-1"));
+		}
+	}
+}
