@@ -9,12 +9,12 @@ public class LevelTournamentTests
 {
 	const string Map5 = "EpisodeScreen-Content-1-Level_5/EpisodeContainer/LevelContainer/";
 
-	/// <summary>A player at that level with those coins, no startup offer, and a running event row of that type.</summary>
+	/// <summary>A player at that level with those coins, no startup offer or daily reward due, and a running event row of that type.</summary>
 	static Session Event (string type, int level = 15, int coins = 100)
 	{
 		string end = DateTime.Now.AddHours (72).ToString ("yyyy-MM-dd HH:mm:ss");
 		return new Session ().Levels (level)
-			.Write ("PlayerPrefs.json", "{\"AnyInAppDone\": 1, \"AppUpdated_Christmas_1.0.0\": 1}")
+			.Write ("PlayerPrefs.json", "{\"AnyInAppDone\": 1, \"AppUpdated_Christmas_1.0.0\": 1, \"LastDailyRewardCollectedDay\": " + DateTime.Now.DayOfYear + ", \"LastDailyRewardCollectedYear\": " + DateTime.Now.Year + "}")
 			.Write ("GameData.xml", "<GameData Coins=\"" + coins + "\" Energy=\"5\">" + string.Concat (new[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11 }.Select (i => "<Power id=\"" + i + "\" status=\"1\" count=\"0\" />")) + "</GameData>")
 			.Write ("dynamodb/bp_level_tournament.json", "[{\"Id\": 7, \"StartDate\": \"2024-05-01 00:00:00\", \"EndDate\": \"" + end + "\", \"EventType\": \"" + type + "\", \"Rewards\": \"Coin_50,InfiniteLife_2\"}]");
 	}
