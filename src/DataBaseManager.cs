@@ -474,7 +474,7 @@ public partial class DataBaseManager : MonoBehaviour
     }
     void UploadUserLevelDataHelper(List<int> lstserverLevelNo, List<LevelData> lstLocalData, int loopStart)
     {
-        if (Singleton<IpAddressManager>.Instance.gameUserType != IpAddressManager.GameUser.Live)
+        if (Singleton<IpAddressManager>.Instance.gameUserType == IpAddressManager.GameUser.Live)
         {
             List<WriteRequest> myPlayerLevelRequest = new List<WriteRequest>();
             int loopEnd = 0;
@@ -560,11 +560,11 @@ public partial class DataBaseManager : MonoBehaviour
         }
         else
         {
-            // While the user type reads Live, the check runs first and then the same slice is
-            // retried. If it still reports Live, nothing is uploaded.
+            // Until the user type reads Live, the check runs first and then the same slice is
+            // retried. If it settles as another type, nothing is uploaded.
             StartCoroutine(Singleton<IpAddressManager>.Instance.CheckForLocalUser((type) =>
             {
-                if (type != IpAddressManager.GameUser.Live)
+                if (type == IpAddressManager.GameUser.Live)
                 {
                     UploadUserLevelDataHelper(lstserverLevelNo, lstLocalData, loopStart);
                 }
@@ -583,7 +583,7 @@ public partial class DataBaseManager : MonoBehaviour
     {
         if (Constants.AWSSync && GameController.instance.isInternetAvailable())
         {
-            if (Singleton<IpAddressManager>.Instance.gameUserType != IpAddressManager.GameUser.Live)
+            if (Singleton<IpAddressManager>.Instance.gameUserType == IpAddressManager.GameUser.Live)
             {
                 // The server friend list also holds the player's own entry, which is removed
                 // below, so more than one entry means at least one friend.
@@ -610,7 +610,7 @@ public partial class DataBaseManager : MonoBehaviour
             {
                 StartCoroutine(Singleton<IpAddressManager>.Instance.CheckForLocalUser((obj) =>
                 {
-                    if (obj != IpAddressManager.GameUser.Live)
+                    if (obj == IpAddressManager.GameUser.Live)
                     {
                         GetFriendsLastUnlockedLevels();
                     }
@@ -726,7 +726,7 @@ public partial class DataBaseManager : MonoBehaviour
     {
         if (Constants.AWSSync && GameController.instance.isInternetAvailable())
         {
-            if (Singleton<IpAddressManager>.Instance.gameUserType != IpAddressManager.GameUser.Live)
+            if (Singleton<IpAddressManager>.Instance.gameUserType == IpAddressManager.GameUser.Live)
             {
                 if (FacebookHelper.instance.isUserLoggedIn() && FacebookHelper.instance.lstServerFriendData.Count > 1)
                 {
@@ -761,7 +761,7 @@ public partial class DataBaseManager : MonoBehaviour
             {
                 StartCoroutine(Singleton<IpAddressManager>.Instance.CheckForLocalUser((obj) =>
                 {
-                    if (obj != IpAddressManager.GameUser.Live)
+                    if (obj == IpAddressManager.GameUser.Live)
                     {
                         GetUserFriendsLevelsScore(levelNo);
                     }
