@@ -203,7 +203,7 @@ namespace UnityEngine
 
 		internal static void HierarchyActivation(GameObject go, bool activated)
 		{
-			foreach (var g in go.transform.Walk(!activated).Where(g => activated || g.activeSelf).ToList())
+			foreach (var g in go.transform.Walk(!activated).Where(g => activated || g == go || g.activeSelf).ToList())
 				foreach (var c in g.components.ToList())
 				{
 					if (activated) { if (!(c is Behaviour b) || !b.awoken) Awaken(c); else if (b.enabled) Message(b, "OnEnable"); }
