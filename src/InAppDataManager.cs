@@ -108,7 +108,7 @@ public class InAppDataManager : Singleton<InAppDataManager>
 
     public void InitInAppProducts()
     {
-        if(InAppData != null || InAppData.Count >= 1)
+        if(InAppData != null && InAppData.Count >= 1)
         {
             foreach (SkuData iapdata in InAppData)
             {
@@ -604,6 +604,7 @@ public class InAppDataManager : Singleton<InAppDataManager>
                         InAppData[itemIndex].currencycode = p.CurrencyCode;
                         InAppData[itemIndex].price = p.LocalizedPrice;
                         InAppData[itemIndex].priceamountmicros = p.PriceAmountMicros;
+                        Debug.Log("IADM :: " + p.id + " priced " + p.LocalizedPrice);
                         if (p.IsPurchased)
                         {
                             lstPendingPurchaseData.Add(p.id);

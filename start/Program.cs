@@ -31,6 +31,7 @@ public static class Program
 			managers.AddComponent<FacebookHelper> ();
 			managers.AddComponent<InAppoffersManager> ();
 			managers.AddComponent<StartupOfferController> ();
+			managers.AddComponent<InAppDataManager> ();
 			managers.AddComponent<spotAdmanager> ();
 			managers.AddComponent<MainMenuDataLoadAsync> ();
 			new GameObject ("FirebaseController").AddComponent<FirebaseController> ();
