@@ -96,10 +96,6 @@ public partial class GamePlay : MonoBehaviour
                     StartCoroutine(PlayClip(StripeBlastClip5));
                     foreach (var block in GetEntireLineByBlock(b, int.Parse(b._Candy.tag)))
                     {
-                        // The current candy is taken back out of destroyedObject on every pass, so
-                        // if this block comes up again in its own blast, the guard above does not
-                        // stop that nested call.
-                        destroyedObject.Remove(b._Candy);
                         StartCoroutine(DestroyThisCandy(block));
                         if (!affectedColumns.Contains(block._ColumnID))
                             affectedColumns.Add(block._ColumnID);
@@ -118,7 +114,6 @@ public partial class GamePlay : MonoBehaviour
                     StartCoroutine(PlayClip(StripeBlastClip5));
                     foreach (var block in GetEntireLineByBlock(b, int.Parse(b._Candy.tag)))
                     {
-                        destroyedObject.Remove(b._Candy);
                         StartCoroutine(DestroyThisCandy(block));
                         if (!affectedColumns.Contains(block._ColumnID))
                             affectedColumns.Add(block._ColumnID);
@@ -142,7 +137,6 @@ public partial class GamePlay : MonoBehaviour
                     StartCoroutine(PlayClip(WrapBlastClip));
                     foreach (var block in GetSquareMatrix(b, matrixSize, true, true))
                     {
-                        destroyedObject.Remove(b._Candy);
                         StartCoroutine(DestroyThisCandy(block, specialCase));
                         if (!affectedColumns.Contains(block._ColumnID))
                             affectedColumns.Add(block._ColumnID);
@@ -183,7 +177,6 @@ public partial class GamePlay : MonoBehaviour
                     UpdateCandyCounter(b, false);
                     foreach (BlockManager bl in bList)
                     {
-                        destroyedObject.Remove(b._Candy);
                         StartCoroutine(DestroyThisCandy(bl));
                         if (!affectedColumns.Contains(bl._ColumnID))
                         {
@@ -476,7 +469,6 @@ public partial class GamePlay : MonoBehaviour
                     UpdateNewCandyCounter(b, true);
                     foreach (var block in GetEntireLineByBlock(b, 6))
                     {
-                        destroyedObject.Remove(b._Candy);
                         StartCoroutine(DestroyThisCandy(block, specialCase));
                         if (!affectedColumns.Contains(block._ColumnID))
                             affectedColumns.Add(block._ColumnID);
@@ -635,7 +627,6 @@ public partial class GamePlay : MonoBehaviour
                     // tag 20. Tags 1 and 2 pass their own tag.
                     foreach (BlockManager block in GetEntireLineByBlock(b, 3))
                     {
-                        destroyedObject.Remove(b._Candy);
                         StartCoroutine(DestroyThisCandy(block, specialCase));
                         if (!affectedColumns.Contains(block._ColumnID))
                             affectedColumns.Add(block._ColumnID);

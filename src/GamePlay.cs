@@ -41,7 +41,6 @@ public partial class GamePlay : MonoBehaviour {
     public int helpNewBombStage, helpNewCombinationsStage, helpNewGiftStage, helpNewStripeStage, helpNewRainbowCombStage, helpPowerBreakerStage;
     // Board input: swipes are taken only while gameInput is on and the board is not busy (canBeSwiped).
     public bool gameInput = true, boardBusy;
-    public void EnableGameInput() { gameInput = true; } public void DisableGameInput() { gameInput = false; } public bool canBeSwiped() { return !boardBusy; } public void StartHint() { }
 
     public AudioClip ButterflyAnimClip, StripeBlastClip5, WrapBlastClip, plusArrowBlast, tntDiffuse, mysteryObjBlast, wobbleCollect, smilyCollect, BirdGoingUp, surprisePowerReducedCount, surprisePowerReducedCountC;
 
@@ -55,6 +54,7 @@ public partial class GamePlay : MonoBehaviour {
     void AddScore(int score, Vector3 pos, string colourId)
     {
         levelScore += score;
+        transform.Find("GamePlayUI/StarBar/txt-Score").GetComponent<TextMesh>().text = levelScore.ToString();
     }
 
     /// <summary>Plays the clip once after the delay, if sound is on.</summary>
@@ -119,41 +119,542 @@ public partial class GamePlay : MonoBehaviour {
         yield break;
     }
 
+    // The board's own state: the order counts, the cell size, input and the swap under way.
+    public List<int> orderCount = new List<int>();
+    const float CellSize = 0.75f;
+    Transform board;
+    BlockManager selected, touched;
+    Vector2 touchPos;
+
+    void OnEnable()
+    {
+        Gesture.onTouchDownE += OnTouchDown;
+        Gesture.onTouchUpE += OnTouchUp;
+        BuildBoard();
+    }
+
+    void OnDisable()
+    {
+        Gesture.onTouchDownE -= OnTouchDown;
+        Gesture.onTouchUpE -= OnTouchUp;
+        CancelInvoke();
+    }
+
+    /// <summary>The level file: Xmls/Levels/Level-n for a map level, the tournament's folder for an event level.</summary>
+    string LevelPath()
+    {
+        if (EpisodeScreenManager.instance == null || !EpisodeScreenManager.instance.isEventLevel)
+            return "Xmls/Levels/Level-" + Constants.LevelNo;
+        int levelId = Constants.CurrentEventLevelNo.TryParseInt(1);
+        if (Singleton<TournamentManager>.Instance.RandomlevelDetails.ContainsKey(levelId))
+            levelId = Singleton<TournamentManager>.Instance.RandomlevelDetails[levelId];
+        return "Xmls/Levels/" + (GameDataManager.instance.GetCurrentRunningSpecialTheme() == TournamentTypes.Level_5.ToString() ? "Level5" : "Level10") + "_" + Singleton<LevelTournamentManager>.Instance.CurrentTournamentDetails.levelSlot + "/Level-" + levelId;
+    }
+
+    /// <summary>
+    /// Builds the board of the level: mode, moves or time, colours, objectives (orders: collect a
+    /// colour), one cell a BlockTag entry with its tile, collider and candy (the file's Candy rows fix
+    /// a start, "colour" or "colour-tag"; 0 or none is a random colour that makes no run).
+    /// </summary>
+    void BuildBoard()
+    {
+        XElement level = XDocument.Parse(Resources.Load(LevelPath()).ToString()).Root;
+        if (board != null) Destroy(board.gameObject);
+        board = new GameObject("Board").transform;
+        board.SetParent(transform, false);
+        _BlockList.Clear(); matchedBlocks.Clear(); affectedColumns.Clear(); destroyedObject.Clear(); candyCounter.Clear(); newCandyCounter.Clear();
+        levelScore = TournamentBlastCounter = 0;
+        gameOver = gameComplete = askedOnce = sugerCrushComplete = boardBusy = false;
+        gameInput = true;
+        selected = null;
+        IsEpisodeAvailable = EpisodeScreenManager.instance != null;
+        ObjectiveRootContainer = transform.Find("GamePlayUI/ObjectiveContainer");
+        mode = level.Element("Mode").Value;
+        moveCounter = (int)level.Element("Moves");
+        timeCounter = level.Element("Time") == null ? 0 : (int)level.Element("Time");
+        gameProcess.ColorComb = level.Element("ColorComb").Value.Split(',').Select(int.Parse).ToList();
+        objectives = level.Element("Objectives").Value.Split(',').Select(bool.Parse).ToArray();
+        orderNo = objectives[2] ? level.Element("Orders").Element("No").Value.Split(',').Select(int.Parse).ToList() : new List<int>();
+        orderCount = objectives[2] ? level.Element("Orders").Element("Counts").Value.Split(',').Select(int.Parse).ToList() : new List<int>();
+        for (int i = 0; i < ObjectiveRootContainer.childCount; i++)
+        {
+            Transform obj = ObjectiveRootContainer.GetChild(i);
+            obj.gameObject.SetActive(i < orderNo.Count);
+            if (i < orderNo.Count)
+            {
+                obj.name = "img-gameobjective-" + orderNo[i];
+                obj.Find("img-objective").GetComponent<tk2dSprite>().SetSprite("Candy_" + (orderNo[i] + 1));
+            }
+        }
+        List<XElement> rows = level.Elements("BlockTag").ToList(), candies = level.Elements("Candy").ToList();
+        for (int i = 0; i < rows.Count; i++)
+        {
+            string[] tags = rows[i].Value.Split(',');
+            _BlockList.Add(new List<BlockManager>());
+            for (int j = 0; j < tags.Length; j++)
+            {
+                GameObject cell = new GameObject("Block-" + i + "-" + j);
+                cell.layer = 8;
+                cell.transform.SetParent(board, false);
+                cell.transform.localPosition = new Vector3((j - (tags.Length - 1) / 2f) * CellSize, ((rows.Count - 1) / 2f - i) * CellSize, 0f);
+                cell.AddComponent<BoxCollider2D>().size = new Vector2(CellSize, CellSize);
+                GameObject tile = new GameObject("root");
+                tile.transform.SetParent(cell.transform, false);
+                tile.AddComponent<tk2dSprite>().SetSprite("tile");
+                _BlockList[i].Add(new BlockManager { _Block = cell.transform, _BlockOuterSprite = tile, _BlockType = int.Parse(tags[j]), _ColumnID = j });
+            }
+        }
+        for (int i = 0; i < rows.Count; i++)
+            for (int j = 0; j < _BlockList[i].Count; j++)
+            {
+                string[] piece = (i < candies.Count ? candies[i].Value.Split(',')[j] : "0").Split('-');
+                int colour = int.Parse(piece[0]);
+                while (colour == 0 || piece[0] == "0" && (j > 1 && Colour(_BlockList[i][j - 1]) == colour && Colour(_BlockList[i][j - 2]) == colour || i > 1 && Colour(_BlockList[i - 1][j]) == colour && Colour(_BlockList[i - 2][j]) == colour))
+                    colour = RandomColour();
+                Place(_BlockList[i][j], NewCandy(colour));
+                if (piece.Length > 1) StartCoroutine(AddPowerEffectToCandy(_BlockList[i][j], int.Parse(piece[1]), false, false, false, false, 0, null, false));
+            }
+        updateMovesCountText(mode == "Time" ? timeCounter : moveCounter, false);
+        AddScore(0, Vector3.zero, "-1");
+        UpdateObjectives();
+        transform.Find("GamePlayUI/StarBar/turn activate effect Loop").gameObject.SetActive(false);
+        StopHighlightingPower();
+        if (mode == "Time") startTimer();
+        StartHint();
+    }
+
+    int RandomColour()
+    {
+        return gameProcess.ColorComb[UnityEngine.Random.Range(0, gameProcess.ColorComb.Count)];
+    }
+
+    /// <summary>A plain candy of that colour: named and drawn "Candy_n", tag "0".</summary>
+    GameObject NewCandy(int colour)
+    {
+        GameObject candy = new GameObject("Candy_" + colour);
+        candy.tag = "0";
+        candy.layer = 8;
+        candy.AddComponent<tk2dSprite>().SetSprite(candy.name);
+        return candy;
+    }
+
+    /// <summary>Puts the candy on the cell.</summary>
+    void Place(BlockManager b, GameObject candy)
+    {
+        b._Candy = candy;
+        candy.transform.SetParent(b._Block, false);
+        candy.transform.localPosition = new Vector3(0f, 0f, -0.1f);
+    }
+
+    /// <summary>The colour a run matches on (0: an empty cell or a rainbow, which match no run).</summary>
+    int Colour(BlockManager b)
+    {
+        return b._Candy == null || b._Candy.tag == "4" ? 0 : b._Candy.name[6] - '0';
+    }
+
+    int Row(BlockManager b)
+    {
+        return _BlockList.FindIndex(l => l.Contains(b));
+    }
+
+    BlockManager Neighbour(BlockManager b, int dRow, int dCol)
+    {
+        int i = Row(b) + dRow, j = b._ColumnID + dCol;
+        return i >= 0 && i < _BlockList.Count && j >= 0 && j < _BlockList[i].Count ? _BlockList[i][j] : null;
+    }
+
+    /// <summary>The cell whose collider is hit at that point (layer 8: the board).</summary>
+    BlockManager CellAt(Vector2 pos)
+    {
+        Collider2D hit = Physics2D.Raycast(pos, Vector2.zero, float.PositiveInfinity, 1 << 8).collider;
+        return hit == null ? null : _BlockList.SelectMany(l => l).FirstOrDefault(b => b._Block == hit.transform && b._Candy != null);
+    }
+
+    void OnTouchDown(Vector2 pos)
+    {
+        touched = CellAt(pos);
+        touchPos = pos;
+    }
+
+    /// <summary>
+    /// A finger lifted: moved half a cell or more, it swaps the touched candy with the neighbour that
+    /// way; else it is a tap, which selects the candy or swaps it with the selected neighbour. A
+    /// neighbour without its collider (taken by a tutorial) cannot be swapped.
+    /// </summary>
+    void OnTouchUp(Vector2 pos)
+    {
+        BlockManager from = touched, to;
+        touched = null;
+        if (from == null || !gameInput || !canBeSwiped() || GameController.instance.isGamePaused || !GameController.instance.isTouchAvailable())
+            return;
+        Vector2 d = pos - touchPos;
+        if (Math.Max(Mathf.Abs(d.x), Mathf.Abs(d.y)) >= CellSize / 2f)
+            to = Mathf.Abs(d.x) > Mathf.Abs(d.y) ? Neighbour(from, 0, Math.Sign(d.x)) : Neighbour(from, -Math.Sign(d.y), 0);
+        else if (selected != null && Math.Abs(Row(selected) - Row(from)) + Math.Abs(selected._ColumnID - from._ColumnID) == 1)
+        {
+            to = from;
+            from = selected;
+        }
+        else
+        {
+            selected = from;
+            return;
+        }
+        selected = null;
+        if (to != null && to._Candy != null && to._Block.GetComponent<BoxCollider2D>() != null)
+            StartCoroutine(SwapCandies(from, to));
+    }
+
+    void Exchange(BlockManager a, BlockManager b)
+    {
+        GameObject candy = a._Candy;
+        Place(a, b._Candy);
+        Place(b, candy);
+    }
+
+    /// <summary>
+    /// One swap: a rainbow with any piece runs rainbowMatching; else the swap must make a run or it is
+    /// swapped back and spends no move. A valid swap spends a move, clears, refills and cascades, then
+    /// the board settles.
+    /// </summary>
+    IEnumerator SwapCandies(BlockManager a, BlockManager b)
+    {
+        boardBusy = true;
+        CancelInvoke("ShowHint");
+        Exchange(a, b);
+        yield return new WaitForSeconds(0.2f);
+        if (a._Candy.tag == "4" || b._Candy.tag == "4")
+        {
+            SpendMove();
+            BlockManager partner = a._Candy.tag == "4" ? b : a;
+            GameObject rainbow = a._Candy.tag == "4" ? a._Candy : b._Candy;
+            addToMatchedBlock(new List<BlockManager> { partner });
+            yield return StartCoroutine(rainbowMatching(new List<BlockManager> { a, b }, partner._Candy.tag == "3" ? 2 : 1));
+            // The rainbow may have fallen from its cell while its colour cleared: it goes where it is.
+            addToMatchedBlock(_BlockList.SelectMany(l => l).Where(c => c._Candy == rainbow).ToList());
+        }
+        else if (MatchRuns(new List<BlockManager> { a, b }))
+            SpendMove();
+        else
+        {
+            Exchange(a, b);
+            yield return new WaitForSeconds(0.2f);
+            boardBusy = false;
+            StartHint();
+            yield break;
+        }
+        yield return StartCoroutine(UpdateMatchBlocks());
+        boardBusy = false;
+        StartHint();
+        OnBoardSettled();
+    }
+
+    /// <summary>The runs of three or more of one colour in the rows and the columns.</summary>
+    List<List<BlockManager>> FindRuns()
+    {
+        List<List<BlockManager>> runs = new List<List<BlockManager>>();
+        List<List<BlockManager>> columns = Enumerable.Range(0, _BlockList[0].Count).Select(j => _BlockList.Select(l => l[j]).ToList()).ToList();
+        foreach (List<BlockManager> line in _BlockList.Concat(columns))
+            for (int start = 0, end; start < line.Count; start = end)
+            {
+                for (end = start + 1; end < line.Count && Colour(line[start]) != 0 && Colour(line[end]) == Colour(line[start]); end++) ;
+                if (end - start >= 3) runs.Add(line.GetRange(start, end - start));
+            }
+        return runs;
+    }
+
+    /// <summary>
+    /// Queues the board's runs for clearing and makes their special piece: runs sharing a cell (an L
+    /// or T) a wrapper, five in a line a rainbow, four a stripe (a row's stripe clears a column, tag 1;
+    /// a column's a row, tag 2), on the swapped cell when it is in the run. False when there is no run.
+    /// </summary>
+    bool MatchRuns(List<BlockManager> swapped)
+    {
+        List<List<BlockManager>> runs = FindRuns();
+        while (runs.Count > 0)
+        {
+            List<List<BlockManager>> shape = new List<List<BlockManager>> { runs[0] };
+            runs.RemoveAt(0);
+            for (int k = 0; k < runs.Count; k++)
+                if (shape.Any(r => r.Intersect(runs[k]).Any()))
+                {
+                    shape.Add(runs[k]);
+                    runs.RemoveAt(k);
+                    k = -1;
+                }
+            List<BlockManager> cells = shape.SelectMany(r => r).Distinct().ToList();
+            List<BlockManager> longest = shape.OrderByDescending(r => r.Count).First();
+            int power = longest.Count >= 5 ? 4 : shape.Count > 1 ? 3 : longest.Count == 4 ? (Row(longest[0]) == Row(longest[1]) ? 1 : 2) : 0;
+            BlockManager at = cells.FirstOrDefault(swapped.Contains) ?? (shape.Count > 1 ? cells.FirstOrDefault(c => shape.Count(r => r.Contains(c)) > 1) : longest[longest.Count / 2]);
+            if (power > 0 && at._Candy.tag != "0") at = cells.FirstOrDefault(c => c._Candy.tag == "0");
+            addToMatchedBlock(cells.Where(c => power == 0 || c != at).ToList());
+            if (power > 0 && at != null)
+                StartCoroutine(AddPowerEffectToCandy(at, power, false, false, false, false, 0, null, false));
+        }
+        return matchedBlocks.Count > 0;
+    }
+
+    void SpendMove()
+    {
+        if (mode != "Move") return;
+        moveCounter--;
+        updateMovesCountText(moveCounter, true);
+        if (moveCounter == 5)
+        {
+            transform.Find("GamePlayUI/StarBar/turn activate effect Loop").gameObject.SetActive(true);
+            iTween.ScaleTo(transform.Find("GamePlayUI/Moves-Container").GetChild(0).gameObject, iTween.Hash("x", 1.2f, "y", 1.2f, "time", 0.5f, "looptype", "pingPong"));
+            StartHighlightingPower();
+        }
+    }
+
+    /// <summary>The candies fall down the affected columns into the emptied cells; new ones fill the top.</summary>
+    void Refill()
+    {
+        foreach (int j in affectedColumns)
+        {
+            List<BlockManager> column = _BlockList.Select(l => l[j]).ToList();
+            int free = column.Count;
+            for (int i = column.Count - 1; i >= 0; i--)
+                if (column[i]._Candy != null)
+                {
+                    GameObject candy = column[i]._Candy;
+                    column[i]._Candy = null;
+                    Place(column[--free], candy);
+                }
+            while (free > 0)
+                Place(column[--free], NewCandy(RandomColour()));
+        }
+        affectedColumns.Clear();
+    }
+
+    /// <summary>Each order shows what is left to collect, and its tick once done.</summary>
+    void UpdateObjectives()
+    {
+        for (int i = 0; i < orderNo.Count; i++)
+        {
+            int collected;
+            candyCounter.TryGetValue("Candy_" + (orderNo[i] + 1), out collected);
+            Transform obj = ObjectiveRootContainer.GetChild(i);
+            obj.Find("txt-Count").GetComponent<EasyFontTextMesh>().text = Math.Max(0, orderCount[i] - collected).ToString();
+            obj.Find("img-status").gameObject.SetActive(collected >= orderCount[i]);
+        }
+    }
+
+    /// <summary>True when every objective shown is done.</summary>
+    public bool ObjectivesComplete()
+    {
+        foreach (Transform obj in ObjectiveRootContainer)
+            if (obj.gameObject.activeSelf && !obj.Find("img-status").gameObject.activeSelf) return false;
+        return true;
+    }
+
+    /// <summary>
+    /// The settle point: a swap's cascade has fully resolved (canBeSwiped() is true again), or the time
+    /// ran out. The end of the level and the tutorials' steps are joined here.
+    /// </summary>
+    void OnBoardSettled()
+    {
+    }
+
+    /// <summary>True when the board has settled: no swap, clearing or cascade is under way.</summary>
+    public bool canBeSwiped()
+    {
+        return !boardBusy;
+    }
+
+    public void EnableGameInput()
+    {
+        gameInput = true;
+    }
+
+    public void DisableGameInput()
+    {
+        gameInput = false;
+    }
+
+    /// <summary>Restarts the idle timer: after 5 s without a swap a possible move is shown.</summary>
+    public void StartHint()
+    {
+        CancelInvoke("ShowHint");
+        Invoke("ShowHint", 5f);
+    }
+
+    void ShowHint()
+    {
+        if (!canBeSwiped() || helpIsOn) return;
+        foreach (BlockManager a in _BlockList.SelectMany(l => l))
+            foreach (BlockManager b in new[] { Neighbour(a, 0, 1), Neighbour(a, 1, 0) })
+            {
+                if (b == null || a._Candy == null || b._Candy == null) continue;
+                Exchange(a, b);
+                bool run = FindRuns().Count > 0;
+                Exchange(a, b);
+                if (!run) continue;
+                iTween.PunchScale(a._Candy, iTween.Hash("x", 0.2f, "y", 0.2f, "time", 1f));
+                iTween.PunchScale(b._Candy, iTween.Hash("x", 0.2f, "y", 0.2f, "time", 1f));
+                StartHint();
+                return;
+            }
+    }
+
+    /// <summary>Counts the time down a second at a time ("Time" levels).</summary>
+    public void startTimer()
+    {
+        CancelInvoke("TimerTick");
+        InvokeRepeating("TimerTick", 1f, 1f);
+    }
+
+    void TimerTick()
+    {
+        timeCounter--;
+        updateMovesCountText(timeCounter, false);
+        if (timeCounter > 0) return;
+        CancelInvoke("TimerTick");
+        if (canBeSwiped()) OnBoardSettled();
+    }
+
+    /// <summary>The low-moves pulse on the power buttons.</summary>
+    public void StartHighlightingPower()
+    {
+        foreach (Transform power in transform.Find("GamePlayUI/BottomUI"))
+            iTween.ScaleTo(power.gameObject, iTween.Hash("x", 1.1f, "y", 1.1f, "time", 0.5f, "looptype", "pingPong"));
+    }
+
+    /// <summary>Stops the low-moves pulse on the power buttons.</summary>
+    public void StopHighlightingPower()
+    {
+        foreach (Transform power in transform.Find("GamePlayUI/BottomUI"))
+        {
+            iTween.Stop(power.gameObject);
+            power.localScale = Vector3.one;
+        }
+    }
+
     /// <summary>The cells a line blast from b clears, b excluded (1 vertical, 2 horizontal, 3 both, 6 the tag-20 shape).</summary>
-    List<BlockManager> GetEntireLineByBlock(BlockManager b, int direction) { return new List<BlockManager>(); }
+    List<BlockManager> GetEntireLineByBlock(BlockManager b, int direction)
+    {
+        int row = Row(b);
+        return _BlockList.SelectMany(l => l).Where(c => c != b && (direction != 2 && c._ColumnID == b._ColumnID || direction != 1 && Row(c) == row)).ToList();
+    }
+
     /// <summary>The cells of the size x size square around b, b excluded.</summary>
-    List<BlockManager> GetSquareMatrix(BlockManager b, int size, bool a, bool c) { return new List<BlockManager>(); }
-    /// <summary>Turns the candy into a special piece (power 1/2 stripe, 3 wrapper).</summary>
-    IEnumerator AddPowerEffectToCandy(BlockManager b, int power, bool a, bool c, bool d, bool e, int f, GameObject g, bool h) { yield break; }
-    /// <summary>Clears the matched cells (DestroyThisCandy), then refills the affected columns and cascades.</summary>
-    IEnumerator UpdateMatchBlocks() { yield break; }
+    List<BlockManager> GetSquareMatrix(BlockManager b, int size, bool a, bool c)
+    {
+        int row = Row(b);
+        return _BlockList.SelectMany(l => l).Where(x => x != b && Math.Abs(Row(x) - row) <= size / 2 && Math.Abs(x._ColumnID - b._ColumnID) <= size / 2).ToList();
+    }
+
+    /// <summary>
+    /// Turns the candy into a special piece (power 1/2 stripe, 3 wrapper, 4 rainbow): its tag, a name
+    /// "Candy_n,power" and its sprite. c: it is also queued for the next UpdateMatchBlocks.
+    /// </summary>
+    IEnumerator AddPowerEffectToCandy(BlockManager b, int power, bool a, bool c, bool d, bool e, int f, GameObject g, bool h)
+    {
+        if (b._Candy == null) yield break;
+        string colour = b._Candy.name.Substring(6, 1);
+        b._Candy.tag = power.ToString();
+        b._Candy.name = "Candy_" + colour + "," + power;
+        b._Candy.GetComponent<tk2dSprite>().SetSprite(power == 4 ? "butterflyMain" : "Candy_" + colour + new[] { "", "_Stripe_Up", "_Stripe_Side", "_Wrapper" }[power]);
+        powerGenerated = true;
+        if (c) addToMatchedBlock(new List<BlockManager> { b });
+    }
+
+    /// <summary>
+    /// Clears the matched cells (DestroyThisCandy; the special pieces, whose effect leaves them on the
+    /// cell, are then taken off), refills the affected columns, and repeats while new runs form.
+    /// </summary>
+    IEnumerator UpdateMatchBlocks()
+    {
+        while (matchedBlocks.Count > 0)
+        {
+            foreach (BlockManager b in matchedBlocks.ToList())
+                StartCoroutine(DestroyThisCandy(b));
+            matchedBlocks.Clear();
+            yield return new WaitForSeconds(0.3f);
+            foreach (BlockManager b in _BlockList.SelectMany(l => l))
+                if (b._Candy != null && destroyedObject.Contains(b._Candy) && new[] { "1", "2", "3", "4", "20", "27" }.Contains(b._Candy.tag))
+                    ClearAsPlain(b, b._Candy);
+            destroyedObject.Clear();
+            Refill();
+            UpdateObjectives();
+            yield return new WaitForSeconds(0.2f);
+            MatchRuns(new List<BlockManager>());
+        }
+    }
+
     /// <summary>Dims the board behind the rainbow's butterflies (twice as long for two colours).</summary>
-    IEnumerator BlackBgAnimForButterfly(bool twoColours) { yield break; }
+    IEnumerator BlackBgAnimForButterfly(bool twoColours)
+    {
+        GameObject dim = new GameObject("BlackBg");
+        dim.transform.SetParent(board, false);
+        dim.transform.localPosition = new Vector3(0f, 0f, -1f);
+        dim.AddComponent<SpriteRenderer>().color = new Color(0f, 0f, 0f, 0.6f);
+        yield return new WaitForSeconds(twoColours ? 2f : 1f);
+        Destroy(dim);
+    }
+
     /// <summary>Ends a butterfly's flight at its target and returns it.</summary>
-    IEnumerator butterEndAnim(Transform butterfly, string colourId) { yield break; }
-    /// <summary>Plays a plain candy's collect effect.</summary>
-    IEnumerator collectAnim(BlockManager b) { yield break; }
+    IEnumerator butterEndAnim(Transform butterfly, string colourId)
+    {
+        yield return new WaitForSeconds(1f);
+        if (butterfly != null) Destroy(butterfly.gameObject);
+    }
+
+    /// <summary>Plays a plain candy's collect effect: one of an ordered colour flies to its objective.</summary>
+    IEnumerator collectAnim(BlockManager b)
+    {
+        int no = b._Candy.name[6] - '1';
+        if (!orderNo.Contains(no)) yield break;
+        Transform ordObj = ObjectiveRootContainer.Find("img-gameobjective-" + no + "/img-objective");
+        GameObject fly = ParticleSpawner.ParticlePool.Spawn("Candy_1").gameObject;
+        fly.transform.position = b._Candy.transform.position;
+        iTween.MoveTo(fly, iTween.Hash("x", ordObj.position.x, "y", ordObj.position.y, "time", 0.5f, "easeType", iTween.EaseType.linear));
+    }
+
     /// <summary>The rainbow was used by a swap rather than a tap.</summary>
-    void rainbowUsedWithoutTap() { }
-    /// <summary>Blasts the bonus balloons for a special piece.</summary>
-    void BlastBonusBalloons(int count) { }
+    void rainbowUsedWithoutTap()
+    {
+        if (Constants.LevelNo == "4" && (IsEpisodeAvailable == false || !EpisodeScreenManager.instance.EpisodeData._isSpecialEpisode && !EpisodeScreenManager.instance.isEventLevel))
+            GameController.instance.LogFlurryEvent("Game_Play_Rainbow_Power_Behave_Tap", "1_Level_4_Rainbow_Without_Tap_Use", "Without_Tap_Count");
+    }
+
+    /// <summary>Blasts the bonus balloons for a special piece: the blasts a blast tournament counts.</summary>
+    void BlastBonusBalloons(int count)
+    {
+        TournamentBlastCounter += count;
+    }
+
     /// <summary>Plays the disco ball's collect effect.</summary>
-    void CollectDiscoBallAnim(BlockManager b) { }
-    /// <summary>Puts a new piece on the cell as the level's odds say.</summary>
-    void generateAsPerPro(BlockManager b, string tag) { }
-    /// <summary>Stops (starts) the low-moves pulse on the power buttons.</summary>
-    public void StopHighlightingPower() { }
-    public void StartHighlightingPower() { }
-    /// <summary>Runs the time level's countdown again (after a rescue).</summary>
-    public void startTimer() { }
+    void CollectDiscoBallAnim(BlockManager b)
+    {
+        ParticleSpawner.ParticlePool.Spawn("discoBallCollect").position = b._Block.position;
+    }
+
+    /// <summary>Puts a new piece on the cell as the level's odds say (the tag named).</summary>
+    void generateAsPerPro(BlockManager b, string tag)
+    {
+        StartCoroutine(AddPowerEffectToCandy(b, int.Parse(tag), false, false, false, false, 0, null, false));
+    }
+
+    /// <summary>Takes the piece off its cell as a plain one and marks its column for refill.</summary>
+    void ClearAsPlain(BlockManager b, GameObject candy)
+    {
+        b._Candy = null;
+        if (b._BlockType == 42) b._BlockType = 44;
+        else if (b._BlockType == 43) b._BlockType = 45;
+        else if (b._BlockType == 46) b._BlockType = 47;
+        if (candy != null) StartCoroutine(RecycleThisCandy(candy));
+        if (!affectedColumns.Contains(b._ColumnID)) affectedColumns.Add(b._ColumnID);
+    }
+
     /// <summary>Clear the piece of that tag (8, 18, 19, 24, 25, 29, 34) from its cell.</summary>
-    void case8(BlockManager b, GameObject candy) { }
-    void case18(BlockManager b, GameObject candy) { }
-    void case19(BlockManager b, GameObject candy) { }
-    void case24(BlockManager b, GameObject candy) { }
-    void case25(BlockManager b, GameObject candy) { }
-    IEnumerator case29(BlockManager b, GameObject candy) { yield break; }
-    IEnumerator case34(BlockManager b, GameObject candy) { yield break; }
+    void case8(BlockManager b, GameObject candy) { ClearAsPlain(b, candy); }
+    void case18(BlockManager b, GameObject candy) { ClearAsPlain(b, candy); }
+    void case19(BlockManager b, GameObject candy) { ClearAsPlain(b, candy); }
+    void case24(BlockManager b, GameObject candy) { ClearAsPlain(b, candy); }
+    void case25(BlockManager b, GameObject candy) { ClearAsPlain(b, candy); }
+    IEnumerator case29(BlockManager b, GameObject candy) { ClearAsPlain(b, candy); yield break; }
+    IEnumerator case34(BlockManager b, GameObject candy) { ClearAsPlain(b, candy); yield break; }
 
     /// <summary>
     /// Coroutine for a rainbow candy matched with others. UpdatedBlocks holds the matched blocks,

@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// The effects: particle prefabs by name (this component's list), each spawned at the scene root
-/// and removed once it has played (lifeTime seconds). Reached as ParticleSpawner.ParticlePool.
+/// and removed once it has played (lifeTime seconds); one not in the list is a blank placeholder. Reached as ParticleSpawner.ParticlePool.
 /// </summary>
 public class ParticleSpawner : MonoBehaviour
 {
@@ -19,7 +19,8 @@ public class ParticleSpawner : MonoBehaviour
 
 	public Transform Spawn (string particleName)
 	{
-		GameObject particle = (GameObject)Instantiate (particles.Find (p => p.name == particleName));
+		GameObject prefab = particles.Find (p => p.name == particleName);
+		GameObject particle = prefab != null ? (GameObject)Instantiate (prefab) : new GameObject ();
 		particle.name = particleName;
 		Destroy (particle, lifeTime);
 		return particle.transform;

@@ -2,7 +2,8 @@
 // the frame loop. Nothing is drawn; `show` prints the active hierarchy as text.
 //   tap <path>             a Button runs its onClick; anything else gets a touch down and up at its
 //                          screen position (InputTouches' Gesture events); then one frame runs
-//   drag <path> <dx> <dy>  begin-drag/drag/end-drag handlers and ScrollRect scrolling, over 5 frames
+//   drag <path> <dx> <dy>  a touch down, begin-drag/drag/end-drag handlers and ScrollRect scrolling over 5
+//                          frames, and a touch up where it ends
 //   type <path> <text>     types the text into that InputField (its onValueChanged runs); then one frame
 //   back                   the device back key for one frame
 //   rotate portrait|landscape
@@ -91,7 +92,7 @@ namespace UnityEngine
 			const int steps = 5;
 			var data = new PointerEventData { position = go.transform.position };
 			var scroll = go.GetComponentInParent<ScrollRect>();
-			Loop.Run(() => { if (go.GetComponentInParent<IBeginDragHandler>() is IBeginDragHandler h) h.OnBeginDrag(data); });
+			Loop.Run(() => { Gesture.Touch(data.position, true); if (go.GetComponentInParent<IBeginDragHandler>() is IBeginDragHandler h) h.OnBeginDrag(data); });
 			for (int i = 1; i <= steps; i++)
 			{
 				data.delta = delta / steps;
@@ -103,7 +104,7 @@ namespace UnityEngine
 				});
 				Loop.Step();
 			}
-			Loop.Run(() => { if (go.GetComponentInParent<IEndDragHandler>() is IEndDragHandler h) h.OnEndDrag(data); });
+			Loop.Run(() => { if (go.GetComponentInParent<IEndDragHandler>() is IEndDragHandler h) h.OnEndDrag(data); Gesture.Touch(data.position, false); });
 		}
 
 		static void Show(Transform t, int depth)
