@@ -272,7 +272,7 @@ namespace UnityEngine
 			}
 			foreach (var x in comps) x.destroyed = true;
 			o.destroyed = true;
-			if (go != null)
+			if (!ReferenceEquals(go, null))
 			{
 				foreach (var g in go.transform.Walk(true).ToList()) g.destroyed = true;
 				var p = go.transform.parent;
