@@ -5,7 +5,8 @@ using System.Collections.Generic;
 /// Rewarded videos for the lives, boost and rescue screens. Each screen may show a few videos a
 /// session (the remote config's life/boost/rescue_ads_per_session); the videos come from the ad
 /// network (Ads.RewardedVideo). The screens hear the outcome through OnAdVideoCompleted (watched to
-/// the end: give the reward) and OnAdVideoFailed.
+/// the end: give the reward) and OnAdVideoFailed. The session's loaded and watched videos go into
+/// Analytics' ad-watch history (the AdWatcher user property).
 /// </summary>
 public class AdMobController : Singleton<AdMobController>
 {
@@ -26,6 +27,22 @@ public class AdMobController : Singleton<AdMobController>
 
 	Dictionary<AdPlacement, int> videosLeft;
 
+	void OnEnable ()
+	{
+		FirebaseController.OnFirebaseInitializedEvent += OnFirebaseInitialized;
+	}
+
+	void OnDisable ()
+	{
+		FirebaseController.OnFirebaseInitializedEvent -= OnFirebaseInitialized;
+	}
+
+	/// <summary>This session joins the ad-watch history once Firebase can take the AdWatcher property.</summary>
+	void OnFirebaseInitialized ()
+	{
+		FirebaseController.analytics.Firebase_SetuserAdwatchCount ();
+	}
+
 	/// <summary>Starts the session's counts again from the remote config's caps.</summary>
 	public void UpdateVideoAdCounts ()
 	{
@@ -41,6 +58,8 @@ public class AdMobController : Singleton<AdMobController>
 	{
 		if (videosLeft == null)
 			UpdateVideoAdCounts ();
+		if (Ads.RewardedVideo.IsLoaded ())
+			FirebaseController.analytics.Firebase_UpdateAdLoadedFlag ();
 		return videosLeft [placement] > 0 && Ads.RewardedVideo.IsLoaded ();
 	}
 
@@ -51,6 +70,7 @@ public class AdMobController : Singleton<AdMobController>
 		Ads.RewardedVideo.Show (watched => {
 			if (watched) {
 				videosLeft [placement]--;
+				FirebaseController.analytics.Firebase_SetuserAdwatchCount (true);
 				if (OnAdVideoCompleted != null)
 					OnAdVideoCompleted ();
 			} else if (OnAdVideoFailed != null) {

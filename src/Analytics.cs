@@ -261,8 +261,8 @@ public class Analytics : MonoBehaviour
                     sessionValueList.Add(cSession, cAdwatchvalue);
                 }
             }
-            // Walks the newest sessions first. It stops after 3 once any watched session is seen,
-            // or after 5 if none are.
+            // Walks the newest sessions first. From the 3rd on it stops as soon as a watched session
+            // has been seen, or after 5 if none are.
             var orderedlist = sessionValueList.OrderByDescending(o => o.Key).ToDictionary(t => t.Key, t => t.Value);
             var totalvalue = 0;
             var totaluser = 0;
@@ -276,7 +276,7 @@ public class Analytics : MonoBehaviour
                 // A -1 entry seen before a watched one still adds to the total. For example,
                 // sessions 9:-1, 8:4, 7:2 give (-1+4+2)/3 = 1.67, which is "<2".
                 totalvalue += item.Value;
-                if (dowaitanysession && totaluser == 3)
+                if (dowaitanysession && totaluser >= 3)
                     break;
 
                 if (!dowaitanysession && totaluser >= 5)

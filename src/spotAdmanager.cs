@@ -15,12 +15,12 @@ public class spotAdmanager : MonoBehaviour
 		instance = this;
 	}
 
-	/// <summary>
-	/// Whether the app with that package name is on the device. The phone's package manager answers
-	/// this; this device holds no app but the game, so none of the other games is installed.
-	/// </summary>
+	/// <summary>Whether the app with that package name is on the device: the package manager gives it a launch intent.</summary>
 	public bool CheckForAppInstalled (string packageName)
 	{
-		return false;
+		using (AndroidJavaClass unityPlayer = new AndroidJavaClass ("com.unity3d.player.UnityPlayer"))
+		using (AndroidJavaObject activity = unityPlayer.GetStatic<AndroidJavaObject> ("currentActivity"))
+		using (AndroidJavaObject packageManager = activity.Call<AndroidJavaObject> ("getPackageManager"))
+			return packageManager.Call<AndroidJavaObject> ("getLaunchIntentForPackage", packageName) != null;
 	}
 }

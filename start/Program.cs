@@ -36,6 +36,7 @@ public static class Program
 			managers.AddComponent<MainMenuDataLoadAsync> ();
 			new GameObject ("FirebaseController").AddComponent<FirebaseController> ();
 			new GameObject ("GameAnalyticsController").AddComponent<GameAnalyticsController> ();
+			new GameObject ("AdMobController").AddComponent<AdMobController> ();
 			new GameObject ("LanguageChangeHandler").AddComponent<LanguageChangeHandler> ();
 
 			GameObject root = new GameObject ("GameController");
