@@ -45,12 +45,13 @@ public class CrossPromoTests
 	}
 
 	[Fact]
-	public void AfterConsentTheAdWatcherGroupOfTheLast14DaysIsSent ()
+	public void AfterConsentTheAdWatcherGroupAndThePlayedLevelAreSent ()
 	{
 		using (var session = Watcher ("1,-1;2,3;3,4")) {
-			string log = session.Run ("wait 5", "prefs fbase_AdSessionCount");
+			string log = session.Run ("wait 12", "prefs fbase_AdSessionCount", "tap Level-1", "wait 1", "tap btn-Play", "wait 3");
 			Assert.Contains ("Firebase user property: AdWatcher=>2", log);
 			Assert.Contains ("fbase_AdSessionCount = 7,-1", log);
+			Assert.Contains ("Firebase event: level_start level=1 level_name=Level_1", log);
 		}
 	}
 
