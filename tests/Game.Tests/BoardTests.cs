@@ -142,16 +142,18 @@ public class BoardTests
 	}
 
 	[Fact]
-	public void AStripeInARunClearsItsWholeLine ()
+	public void StripesInARunClearTheirLinesAndSetOffTheStripesThereOnce ()
 	{
 		using (var session = Play ()) {
-			Set (3, 2, 5, "1");
-			Set (3, 3, 5);
+			Set (3, 2, 5, "2");
+			Set (3, 3, 5, "2");
 			Set (2, 4, 5);
-			GameObject[] column = Enumerable.Range (0, 7).Select (i => Cell (i, 2)._Candy).ToArray ();
+			Set (3, 0, 4, "1");
+			GameObject[] lines = Enumerable.Range (0, 7).SelectMany (k => new[] { Cell (k == 4 ? 2 : 3, k)._Candy, Cell (k, 0)._Candy }).ToArray ();
+			int score = GamePlay.instance.levelScore;
 			Swap (session, "tap Block-2-4", "tap Block-3-4");
-			Assert.All (column, c => Assert.True (c == null));
-			Assert.True (GamePlay.instance.levelScore >= 150 + 9 * 25);
+			Assert.All (lines, c => Assert.True (c == null));
+			Assert.True (GamePlay.instance.levelScore - score >= 3 * 150 + 13 * 25);
 			Assert.True (Full ());
 		}
 	}
