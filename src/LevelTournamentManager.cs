@@ -132,7 +132,7 @@ public class LevelTournamentManager : Singleton<LevelTournamentManager>
     {
         if (GameController.LastUnlockedLevel > Constants.LevelTournament_MinLevel && PlayerPrefs.HasKey("LevelTournamentDetails_Repeat") )
         {
-            StartCoroutine(InitLevelTournament_Repeat());
+            Singleton<TournamentManager>.Instance.StartRepeatModeTimer();
         }
         else
         {

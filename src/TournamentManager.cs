@@ -41,10 +41,10 @@ public class TournamentManager : Singleton<TournamentManager>
 	}
 
 	/// <summary>
-	/// After an event's levels are all done and a repeat round is queued (the "_Repeat" keys): the round
-	/// plays the same slot's levels in a new random order (saved in "levelTournament_randomlevels" as
-	/// "level_file:level_file:..."), and the event is restored from those keys and counts down to the
-	/// round's start, as a launch does.
+	/// While a repeat round is queued (the "_Repeat" keys: after an event's levels are all done, and at a
+	/// launch before the round starts): the round will play the same slot's levels in a new random order
+	/// (saved in "levelTournament_randomlevels" as "level_file:level_file:...", which a later launch
+	/// restores), and the event is restored from those keys and counts down to the round's start.
 	/// </summary>
 	public void StartRepeatModeTimer ()
 	{

@@ -64,7 +64,8 @@ public class LevelTournamentTests
 			session.Do ("tap Level5Event-container", "wait 1");
 			Assert.NotNull (GameObject.Find ("LevelTournament_5_Rematch"));
 
-			session.Do ("tap btn-close", "wait 1");
+			session.Boot ().Do ("wait 12");
+			Assert.Equal (5, TournamentManager.Instance.RandomlevelDetails.Values.Distinct ().Count ());
 			LevelTournamentTimer_Repeat.Instance.RemainingTime_Repeat = 2;
 			session.Do ("wait 3");
 			Assert.False (PlayerPrefs.HasKey ("LevelTournamentDetails_Repeat"));
