@@ -28,7 +28,7 @@ public class LevelTournamentTests
 			Assert.Contains ("Text \"50\"", Session.Shown (log, "show LevelTournament_5_Start"));
 			Assert.Contains ("Text \"2 hr\"", Session.Shown (log, "show LevelTournament_5_Start"));
 			Assert.Contains ("enable [level-current]", Session.Shown (log, "show " + Map5 + "Level-1"));
-			Assert.Contains ("txt-Count \"x6\"", Session.Shown (log, "show ObjectiveContainer"));
+			Assert.Contains ("txt-Count \"x11\"", Session.Shown (log, "show ObjectiveContainer"));
 			Assert.Contains ("Check", Session.Shown (log, "show Power_8"));
 			Assert.Contains ("GamePlay", Session.Shown (log, "show UICanvas"));
 			Assert.Contains ("Coins=\"80\"", session.Read ("GameData.xml"));
