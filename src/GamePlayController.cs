@@ -22,6 +22,7 @@ public class GamePlayController : MonoBehaviour
 	void OnEnable ()
 	{
 		GameController.OnDeviceBackPressed += OnDeviceBackPressed;
+		GameController.instance.isGamePaused = false;
 		if (!IsEventLevel ())
 			FirebaseController.analytics.LogLevelStart (Constants.LevelNo.TryParseInt ());
 	}
@@ -31,7 +32,8 @@ public class GamePlayController : MonoBehaviour
 		GameController.OnDeviceBackPressed -= OnDeviceBackPressed;
 	}
 
-	static bool IsEventLevel ()
+	/// <summary>A level tournament's level (else a map level).</summary>
+	public static bool IsEventLevel ()
 	{
 		return GameDataManager.instance.GetCurrentRunningSpecialTheme () != string.Empty;
 	}
@@ -81,6 +83,8 @@ public class GamePlayController : MonoBehaviour
 			ShowResultScreen ("LevelTournament10_LevelComplete").GetComponent<LevelTournament10_LevelComplete> ().SetDataToXml (data);
 			return;
 		}
+		PlayerPrefs.SetInt ("localRetry", 0);
+		FirebaseController.analytics.LogLevelEnd (data.levelNo);
 		Transform screen = ShowResultScreen ("LevelComplete").transform;
 		Bind (screen, "btn-next", () => OpenPreLevelPopup (data.levelNo + 1, "levelComplete"));
 		Bind (screen, "btn-map", () => GameController.instance.OnCloseButtonPressed (true));

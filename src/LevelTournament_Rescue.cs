@@ -488,6 +488,7 @@ public class LevelTournament_Rescue : MonoBehaviour
         _spentCoin += coinsToRescue;
         PlayerPrefs.SetInt("SpentCoinStatus", _spentCoin);
         GameDataManager.instance.UpdateTotalSpentCoinsInLevel(coinsToRescue);
+        FirebaseController.analytics.LogVirtualCurrencySpent(VirtualCurrency.Coin, VirtualItem.Rescue, coinsToRescue);
         GamePlay.instance.StartHighlightingPower();
         ccms.StartCoroutine("MoveIncrease", MovesOnCoins);
         // Counting this rescue raises the price of the next one on the ladder set in Start.

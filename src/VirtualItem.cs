@@ -1,4 +1,5 @@
-/// <summary>The items a currency is spent on, as analytics names them; none is logged in this version.</summary>
+/// <summary>The items a currency is spent on, as analytics names them: a rescue's extra moves.</summary>
 public enum VirtualItem
 {
+	Rescue
 }
