@@ -454,6 +454,69 @@ public partial class GamePlay : MonoBehaviour {
     /// </summary>
     void OnBoardSettled()
     {
+        CheckLevelEnd();
+    }
+
+    // ---- The end of the level (from OnBoardSettled): won, or out of moves (or time). Quit: GamePlayController. ----
+
+    /// <summary>After the board has settled: won when the objectives are met, else out of moves (or time) at 0.</summary>
+    void CheckLevelEnd()
+    {
+        if (gameOver) return;
+        if (ObjectivesComplete()) LevelWon();
+        else if ((mode == "Time" ? timeCounter : moveCounter) <= 0) LevelOutOfMoves();
+    }
+
+    /// <summary>
+    /// The level is won: on a map level its best score and stars are recorded (GameDataManager.Update_Level_Data),
+    /// the next level is unlocked and saved (the map then runs the unlock animation); then the result.
+    /// </summary>
+    void LevelWon()
+    {
+        gameOver = gameComplete = gameProcess.levelResultCalled = true;
+        int level = Constants.LevelNo.TryParseInt();
+        int stars = Mathf.Max(1, GameDataManager.instance.CalculateRatings(level, levelScore));
+        if (!GamePlayController.IsEventLevel())
+            RecordWin(level, stars);
+        GamePlayController.instance.OnLevelComplete(new LevelCompleteData(level, levelScore, stars));
+    }
+
+    void RecordWin(int level, int stars)
+    {
+        XElement node = GameDataManager.instance.getlevelNode(level);
+        GameDataManager.instance.Update_Level_Data(level, Math.Max(levelScore, node.Attribute("score").Value.TryParseInt()), Math.Max(stars, node.Attribute("ratings").Value.TryParseInt()));
+        if (level == GameController.LastUnlockedLevel)
+        {
+            GameDataManager.instance.CreateNode(level + 1, 1);
+            GameController.LastUnlockedLevel = level + 1;
+            if (EpisodeScreenManager.instance != null) EpisodeScreenManager.instance.EpisodeData._unlockLevel = true;
+        }
+        GameDataManager.instance.CommitLevelManagerXML();
+    }
+
+    /// <summary>
+    /// No moves (or time) left: the rescue offer of an event level (once; it resets askedOnce when taken), else
+    /// the level fails.
+    /// </summary>
+    void LevelOutOfMoves()
+    {
+        gameOver = gameProcess.levelResultCalled = true;
+        string remaining = GamePlayController.instance.ReadObjectives();
+        if (GamePlayController.IsEventLevel() && !askedOnce)
+        {
+            askedOnce = true;
+            GamePlayController.instance.OnLevelRescue();
+        }
+        else
+            GamePlayController.instance.OnLevelFailed(new LevelFailedData(Constants.LevelNo.TryParseInt(), levelScore, mode, 0, GameController.instance.objList, remaining));
+    }
+
+    /// <summary>A rescue's extra moves (seconds on a time level); play goes on.</summary>
+    IEnumerator MoveIncrease(int count)
+    {
+        if (mode == "Time") timeCounter += count; else moveCounter += count;
+        updateMovesCountText(mode == "Time" ? timeCounter : moveCounter, true);
+        yield break;
     }
 
     /// <summary>True when the board has settled: no swap, clearing or cascade is under way.</summary>

@@ -147,8 +147,9 @@ public class LoadingIndicator : MonoBehaviour {
 	
 	IEnumerator OnPlayFromLevelCompleteOrLevelFailed()
 	{
-		// The popup closes and the result screen is popped before GamePlay spawns. The 0.1s wait
-		// comes before the result screen is despawned.
+		// The popup closes and the result screen is popped before GamePlay spawns. The result
+		// screen is despawned at once: the closed popup is gone by the next frame, and this
+		// coroutine with it.
 		GameController.instance.OnCloseButtonPressed(true);
 		GameController.instance.PopScreeen();
 		if(GameObject.Find("GamePlay") == null)
@@ -156,11 +157,11 @@ public class LoadingIndicator : MonoBehaviour {
 			GameObject gamePlay = GameController.instance.SpawnUIScreen("GamePlay",false);
 			GameController.instance.PushScreen("GamePlay");
 		}
-		yield return new WaitForSeconds(0.1f);
 		if(GameObject.Find("LevelComplete"))
 			GameController.instance.DespawnUIScreen(GameObject.Find("LevelComplete").transform);
 		else if(GameObject.Find("LevelFailed"))
 			GameController.instance.DespawnUIScreen(GameObject.Find("LevelFailed").transform);
+		yield break;
 	}
 	
 	void OnPlayFromPause()
