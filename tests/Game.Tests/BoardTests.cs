@@ -11,7 +11,10 @@ public class BoardTests
 		return GamePlay.instance._BlockList [i] [j];
 	}
 
-	/// <summary>Level 1 on the GamePlay screen, its cells then set to a pattern of colours 1-4 that no swap matches.</summary>
+	/// <summary>
+	/// Level 1 on the GamePlay screen, its cells then set to a pattern of colours 1-4 that no swap
+	/// matches, its order out of reach (the level does not end under the test).
+	/// </summary>
 	static Session Play ()
 	{
 		var session = new Session ().Boot ();
@@ -19,6 +22,7 @@ public class BoardTests
 		for (int i = 0; i < 7; i++)
 			for (int j = 0; j < 7; j++)
 				Set (i, j, 1 + (i + 2 * j) % 4);
+		GamePlay.instance.orderCount [0] = 99;
 		return session;
 	}
 

@@ -22,7 +22,7 @@ public class LevelEndTests
 
 	static string Swap (Session session)
 	{
-		return session.Do ("tap Block-0-2", "tap Block-1-2", "wait 3");
+		return session.Do ("tap Block-0-2", "tap Block-1-2", "wait 6");
 	}
 
 	[Fact]
@@ -50,6 +50,7 @@ public class LevelEndTests
 	{
 		using (var session = PlayLevel1 (new Session ())) {
 			GamePlay.instance.moveCounter = 1;
+			GamePlay.instance.orderCount [0] = 99;
 			Swap (session);
 			Assert.True (GameObject.Find ("LevelFailed") != null);
 			session.Do ("tap btn-retry", "wait 1");
