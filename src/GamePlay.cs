@@ -560,11 +560,11 @@ public partial class GamePlay : MonoBehaviour {
             }
     }
 
-    /// <summary>Counts the time down a second at a time ("Time" levels).</summary>
+    /// <summary>Counts the time down a second at a time ("Time" levels; a rescue calls it on any level).</summary>
     public void startTimer()
     {
         CancelInvoke("TimerTick");
-        InvokeRepeating("TimerTick", 1f, 1f);
+        if (mode == "Time") InvokeRepeating("TimerTick", 1f, 1f);
     }
 
     void TimerTick()

@@ -77,4 +77,59 @@ public class LevelEndTests
 			Assert.Null (GameObject.Find ("GamePlay"));
 		}
 	}
+
+	[Fact]
+	public void AReplayedLevelKeepsItsBestScoreAndUnlocksNothing ()
+	{
+		using (var session = PlayLevel1 (new Session ().Levels (3, 5000))) {
+			GamePlay.instance.orderCount [0] = 3;
+			Swap (session);
+			Assert.True (GameObject.Find ("LevelComplete") != null);
+			Assert.Equal (3, GameController.LastUnlockedLevel);
+			Assert.Contains ("<level id=\"1\" status=\"1\" score=\"5000\"", session.Read ("LevelData.xml"));
+			Assert.DoesNotContain ("<level id=\"4\"", session.Read ("LevelData.xml"));
+		}
+	}
+
+	/// <summary>Every cell a plain candy in a pattern no swap matches, but Block-0-2 and Block-1-2 swap into three Candy_3.</summary>
+	static void OneRun ()
+	{
+		var cells = GamePlay.instance._BlockList;
+		for (int i = 0; i < cells.Count; i++)
+			for (int j = 0; j < cells [i].Count; j++) {
+				int colour = i < 2 && j < 3 && (i == 0) != (j == 2) ? 3 : 1 + (i + 2 * j) % 4;
+				cells [i] [j]._Candy.name = "Candy_" + colour;
+				cells [i] [j]._Candy.tag = "0";
+			}
+	}
+
+	static void OutOfMoves (Session session)
+	{
+		GamePlay.instance.moveCounter = 1;
+		GamePlay.instance.orderCount [0] = 99;
+		OneRun ();
+		Swap (session);
+		Assert.True (GameObject.Find ("LevelTournament_Rescue") != null);
+	}
+
+	[Fact]
+	public void AnEventLevelOutOfMovesOffersTheRescueWhoseCoinsBuyFiveMovesAndClosedTheLevelFails ()
+	{
+		string end = DateTime.Now.AddHours (72).ToString ("yyyy-MM-dd HH:mm:ss");
+		using (var session = new Session ().Levels (15).Write ("PlayerPrefs.json", Today.Replace ("{", "{\"AnyInAppDone\": 1, \"AppUpdated_Christmas_1.0.0\": 1, "))
+			.Write ("GameData.xml", "<GameData Coins=\"100\" Energy=\"5\" />")
+			.Write ("dynamodb/bp_level_tournament.json", "[{\"Id\": 7, \"StartDate\": \"2024-05-01 00:00:00\", \"EndDate\": \"" + end + "\", \"EventType\": \"Level_10\", \"Rewards\": \"Coin_50\"}]")) {
+			session.Boot ().Do ("wait 12", "tap btn-ok", "wait 4", "tap Level-1", "wait 2", "tap btn-Play", "wait 3");
+			OutOfMoves (session);
+			session.Do ("tap btn-rescue", "wait 2");
+			Assert.Null (GameObject.Find ("LevelTournament_Rescue"));
+			Assert.Equal ("5", GameObject.Find ("GamePlay/GamePlayUI/Moves-Container/txt-Moves").GetComponent<TextMesh> ().text);
+			Assert.Equal (88, GameController.Coins);
+
+			OutOfMoves (session);
+			session.Do ("tap btn-close", "wait 1");
+			Assert.True (GameObject.Find ("LevelTournament_LevelFailed/background/ObjectiveContainer/objBg1") != null);
+			Assert.Contains ("retry=\"1\"", session.Read ("EventLevels.xml"));
+		}
+	}
 }
