@@ -469,7 +469,8 @@ public partial class GamePlay : MonoBehaviour {
 
     /// <summary>
     /// The level is won: on a map level its best score and stars are recorded (GameDataManager.Update_Level_Data),
-    /// the next level is unlocked and saved (the map then runs the unlock animation); then the result.
+    /// the next level is unlocked and saved (the map then runs the unlock animation); its blasts go to a running
+    /// blast tournament; then the result.
     /// </summary>
     void LevelWon()
     {
@@ -478,6 +479,7 @@ public partial class GamePlay : MonoBehaviour {
         int stars = Mathf.Max(1, GameDataManager.instance.CalculateRatings(level, levelScore));
         if (!GamePlayController.IsEventLevel())
             RecordWin(level, stars);
+        TournamentController.Instance.IncreamentTournamentScore(TournamentBlastCounter);
         GamePlayController.instance.OnLevelComplete(new LevelCompleteData(level, levelScore, stars));
     }
 
@@ -495,8 +497,8 @@ public partial class GamePlay : MonoBehaviour {
     }
 
     /// <summary>
-    /// No moves (or time) left: the rescue offer of an event level (once; it resets askedOnce when taken), else
-    /// the level fails.
+    /// No moves (or time) left: the rescue offer of an event level (once; it resets askedOnce when taken), while
+    /// the blast tournament runs the tournament's rescue screen (unless ticked off), else the level fails.
     /// </summary>
     void LevelOutOfMoves()
     {
@@ -506,6 +508,11 @@ public partial class GamePlay : MonoBehaviour {
         {
             askedOnce = true;
             GamePlayController.instance.OnLevelRescue();
+        }
+        else if (!askedOnce && TournamentController.Instance.isTournamentStarted && PlayerPrefs.GetInt("TournamentShowRescue", 0) == 0)
+        {
+            askedOnce = true;
+            GameController.instance.SpawnPrefabFromResources("TournamentRescueScreen", false, true);
         }
         else
             GamePlayController.instance.OnLevelFailed(new LevelFailedData(Constants.LevelNo.TryParseInt(), levelScore, mode, 0, GameController.instance.objList, remaining));

@@ -1,18 +1,22 @@
 using System;
 using System.Linq;
 using System.Text.RegularExpressions;
+using UnityEngine;
 using Xunit;
 
 /// <summary>Issue 16: the blast tournament (job 12) over the game server's stand-in.</summary>
+[Collection ("InProcess")]
 public class BlastTournamentTests
 {
 	/// <summary>
 	/// A device (today's daily reward taken) whose game server holds tournament 7, ending that many
-	/// seconds from now, with these players.
+	/// seconds from now, with these players; with none, the player is named Zed.
 	/// </summary>
 	static Session Tournament (int seconds, params (string id, int score)[] players)
 	{
-		return new Session ().Write ("PlayerPrefs.json", "{\"LastDailyRewardCollectedDay\": " + DateTime.Now.DayOfYear + ", \"LastDailyRewardCollectedYear\": " + DateTime.Now.Year + "}").Write ("gameserver.json", "{\"Id\":7,\"StartTime\":\"2025-06-01T00:00:00Z\",\"EndTime\":\"" + DateTime.UtcNow.AddSeconds (seconds).ToString ("o") +
+		return new Session ().Write ("PlayerPrefs.json", "{\"GameUserName\": \"" + (players.Length == 0 ? "Zed" : "Guest User") +
+			"\", \"LastDailyRewardCollectedDay\": " + DateTime.Now.DayOfYear + ", \"LastDailyRewardCollectedYear\": " + DateTime.Now.Year + "}")
+			.Write ("gameserver.json", "{\"Id\":7,\"StartTime\":\"2025-06-01T00:00:00Z\",\"EndTime\":\"" + DateTime.UtcNow.AddSeconds (seconds).ToString ("o") +
 			"\",\"Players\":[" + string.Join (",", players.Select (p => "{\"Id\":\"" + p.id + "\",\"Name\":\"" + p.id + "\",\"Score\":" + p.score + "}")) + "]}");
 	}
 
@@ -31,14 +35,14 @@ public class BlastTournamentTests
 	{
 		using (var s = Tournament (90, ("Ann", 1200), ("Bob", 1200))) {
 			string log = s.Run ("wait 12", "show TournamentStartScreen", "tap btn-close", "wait 2", "show TournamentSetName", "type input-name Zed", "tap btn-send", "wait 2",
-				"show BlastTournamentContainer", "wait 5", "show  BlastTournamentContainer", "tap BlastTournamentContainer", "wait 2", "show Tournament/list", "prefs", "wait 90", "show Tournament_Winner");
+				"show UICanvas/EpisodeScreen/common_elements/BlastTournamentContainer", "wait 5", "show BlastTournamentContainer", "tap BlastTournamentContainer", "wait 2", "show Tournament/list", "prefs", "wait 90", "show Tournament_Winner");
 			Assert.Contains ("The blast tournament has started!", Session.Shown (log, "show TournamentStartScreen"));
 			Assert.Contains ("input-name", Session.Shown (log, "show TournamentSetName"));
 			Assert.Contains ("TournamentId = 7\n", log);
 			Assert.Contains ("TournamentSlotId = 1\n", log);
 			Assert.Contains ("GameUserName = Zed\n", log);
 			Assert.Contains ("\"Name\": \"Zed\"", s.Read ("gameserver.json"));
-			Assert.Equal (5, Timer (log, "show BlastTournamentContainer") - Timer (log, "show  BlastTournamentContainer"));
+			Assert.Equal (5, Timer (log, "show UICanvas/EpisodeScreen/common_elements/BlastTournamentContainer") - Timer (log, "show BlastTournamentContainer"));
 			string board = Regex.Replace (Session.Shown (log, "show Tournament/list"), "\\s+", " ");
 			Assert.Matches ("badge-1 txt-badge \"1\" img-frame \\[tournament-gift-1\\] txt-name \"Ann\" reward-panel txt-reward \"1200\"", board);
 			Assert.Matches ("badge-1 txt-badge \"1\" img-frame \\[tournament-gift-1\\] txt-name \"Bob\" .*PlayerContainer badge-3 txt-badge \"3\" img-frame \\[tournament-gift-3\\] txt-name \"Zed\" reward-panel txt-reward \"0\"", board);
@@ -66,10 +70,46 @@ public class BlastTournamentTests
 			string log = s.Run ("wait 12", "show TournamentStartScreen", "show BlastTournamentContainer");
 			Assert.False (Open (log, "TournamentStartScreen"));
 			Assert.InRange (Timer (log, "show BlastTournamentContainer"), 450, 590);
-			s.Write ("gameserver.json", Regex.Replace (s.Read ("gameserver.json"), "\"EndTime\": \"[^\"]+\"", "\"EndTime\": \"2026-01-01T00:00:00Z\""));
+			s.Write ("gameserver.json", Regex.Replace (s.Read ("gameserver.json"), "\"EndTime\": \"[^\"]+\"", "\"EndTime\": \"" + DateTime.UtcNow.AddMinutes (-1).ToString ("o") + "\""));
 			log = s.Run ("wait 12", "show BlastTournamentContainer", "show Tournament_Winner");
 			Assert.False (Open (log, "BlastTournamentContainer"));
 			Assert.True (Open (log, "Tournament_Winner"));
+		}
+	}
+
+	/// <summary>
+	/// In this process: joins the tournament, closes its popup and plays level 1 with 7 blasts counted
+	/// (Block-0-2 and Block-1-2 swap into a match).
+	/// </summary>
+	static Session PlayLevel1 (Session session)
+	{
+		session.Boot ().Do ("wait 12", "tap btn-close", "wait 2", "tap Level-1", "wait 1", "tap btn-Play", "wait 2");
+		GamePlay.instance.TournamentBlastCounter = 7;
+		return session;
+	}
+
+	[Fact]
+	public void AWonLevelSendsItsBlastsToTheTournament ()
+	{
+		using (var session = PlayLevel1 (Tournament (600))) {
+			GamePlay.instance.orderCount [0] = 3;
+			session.Do ("tap Block-0-2", "tap Block-1-2", "wait 6");
+			Assert.True (GameObject.Find ("LevelComplete") != null);
+			Assert.Equal (7, TournamentController.Instance.TournamentTotalScore);
+			Assert.Contains ("\"Score\": 7", session.Read ("gameserver.json"));
+		}
+	}
+
+	[Fact]
+	public void OutOfMovesTheTournamentsRescueShowsTheBlastsAndContinueOffersTheRescue ()
+	{
+		using (var session = PlayLevel1 (Tournament (600))) {
+			GamePlay.instance.moveCounter = 1;
+			GamePlay.instance.orderCount [0] = 99;
+			string log = session.Do ("tap Block-0-2", "tap Block-1-2", "wait 6", "show TournamentRescueScreen", "tap btn-continue", "wait 2");
+			Assert.Contains ("txt-score \"7\"", Session.Shown (log, "show TournamentRescueScreen"));
+			Assert.True (GameObject.Find ("LevelTournament_Rescue") != null);
+			Assert.Null (GameObject.Find ("LevelFailed"));
 		}
 	}
 }

@@ -46,6 +46,7 @@ public sealed class Session : IDisposable
 			RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false
 		};
 		start.Environment ["GAME_DATA_DIR"] = DataDir;
+		start.Environment.Remove ("GAME_HOSTS"); // an in-process boot pointed it at this process's game server
 		foreach (var e in Environment)
 			start.Environment [e.Key] = e.Value;
 		using (var p = Process.Start (start)) {
