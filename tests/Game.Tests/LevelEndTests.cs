@@ -79,7 +79,7 @@ public class LevelEndTests
 	}
 
 	[Fact]
-	public void AReplayedLevelKeepsItsBestScoreAndUnlocksNothing ()
+	public void AReplayedLevelKeepsItsBestScoreUnlocksNothingAndNextOpensTheNextLevel ()
 	{
 		using (var session = PlayLevel1 (new Session ().Levels (3, 5000))) {
 			GamePlay.instance.orderCount [0] = 3;
@@ -88,6 +88,9 @@ public class LevelEndTests
 			Assert.Equal (3, GameController.LastUnlockedLevel);
 			Assert.Contains ("<level id=\"1\" status=\"1\" score=\"5000\"", session.Read ("LevelData.xml"));
 			Assert.DoesNotContain ("<level id=\"4\"", session.Read ("LevelData.xml"));
+			session.Do ("tap btn-next", "wait 1");
+			Assert.Equal ("levelComplete", GameObject.Find ("Loading_indicator_boost").GetComponent<LoadingIndicator> ().LastScreen);
+			Assert.Equal ("2", Constants.LevelNo);
 		}
 	}
 
