@@ -468,7 +468,7 @@ public partial class GamePlay : MonoBehaviour {
     }
 
     /// <summary>
-    /// The level is won: on a map level its best score and stars are recorded (GameDataManager.Update_Level_Data),
+    /// The level is won: on a main map level its best score and stars are recorded (GameDataManager.Update_Level_Data),
     /// the next level is unlocked and saved (the map then runs the unlock animation); its blasts go to a running
     /// blast tournament; then the result.
     /// </summary>
@@ -477,7 +477,7 @@ public partial class GamePlay : MonoBehaviour {
         gameOver = gameComplete = gameProcess.levelResultCalled = true;
         int level = Constants.LevelNo.TryParseInt();
         int stars = Mathf.Max(1, GameDataManager.instance.CalculateRatings(level, levelScore));
-        if (!GamePlayController.IsEventLevel())
+        if (GamePlayController.IsMainLevel())
             RecordWin(level, stars);
         TournamentController.Instance.IncreamentTournamentScore(TournamentBlastCounter);
         GamePlayController.instance.OnLevelComplete(new LevelCompleteData(level, levelScore, stars));

@@ -23,7 +23,7 @@ public class GamePlayController : MonoBehaviour
 	{
 		GameController.OnDeviceBackPressed += OnDeviceBackPressed;
 		GameController.instance.isGamePaused = false;
-		if (!IsEventLevel ())
+		if (IsMainLevel ())
 			FirebaseController.analytics.LogLevelStart (Constants.LevelNo.TryParseInt ());
 	}
 
@@ -36,6 +36,12 @@ public class GamePlayController : MonoBehaviour
 	public static bool IsEventLevel ()
 	{
 		return GameDataManager.instance.GetCurrentRunningSpecialTheme () != string.Empty;
+	}
+
+	/// <summary>A level of the main map (not an event's, nor the special mode's, which keep their own records).</summary>
+	public static bool IsMainLevel ()
+	{
+		return !IsEventLevel () && !s_episodeScreen.IsSpecialMode;
 	}
 
 	/// <summary>Back during play asks to quit; with a popup open it closes the popup instead.</summary>
@@ -84,14 +90,15 @@ public class GamePlayController : MonoBehaviour
 			return;
 		}
 		PlayerPrefs.SetInt ("localRetry", 0);
-		FirebaseController.analytics.LogLevelEnd (data.levelNo);
+		if (IsMainLevel ())
+			FirebaseController.analytics.LogLevelEnd (data.levelNo);
 		Transform screen = ShowResultScreen ("LevelComplete").transform;
 		Bind (screen, "btn-next", () => OpenPreLevelPopup (data.levelNo + 1, "levelComplete"));
 		Bind (screen, "btn-map", () => GameController.instance.OnCloseButtonPressed (true));
 	}
 
 	/// <summary>
-	/// The level is lost: out of moves or time, a rescue declined, or quit. A map level counts the try;
+	/// The level is lost: out of moves or time, a rescue declined, or quit. A main level counts the try;
 	/// quit, it goes back to the map, else its failed screen takes the board's place (an event level's
 	/// failed screen counts the try itself).
 	/// </summary>
@@ -106,9 +113,11 @@ public class GamePlayController : MonoBehaviour
 			ShowResultScreen ("LevelTournament_LevelFailed").GetComponent<LevelTournament_LevelFailed> ().SetDataToXml (data);
 			return;
 		}
-		System.Xml.Linq.XElement node = GameDataManager.instance.getlevelNode (data.levelNo);
-		node.SetAttributeValue ("retry", node.Attribute ("retry").Value.TryParseInt () + 1);
-		GameDataManager.instance.CommitLevelManagerXML ();
+		if (IsMainLevel ()) {
+			System.Xml.Linq.XElement node = GameDataManager.instance.getlevelNode (data.levelNo);
+			node.SetAttributeValue ("retry", node.Attribute ("retry").Value.TryParseInt () + 1);
+			GameDataManager.instance.CommitLevelManagerXML ();
+		}
 		if (quit) {
 			GameController.instance.OnCloseButtonPressed (true);
 			return;
