@@ -469,8 +469,8 @@ public partial class GamePlay : MonoBehaviour {
 
     /// <summary>
     /// The level is won: on a main map level its best score and stars are recorded (GameDataManager.Update_Level_Data),
-    /// the next level is unlocked and saved (the map then runs the unlock animation); its blasts go to a running
-    /// blast tournament; then the result.
+    /// the next level is unlocked and saved (the map then runs the unlock animation), and a gift box on it is won
+    /// (the map then opens its winner popup); its blasts go to a running blast tournament; then the result.
     /// </summary>
     void LevelWon()
     {
@@ -494,6 +494,7 @@ public partial class GamePlay : MonoBehaviour {
             if (EpisodeScreenManager.instance != null) EpisodeScreenManager.instance.EpisodeData._unlockLevel = true;
         }
         GameDataManager.instance.CommitLevelManagerXML();
+        LevelGiftEventController.Instance.CheckIfGiftLevelCompleted(level);
     }
 
     /// <summary>
