@@ -221,6 +221,7 @@ public partial class GamePlay : MonoBehaviour {
         StopHighlightingPower();
         if (mode == "Time") startTimer();
         StartHint();
+        StartHelp(level.Element("Help"));
     }
 
     int RandomColour()
@@ -285,6 +286,7 @@ public partial class GamePlay : MonoBehaviour {
     {
         BlockManager from = touched, to;
         touched = null;
+        if (HelpTapped(pos, pos - touchPos)) return;
         if (from == null || !gameInput || !canBeSwiped() || GameController.instance.isGamePaused || !GameController.instance.isTouchAvailable())
             return;
         Vector2 d = pos - touchPos;
@@ -454,6 +456,7 @@ public partial class GamePlay : MonoBehaviour {
     /// </summary>
     void OnBoardSettled()
     {
+        NextHelpStep(null);
         CheckLevelEnd();
     }
 
@@ -525,6 +528,95 @@ public partial class GamePlay : MonoBehaviour {
         if (mode == "Time") timeCounter += count; else moveCounter += count;
         updateMovesCountText(mode == "Time" ? timeCounter : moveCounter, true);
         yield break;
+    }
+
+    // Tutorials: the finish method of each step, called once its guided swap has settled or, as
+    // "method@target", once the target is tapped (a lit cell "row-column", or a button by its name).
+    static readonly Dictionary<string, string[]> helpSteps = new Dictionary<string, string[]>
+    {
+        { "helpNewStripe", new[] { "finish1Start2", "finish2Start3@2-3" } },
+        { "helpNewBomb", new[] { "finish1Start2", "finish2Start3@3-5" } },
+        { "helpNewRainbow", new[] { "finish1Start2", "finish3Start4@3-3", "finish4End" } },
+        { "helpNewRainbowCombination", new[] { "startOld@1-3", "finish1Start2" } },
+        { "helpNewGift", new[] { "finish2Start3" } },
+        { "helpNewCombinations", new[] { "finish1Start2" } },
+        { "helpNewDiscoMode", new[] { "finish1Start2", "finish3Start4@Dragon", "finishThisHelp" } },
+        { "helpPowerBreaker", new[] { "finish1Start2", "finish2End@3-4" } },
+        { "HelpColorGenerator", new[] { "finish1End" } },
+        { "HelpPositiveArea", new[] { "finish1End" } },
+        { "HelpSpreadJam", new[] { "finish1End" } },
+        { "HelpRobot", new[] { "finish1Start2", "finish2Start3", "finish3End" } },
+        { "HelpDart", new[] { "finish2End@btn1" } },
+    };
+    MonoBehaviour help;
+    string[] steps;
+    int helpStep;
+
+    /// <summary>Adds the tutorial the level's file names beside GamePlay, with helpIsOn and its first stage.</summary>
+    void StartHelp(XElement name)
+    {
+        if (name == null) return;
+        help = (MonoBehaviour)gameObject.AddComponent(Type.GetType(name.Value));
+        steps = helpSteps[name.Value];
+        helpStep = 0;
+        helpIsOn = true;
+        skipHelp = false;
+        SetHelpStage();
+        FirebaseController.analytics.BeginTutorial();
+        StartCoroutine(EndHelp());
+    }
+
+    /// <summary>The tutorial clears itself (helpIsOn false) after its last step or a skip.</summary>
+    IEnumerator EndHelp()
+    {
+        yield return new WaitWhile(() => helpIsOn);
+        FirebaseController.analytics.EndTutorial();
+    }
+
+    /// <summary>Calls the tutorial's next step if it waits for a swap (target null) or for this tap.</summary>
+    void NextHelpStep(string target)
+    {
+        if (help == null || !helpIsOn || helpStep >= steps.Length) return;
+        string[] step = steps[helpStep].Split('@');
+        if ((step.Length > 1 ? step[1] : null) != target) return;
+        helpStep++;
+        help.SendMessage(step[0]);
+        SetHelpStage();
+    }
+
+    /// <summary>The stage field of the tutorials that have one: the number its next finish method names.</summary>
+    void SetHelpStage()
+    {
+        if (helpStep >= steps.Length) return;
+        char digit = steps[helpStep].FirstOrDefault(char.IsDigit);
+        int stage = digit == default(char) ? helpStep + 1 : digit - '0';
+        switch (help.GetType().Name)
+        {
+            case "helpNewBomb": helpNewBombStage = stage; break;
+            case "helpNewCombinations": helpNewCombinationsStage = stage; break;
+            case "helpNewGift": helpNewGiftStage = stage; break;
+            case "helpNewStripe": helpNewStripeStage = stage; break;
+            case "helpNewRainbowCombination": helpNewRainbowCombStage = stage; break;
+            case "helpPowerBreaker": helpPowerBreakerStage = stage; break;
+        }
+    }
+
+    /// <summary>
+    /// A touch during a tutorial: it starts time again (helpNewDiscoMode stops it for its last guided
+    /// swap); a tap on the target the tutorial's step waits for calls that step.
+    /// </summary>
+    bool HelpTapped(Vector2 pos, Vector2 moved)
+    {
+        if (help == null || !helpIsOn) return false;
+        Time.timeScale = 1f;
+        if (helpStep >= steps.Length || !steps[helpStep].Contains("@") || !gameInput || !canBeSwiped() || Math.Max(Mathf.Abs(moved.x), Mathf.Abs(moved.y)) >= CellSize / 2f)
+            return false;
+        BlockManager cell = CellAt(pos);
+        Collider2D hit = Physics2D.Raycast(pos, Vector2.zero, float.PositiveInfinity, ~0).collider;
+        string target = steps[helpStep].Split('@')[1];
+        if ((cell != null ? Row(cell) + "-" + cell._ColumnID : hit != null ? hit.name : null) != target) return false;
+        NextHelpStep(target);
+        return true;
     }
 
     /// <summary>True when the board has settled: no swap, clearing or cascade is under way.</summary>
