@@ -81,11 +81,15 @@ public class GamePlayController : MonoBehaviour
 		return string.Join ("_", counts);
 	}
 
-	/// <summary>The level is won (GamePlay has recorded it): its complete screen in place of the board.</summary>
+	/// <summary>
+	/// The level is won (GamePlay has recorded it): its complete screen in place of the board. An event
+	/// level is marked completed as well as started (a 5-level event drops a level started and not won).
+	/// </summary>
 	public void OnLevelComplete (LevelCompleteData data)
 	{
 		GameController.isCalledFromLevelCompleted = true;
 		if (IsEventLevel ()) {
+			Singleton<LevelTournamentManager>.Instance.SetLevelStatus (Constants.CurrentEventLevelNo.TryParseInt (0), true);
 			ShowResultScreen ("LevelTournament10_LevelComplete").GetComponent<LevelTournament10_LevelComplete> ().SetDataToXml (data);
 			return;
 		}
