@@ -19,19 +19,42 @@ public class LevelTournamentTests
 			.Write ("dynamodb/bp_level_tournament.json", "[{\"Id\": 7, \"StartDate\": \"2024-05-01 00:00:00\", \"EndDate\": \"" + end + "\", \"EventType\": \"" + type + "\", \"Rewards\": \"Coin_50,InfiniteLife_2\"}]");
 	}
 
+	/// <summary>The slot's first levels fix their start: this swap makes a run of the order's candy, here enough to win.</summary>
+	static void Win (Session session)
+	{
+		GamePlay.instance.orderCount [0] = 3;
+		session.Do ("tap Block-0-2", "tap Block-1-2", "wait 3");
+	}
+
+	static string Show (Session session, string path)
+	{
+		return Session.Shown (session.Do ("show " + path), "show " + path);
+	}
+
 	[Fact]
-	public void TheStartPopupOpensTheEventMapWhoseLevelOpensTheBoostScreenAndPlay ()
+	public void TheStartPopupOpensTheEventMapWhoseLevelsAreBoostedPlayedWonAndQuit ()
 	{
 		using (var session = Event ("Level_5")) {
-			string log = session.Run ("wait 12", "show LevelTournament_5_Start", "tap btn-ok", "wait 4", "show " + Map5 + "Level-1",
-				"tap Level-1", "wait 2", "show ObjectiveContainer", "tap Power_8", "wait 1", "show Power_8", "tap btn-Play", "wait 3", "show UICanvas");
+			string log = session.Boot ().Do ("wait 12", "show LevelTournament_5_Start", "tap btn-ok", "wait 4", "show " + Map5 + "Level-1",
+				"tap Level-1", "wait 2", "show ObjectiveContainer", "tap Power_8", "wait 1", "show Power_8", "tap btn-Play", "wait 4");
 			Assert.Contains ("Text \"50\"", Session.Shown (log, "show LevelTournament_5_Start"));
 			Assert.Contains ("Text \"2 hr\"", Session.Shown (log, "show LevelTournament_5_Start"));
 			Assert.Contains ("enable [level-current]", Session.Shown (log, "show " + Map5 + "Level-1"));
 			Assert.Contains ("txt-Count \"x11\"", Session.Shown (log, "show ObjectiveContainer"));
 			Assert.Contains ("Check", Session.Shown (log, "show Power_8"));
-			Assert.Contains ("GamePlay", Session.Shown (log, "show UICanvas"));
-			Assert.Contains ("Coins=\"80\"", session.Read ("GameData.xml"));
+			Assert.Equal (80, GameController.Coins);
+
+			Win (session);
+			Assert.NotNull (GameObject.Find ("LevelTournament10_LevelComplete"));
+			session.Do ("tap btn-next", "wait 8", "tap btn-Play", "wait 4");
+			Win (session);
+			session.Do ("tap btn-back", "wait 8", "tap btn-back", "wait 4", "back", "wait 1", "tap Level5Event-container", "wait 8");
+			Assert.Contains ("enable [level-current]", Show (session, Map5 + "Level-3"));
+
+			session.Do ("tap Level-3", "wait 2", "tap btn-Play", "wait 4", "back", "wait 2", "tap btn-yes", "wait 2");
+			Assert.NotNull (GameObject.Find ("LevelTournament_LevelFailed"));
+			session.Do ("tap btn-menu", "wait 8");
+			Assert.Contains ("current-particle", Show (session, Map5 + "Level-1"));
 		}
 	}
 
@@ -109,8 +132,9 @@ public class LevelTournamentTests
 
 			session.Do ("tap Level5Event-container", "wait 4");
 			LevelTournamentTimer.Instance.RemainingTime = 2;
-			session.Do ("wait 3", "show LevelTournament_Closed", "tap btn-close", "wait 4");
-			Assert.Contains ("img-level5", Session.Shown (session.Log.ToString (), "show LevelTournament_Closed"));
+			session.Do ("wait 3");
+			Assert.Contains ("img-level5", Show (session, "LevelTournament_Closed"));
+			session.Do ("tap btn-close", "wait 4");
 			Assert.Equal (string.Empty, TournamentManager.Instance.GetCurrentRunningLevelTournamentName ());
 			Assert.NotNull (GameObject.Find ("EpisodeScreen-Content-1"));
 		}
