@@ -497,7 +497,7 @@ public partial class GamePlay : MonoBehaviour {
             if (EpisodeScreenManager.instance != null) EpisodeScreenManager.instance.EpisodeData._unlockLevel = true;
         }
         GameDataManager.instance.CommitLevelManagerXML();
-        LevelGiftEventController.Instance.CheckIfGiftLevelCompleted(level);
+        if (LevelGiftEventController.Instance.CheckIfGiftLevel(level)) LevelGiftEventController.Instance.CheckIfGiftLevelCompleted(level);
     }
 
     /// <summary>
