@@ -24,11 +24,11 @@ public class CrossPromoTests
 	public void TheSpotAdButtonShowsTheFirstGameAndItsPopupSlidesStepsAndOpensTheStore ()
 	{
 		using (var session = Device ()) {
-			session.Write ("dynamodb/other_game_banner.json", "[{\"GameName\": \"CookieJam\", \"OtherGamePriority\": \"2\"}, {\"GameName\": \"GummyPop\", \"OtherGamePriority\": \"1\"}]");
+			session.Write ("dynamodb/other_game_banner.json", "[{\"GameName\": \"PuzzleGame\", \"OtherGamePriority\": \"2\"}, {\"GameName\": \"WordGame\", \"OtherGamePriority\": \"1\"}]");
 			string log = session.Run ("wait 12", "show btn-spotad", "tap btn-spotad", "wait 7", "show " + Popup + "pages",
 				"drag " + Popup + "banners/banner-2 -200 0", "wait 1", "show " + Popup + "pages", "tap " + Popup + "banners/banner-3", "wait 1", "show p_SpotBannerClicked",
 				"tap btn-spotad/comment", "wait 1", "show TryOtherGameScreen");
-			Assert.Contains ("msg [GummyPop]", Session.Shown (log, "show btn-spotad"));
+			Assert.Contains ("msg [WordGame]", Session.Shown (log, "show btn-spotad"));
 			Assert.Matches ("page-2 \\[page-on\\][\\s\\S]*> drag[\\s\\S]*page-3 \\[page-on\\]", log);
 			Assert.Matches ("> tap " + Popup + "banners/banner-3\\s+> wait 1\\s+OpenURL: market://details\\?id=", log);
 			Assert.Contains ("no active object p_SpotBannerClicked", log);
