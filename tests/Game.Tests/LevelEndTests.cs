@@ -94,6 +94,35 @@ public class LevelEndTests
 		}
 	}
 
+	/// <summary>A player at level 15 with those coins and a running 10-level event plays the event's level 1.</summary>
+	static Session EventLevel (int coins)
+	{
+		string end = DateTime.Now.AddHours (72).ToString ("yyyy-MM-dd HH:mm:ss");
+		Session session = new Session ().Levels (15).Write ("PlayerPrefs.json", Today.Replace ("{", "{\"AnyInAppDone\": 1, \"AppUpdated_Christmas_1.0.0\": 1, "))
+			.Write ("GameData.xml", "<GameData Coins=\"" + coins + "\" Energy=\"5\" />")
+			.Write ("dynamodb/bp_level_tournament.json", "[{\"Id\": 7, \"StartDate\": \"2024-05-01 00:00:00\", \"EndDate\": \"" + end + "\", \"EventType\": \"Level_10\", \"Rewards\": \"Coin_50\"}]");
+		session.Boot ().Do ("wait 12", "tap btn-ok", "wait 4", "tap Level-1", "wait 2", "tap btn-Play", "wait 3");
+		return session;
+	}
+
+	[Fact]
+	public void TooFewCoinsForTheRescueOpenTheShopWhoseCloseBringsTheRescueBackAndClosedTheLevelFails ()
+	{
+		using (var session = EventLevel (5)) {
+			OutOfMoves (session);
+			session.Do ("tap btn-rescue", "wait 2");
+			Assert.Null (GameObject.Find ("LevelTournament_Rescue"));
+			Assert.Equal ("LevelTournament_Rescue", GameObject.Find ("ShopScreen").GetComponent<s_ShopScreen> ().LastOpenedScreen);
+
+			session.Do ("back", "wait 1");
+			Assert.Null (GameObject.Find ("ShopScreen"));
+			Assert.True (GameObject.Find ("LevelTournament_Rescue") != null);
+			session.Do ("tap btn-close", "wait 1");
+			Assert.True (GameObject.Find ("LevelTournament_LevelFailed") != null);
+			Assert.Equal (5, GameController.Coins);
+		}
+	}
+
 	/// <summary>Every cell a plain candy in a pattern no swap matches, but Block-0-2 and Block-1-2 swap into three Candy_3.</summary>
 	static void OneRun ()
 	{
@@ -118,11 +147,7 @@ public class LevelEndTests
 	[Fact]
 	public void AnEventLevelOutOfMovesOffersTheRescueWhoseCoinsBuyFiveMovesAndClosedTheLevelFails ()
 	{
-		string end = DateTime.Now.AddHours (72).ToString ("yyyy-MM-dd HH:mm:ss");
-		using (var session = new Session ().Levels (15).Write ("PlayerPrefs.json", Today.Replace ("{", "{\"AnyInAppDone\": 1, \"AppUpdated_Christmas_1.0.0\": 1, "))
-			.Write ("GameData.xml", "<GameData Coins=\"100\" Energy=\"5\" />")
-			.Write ("dynamodb/bp_level_tournament.json", "[{\"Id\": 7, \"StartDate\": \"2024-05-01 00:00:00\", \"EndDate\": \"" + end + "\", \"EventType\": \"Level_10\", \"Rewards\": \"Coin_50\"}]")) {
-			session.Boot ().Do ("wait 12", "tap btn-ok", "wait 4", "tap Level-1", "wait 2", "tap btn-Play", "wait 3");
+		using (var session = EventLevel (100)) {
 			OutOfMoves (session);
 			session.Do ("tap btn-rescue", "wait 2");
 			Assert.Null (GameObject.Find ("LevelTournament_Rescue"));

@@ -62,6 +62,26 @@ public class PurchaseTests
 	}
 
 	[Fact]
+	public void TheMapsShopButtonOpensTheShopWhoseProductButtonBuysUnpaidAndWhoseRestoreFindsNothing ()
+	{
+		using (var session = new Session ().Write ("PlayerPrefs.json", "{\"LastDailyRewardCollectedDay\": " + DateTime.Now.DayOfYear + ", \"LastDailyRewardCollectedYear\": " + DateTime.Now.Year + "}").Boot ()) {
+			string shop = Session.Shown (session.Do ("wait 12", "back", "wait 1", "tap btn-shop", "wait 1", "show ShopScreen"), "show ShopScreen");
+			foreach (string shown in new[] { "\"50 Coins\"", "\"$0.99\"", "\"300 Coins\"", "\"$4.99\"", "\"Starter Pack\"", "\"$1.99\"", "btn-restore" })
+				Assert.Contains (shown, shop);
+			var heard = new List<string> ();
+			Action<string, bool> completed = (id, ok) => heard.Add (id + " " + ok);
+			InAppDataManager.OnPurchaseCompleted += completed;
+			session.Do ("tap btn-product-2", "wait 2");
+			InAppDataManager.OnPurchaseCompleted -= completed;
+			Assert.Equal (new[] { "com.example.coins_large False" }, heard);
+			Assert.Equal (0, GameController.Coins);
+			Assert.Contains ("There are no purchases to restore.", Session.Shown (session.Do ("tap btn-restore", "wait 1", "show p_CommonPopup"), "show p_CommonPopup"));
+			session.Do ("back", "wait 1", "tap ShopScreen/btn-close", "wait 1");
+			Assert.Null (GameObject.Find ("ShopScreen"));
+		}
+	}
+
+	[Fact]
 	public void ThePriceBeforeTheDiscountKeepsTheCurrencySymbol ()
 	{
 		using (var session = new Session ().Boot ()) {
