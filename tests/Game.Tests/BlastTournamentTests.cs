@@ -78,6 +78,43 @@ public class BlastTournamentTests
 	}
 
 	/// <summary>
+	/// Issue 24: a device in tournament 7 (as "me"), which ended a minute ago with these players and
+	/// the player's score.
+	/// </summary>
+	static Session Ended (int score, params (string id, int score)[] players)
+	{
+		Session s = Tournament (-60, players.Append (("me", score)).ToArray ());
+		return s.Write ("PlayerPrefs.json", s.Read ("PlayerPrefs.json").Replace ("{", "{\"UniqueId\": \"me\", \"TournamentId\": 7, \"TournamentSlotId\": 1, "));
+	}
+
+	[Fact]
+	public void TheWinnerClaimsAndTheNextLaunchJoinsTheNextTournament ()
+	{
+		using (var s = Ended (500, ("Ann", 1200), ("Bob", 10))) {
+			string log = s.Run ("wait 12", "show Tournament_Winner", "tap btn-claim", "wait 2", "show Tournament_Winner");
+			Assert.Contains ("txt-rank \"2\"", Session.Shown (log.Substring (0, log.LastIndexOf ("> show")), "show Tournament_Winner"));
+			Assert.False (Open (log, "Tournament_Winner"));
+			Assert.Matches ("\"Id\": \"me\",[^}]*\"Claimed\": true", s.Read ("gameserver.json"));
+			s.Write ("gameserver.json", "{\"Id\":8,\"StartTime\":\"2025-06-01T00:00:00Z\",\"EndTime\":\"" + DateTime.UtcNow.AddHours (1).ToString ("o") + "\",\"Players\":[]}");
+			log = s.Run ("wait 12", "show Tournament_Winner", "prefs TournamentId");
+			Assert.False (Open (log, "Tournament_Winner"));
+			Assert.Contains ("TournamentId = 8\n", log);
+		}
+	}
+
+	[Fact]
+	public void BelowTheTopTenTheClosedPopupsCloseEndsTheTournament ()
+	{
+		using (var s = Ended (0, Enumerable.Range (1, 10).Select (i => ("P" + i, 100 * i)).ToArray ())) {
+			string log = s.Run ("wait 12", "show TournamentClosedScreen", "tap btn-close", "wait 2");
+			Assert.True (Open (log, "TournamentClosedScreen"));
+			log = s.Run ("wait 12", "show TournamentClosedScreen", "prefs TournamentId");
+			Assert.False (Open (log, "TournamentClosedScreen"));
+			Assert.Contains ("TournamentId = 0\n", log);
+		}
+	}
+
+	/// <summary>
 	/// In this process: joins the tournament, closes its popup and plays level 1 with 7 blasts counted
 	/// (Block-0-2 and Block-1-2 swap into a match).
 	/// </summary>
