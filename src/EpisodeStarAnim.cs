@@ -89,6 +89,21 @@ public class EpisodeStarAnim : MonoBehaviour {
         EpisodeScreenManager.instance.AllButtons.OnPreviousButtonPressed(ClickedButton);
     }
 
+    public void OnGift10Pressed(Transform ClickedButton)
+    {
+        EpisodeScreenManager.instance.AllButtons.OnGift10Pressed(ClickedButton);
+    }
+
+    public void OnGift20Pressed(Transform ClickedButton)
+    {
+        EpisodeScreenManager.instance.AllButtons.OnGift20Pressed(ClickedButton);
+    }
+
+    public void OnGift30Pressed(Transform ClickedButton)
+    {
+        EpisodeScreenManager.instance.AllButtons.OnGift30Pressed(ClickedButton);
+    }
+
 
     /// <summary>
     /// FOR CREATOR DEBUG
