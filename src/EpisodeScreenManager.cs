@@ -2009,6 +2009,8 @@ public class EpisodeScreenManager : MonoBehaviour
 		ResetEventProgress = 0;
 		yield return 0;
 		Constants.CurrentEventLevelNo = "1";
+		Constants.levelName = "1";
+		LevelTournamentManager.Instance.CurrentLevelProgress = 1;
 		GameController.SetEventLastUnlokedLevel(1);
 		if (!EpisodeData._unlockEpisode)
 		{

@@ -59,6 +59,22 @@ public class LevelTournamentTests
 	}
 
 	[Fact]
+	public void AfterTheRewindOfAFailedFiveLevelEventRetryAndTheMapOpenLevelOnesBoostScreen ()
+	{
+		using (var session = Event ("Level_5")) {
+			session.Boot ().Do ("wait 12", "tap btn-ok", "wait 4", "tap Level-1", "wait 2", "tap btn-Play", "wait 4");
+			Win (session);
+			session.Do ("tap btn-next", "wait 8", "tap btn-Play", "wait 4");
+			Win (session);
+			session.Do ("tap btn-next", "wait 8", "tap btn-Play", "wait 4", "back", "wait 2", "tap btn-yes", "wait 2", "tap btn-retry", "wait 10");
+			Assert.Contains ("txt-Count \"x11\"", Show (session, "LevelTournament_5_Boost/PopUpBox/objectives"));
+			session.Do ("tap btn-close", "wait 3", "tap Level-1", "wait 3");
+			Assert.Contains ("txt-Count \"x11\"", Show (session, "LevelTournament_5_Boost/PopUpBox/objectives"));
+			Assert.Equal ("1", Constants.CurrentEventLevelNo);
+		}
+	}
+
+	[Fact]
 	public void TooFewCoinsOpenTheShopAndTheSlotFollowsTheProgress ()
 	{
 		using (var session = Event ("Level_10", 60, 5)) {
