@@ -183,6 +183,7 @@ public class LevelTournamentManager : Singleton<LevelTournamentManager>
                         Singleton<TournamentManager>.Instance.CurrentActiveTournaments.Add(CurrentTournamentDetails.tournamentType);
 
                     Singleton<TournamentManager>.Instance.RunningTournamentName = CurrentTournamentDetails.tournamentType.ToString();
+                    GameController.SetEventLastUnlokedLevel(GameDataManager.instance.GetEventLastLevel(CurrentTournamentDetails.tournamentType.ToString()));
 
                     Singleton<LevelTournamentTimer>.Instance.RemainingTime = _remainingTime.TotalSeconds;
                     Singleton<LevelTournamentTimer>.Instance.StartTimer();

@@ -75,6 +75,16 @@ public class LevelTournamentTests
 	}
 
 	[Fact]
+	public void AfterARestartTheEventButtonShowsTheLevelsLeft ()
+	{
+		using (var session = Event ("Level_5")) {
+			session.Run ("wait 12", "tap btn-ok", "wait 4");
+			session.Write ("EventLevels.xml", "<EventLevels><level id=\"1\" category=\"Level_5\" status=\"1\" score=\"1300\" ratings=\"1\" retry=\"0\" /><level id=\"2\" category=\"Level_5\" status=\"1\" score=\"0\" ratings=\"0\" retry=\"0\" /></EventLevels>");
+			Assert.Contains ("txt-levels \"4 Level Left\"", Session.Shown (session.Run ("wait 12", "show Level5Event-container"), "show Level5Event-container"));
+		}
+	}
+
+	[Fact]
 	public void TooFewCoinsOpenTheShopAndTheSlotFollowsTheProgress ()
 	{
 		using (var session = Event ("Level_10", 60, 5)) {
