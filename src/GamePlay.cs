@@ -219,9 +219,35 @@ public partial class GamePlay : MonoBehaviour {
         UpdateObjectives();
         transform.Find("GamePlayUI/StarBar/turn activate effect Loop").gameObject.SetActive(false);
         StopHighlightingPower();
+        StartCoroutine(UseBoosts());
         if (mode == "Time") startTimer();
         StartHint();
         StartHelp(level.Element("Help"));
+    }
+
+    /// <summary>
+    /// The boosters the boost screen hands on as it closes, the frame after the board is built:
+    /// LevelTournament_Boost.powerDataToSend (a video's s_watchVideo.powerIdToSend among them). Movesplus adds the
+    /// moves a rescue gives (5) on a move level, OnFire as many seconds on a time level; Bombstripe turns one plain
+    /// candy into a stripe and another into a wrapper, Plusbomb one into a wrapper. Power 10 (boss mode only) does
+    /// nothing here. Each is used once: the list is then empty for the next level.
+    /// </summary>
+    IEnumerator UseBoosts()
+    {
+        yield return null;
+        List<int> pieces = new List<int>();
+        foreach (int power in LevelTournament_Boost.powerDataToSend)
+            if (power == (int)GameRewardType.Movesplus && mode == "Move" || power == (int)GameRewardType.OnFire && mode == "Time")
+                StartCoroutine(MoveIncrease(5));
+            else if (power == (int)GameRewardType.Bombstripe)
+                pieces.AddRange(new[] { UnityEngine.Random.Range(1, 3), 3 });
+            else if (power == (int)GameRewardType.Plusbomb)
+                pieces.Add(3);
+        LevelTournament_Boost.powerDataToSend.Clear();
+        List<BlockManager> plain = _BlockList.SelectMany(l => l).Where(b => b._Candy != null && b._Candy.tag == "0").ToList();
+        ShuffleGenericList(plain);
+        for (int i = 0; i < pieces.Count && i < plain.Count; i++)
+            StartCoroutine(AddPowerEffectToCandy(plain[i], pieces[i], false, false, false, false, 0, null, false));
     }
 
     int RandomColour()

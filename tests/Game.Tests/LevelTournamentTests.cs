@@ -36,13 +36,13 @@ public class LevelTournamentTests
 	{
 		using (var session = Event ("Level_5")) {
 			string log = session.Boot ().Do ("wait 12", "show LevelTournament_5_Start", "tap btn-ok", "wait 4", "show " + Map5 + "Level-1",
-				"tap Level-1", "wait 2", "show ObjectiveContainer", "tap Power_8", "wait 1", "show Power_8", "tap btn-Play", "wait 4");
+				"tap Level-1", "wait 2", "show ObjectiveContainer", "tap Power_9", "wait 1", "show Power_9", "tap btn-Play", "wait 4");
 			Assert.Contains ("Text \"50\"", Session.Shown (log, "show LevelTournament_5_Start"));
 			Assert.Contains ("Text \"2 hr\"", Session.Shown (log, "show LevelTournament_5_Start"));
 			Assert.Contains ("enable [level-current]", Session.Shown (log, "show " + Map5 + "Level-1"));
 			Assert.Contains ("txt-Count \"x11\"", Session.Shown (log, "show ObjectiveContainer"));
-			Assert.Contains ("Check", Session.Shown (log, "show Power_8"));
-			Assert.Equal (80, GameController.Coins);
+			Assert.Contains ("Check", Session.Shown (log, "show Power_9"));
+			Assert.Equal (75, GameController.Coins);
 
 			Win (session);
 			Assert.NotNull (GameObject.Find ("LevelTournament10_LevelComplete"));
@@ -71,6 +71,19 @@ public class LevelTournamentTests
 			session.Do ("tap btn-close", "wait 3", "tap Level-1", "wait 3");
 			Assert.Contains ("txt-Count \"x11\"", Show (session, "LevelTournament_5_Boost/PopUpBox/objectives"));
 			Assert.Equal ("1", Constants.CurrentEventLevelNo);
+		}
+	}
+
+	[Fact]
+	public void BoostersBoughtOnTheBoostScreenAreOnTheBoardOnceTheLevelOpens ()
+	{
+		using (var session = Event ("Level_5", 20)) {
+			session.Boot ().Do ("wait 12", "tap btn-ok", "wait 4", "tap Level-1", "wait 2", "tap Power_7", "wait 1", "tap Power_8", "wait 1", "tap btn-Play", "wait 4");
+			var tags = GamePlay.instance._BlockList.SelectMany (l => l).Select (b => b._Candy.tag).ToList ();
+			Assert.Contains ("txt-Moves \"25\"", Show (session, "Moves-Container"));
+			Assert.Equal (1, tags.Count (t => t == "1" || t == "2"));
+			Assert.Equal (1, tags.Count (t => t == "3"));
+			Assert.Empty (LevelTournament_Boost.powerDataToSend);
 		}
 	}
 
