@@ -79,7 +79,7 @@ public class BlastTournamentTests
 
 	/// <summary>
 	/// In this process: joins the tournament, closes its popup and plays level 1 with 7 blasts counted
-	/// (Block-0-2 and Block-1-2 swap into a match).
+	/// (Block-0-2 and Block-1-2 swap into a match; the refill's cascade may add blasts).
 	/// </summary>
 	static Session PlayLevel1 (Session session)
 	{
@@ -93,10 +93,10 @@ public class BlastTournamentTests
 	{
 		using (var session = PlayLevel1 (Tournament (600))) {
 			GamePlay.instance.orderCount [0] = 3;
-			session.Do ("tap Block-0-2", "tap Block-1-2", "wait 6");
+			session.Settle ("tap Block-0-2", "tap Block-1-2", "wait 6");
 			Assert.True (GameObject.Find ("LevelComplete") != null);
-			Assert.Equal (7, TournamentController.Instance.TournamentTotalScore);
-			Assert.Contains ("\"Score\": 7", session.Read ("gameserver.json"));
+			Assert.Equal (GamePlay.instance.TournamentBlastCounter, TournamentController.Instance.TournamentTotalScore);
+			Assert.Contains ("\"Score\": " + GamePlay.instance.TournamentBlastCounter, session.Read ("gameserver.json"));
 		}
 	}
 
@@ -106,8 +106,8 @@ public class BlastTournamentTests
 		using (var session = PlayLevel1 (Tournament (600))) {
 			GamePlay.instance.moveCounter = 1;
 			GamePlay.instance.orderCount [0] = 99;
-			string log = session.Do ("tap Block-0-2", "tap Block-1-2", "wait 6", "show TournamentRescueScreen", "tap btn-continue", "wait 2");
-			Assert.Contains ("txt-score \"7\"", Session.Shown (log, "show TournamentRescueScreen"));
+			string log = session.Settle ("tap Block-0-2", "tap Block-1-2", "wait 6", "show TournamentRescueScreen", "tap btn-continue", "wait 2");
+			Assert.Contains ("txt-score \"" + GamePlay.instance.TournamentBlastCounter + "\"", Session.Shown (log, "show TournamentRescueScreen"));
 			Assert.True (GameObject.Find ("LevelTournament_Rescue") != null);
 			Assert.Null (GameObject.Find ("LevelFailed"));
 		}

@@ -26,20 +26,12 @@ public class BoardTests
 		return session;
 	}
 
-	static void Set (int i, int j, int colour, string tag = "0")
+	internal static void Set (int i, int j, int colour, string tag = "0")
 	{
 		GameObject candy = Cell (i, j)._Candy;
 		candy.name = "Candy_" + colour + (tag == "0" ? "" : "," + tag);
 		candy.tag = tag;
 		candy.GetComponent<tk2dSprite> ().SetSprite (tag == "4" ? "butterflyMain" : candy.name);
-	}
-
-	/// <summary>The player's commands, then the time the board takes to settle.</summary>
-	static void Swap (Session session, params string[] commands)
-	{
-		session.Do (commands);
-		for (int n = 0; n < 100 && !GamePlay.instance.canBeSwiped (); n++)
-			session.Do ("wait 0.5");
 	}
 
 	static string Moves ()
@@ -57,7 +49,7 @@ public class BoardTests
 	{
 		using (var session = new Session ()) {
 			string log = session.Run ("wait 12", "tap Level-1", "wait 1", "tap btn-Play", "wait 2", "show GamePlay",
-				"tap Block-0-2", "tap Block-1-2", "wait 10", "show GamePlay");
+				"tap Block-0-2", "tap Block-1-2", "wait 30", "show GamePlay");
 			string before = log.Split ("> show GamePlay") [1], after = Session.Shown (log, "show GamePlay");
 			Assert.Contains ("txt-Moves \"20\"", before);
 			Assert.Contains ("txt-Score \"0\"", before);
@@ -76,7 +68,7 @@ public class BoardTests
 	{
 		using (var session = Play ()) {
 			GameObject a = Cell (2, 2)._Candy, b = Cell (2, 3)._Candy;
-			Swap (session, "tap Block-2-2", "tap Block-2-3");
+			session.Settle ("tap Block-2-2", "tap Block-2-3");
 			Assert.Same (a, Cell (2, 2)._Candy);
 			Assert.Same (b, Cell (2, 3)._Candy);
 			Assert.Equal ("20", Moves ());
@@ -85,7 +77,7 @@ public class BoardTests
 			Set (1, 3, 5);
 			Set (2, 4, 5);
 			GameObject[] run = { Cell (0, 3)._Candy, Cell (1, 3)._Candy, Cell (2, 4)._Candy };
-			Swap (session, "drag Block-2-4 -0.75 0");
+			session.Settle ("drag Block-2-4 -0.75 0");
 			Assert.All (run, c => Assert.True (c == null));
 			Assert.Equal ("19", Moves ());
 			Assert.True (GamePlay.instance.levelScore >= 75);
@@ -102,7 +94,7 @@ public class BoardTests
 			Set (3, 3, 5);
 			Set (2, 2, 5);
 			GameObject stripe = Cell (2, 2)._Candy;
-			Swap (session, "tap Block-2-2", "tap Block-3-2");
+			session.Settle ("tap Block-2-2", "tap Block-3-2");
 			Assert.Equal ("1", stripe.tag);
 			Assert.Equal ("Candy_5_Stripe_Up", stripe.GetComponent<tk2dSprite> ().spriteName);
 
@@ -112,14 +104,14 @@ public class BoardTests
 			Set (6, 3, 6);
 			Set (6, 0, 6);
 			GameObject wrapper = Cell (6, 0)._Candy;
-			Swap (session, "drag Block-6-0 0.75 0");
+			session.Settle ("drag Block-6-0 0.75 0");
 			Assert.Equal ("3", wrapper.tag);
 
 			foreach (int j in new[] { 0, 1, 3, 4 })
 				Set (0, j, 7);
 			Set (1, 2, 7);
 			GameObject rainbow = Cell (1, 2)._Candy;
-			Swap (session, "drag Block-1-2 0 0.75");
+			session.Settle ("drag Block-1-2 0 0.75");
 			Assert.Equal ("4", rainbow.tag);
 			Assert.Equal ("butterflyMain", rainbow.GetComponent<tk2dSprite> ().spriteName);
 			Assert.Equal ("17", Moves ());
@@ -138,7 +130,7 @@ public class BoardTests
 			Set (3, 3, 7);
 			Set (4, 3, 6);
 			GameObject[] runs = { Cell (3, 0)._Candy, Cell (2, 1)._Candy, Cell (2, 2)._Candy, Cell (3, 1)._Candy, Cell (3, 2)._Candy, Cell (4, 3)._Candy };
-			Swap (session, "tap Block-3-3", "tap Block-4-3");
+			session.Settle ("tap Block-3-3", "tap Block-4-3");
 			Assert.All (runs, c => Assert.True (c == null));
 			Assert.Equal ("19", Moves ());
 			Assert.True (Full ());
@@ -155,7 +147,7 @@ public class BoardTests
 			Set (3, 0, 4, "1");
 			GameObject[] lines = Enumerable.Range (0, 7).SelectMany (k => new[] { Cell (k == 4 ? 2 : 3, k)._Candy, Cell (k, 0)._Candy }).ToArray ();
 			int score = GamePlay.instance.levelScore;
-			Swap (session, "tap Block-2-4", "tap Block-3-4");
+			session.Settle ("tap Block-2-4", "tap Block-3-4");
 			Assert.All (lines, c => Assert.True (c == null));
 			Assert.True (GamePlay.instance.levelScore - score >= 3 * 150 + 13 * 25);
 			Assert.True (Full ());
@@ -173,7 +165,7 @@ public class BoardTests
 			Set (5, 1, 5);
 			GameObject rainbow = Cell (3, 3)._Candy;
 			GameObject[] colour = { Cell (3, 4)._Candy, Cell (0, 0)._Candy, Cell (6, 6)._Candy, Cell (5, 1)._Candy };
-			Swap (session, "tap Block-3-3", "tap Block-3-4");
+			session.Settle ("tap Block-3-3", "tap Block-3-4");
 			Assert.All (colour, c => Assert.True (c == null));
 			Assert.True (rainbow == null);
 			Assert.Equal ("19", Moves ());

@@ -50,7 +50,7 @@ public class CrossPromoTests
 		using (var session = Watcher ("1,-1;2,3;3,4")) {
 			session.Boot ().Do ("wait 12", "tap Level-1", "wait 1", "tap btn-Play", "wait 2");
 			GamePlay.instance.orderCount [0] = 3;
-			string log = session.Do ("tap Block-0-2", "tap Block-1-2", "wait 6");
+			string log = session.Settle ("tap Block-0-2", "tap Block-1-2", "wait 6");
 			Assert.Contains ("Firebase user property: AdWatcher=>2", log);
 			Assert.Equal ("7,-1", PlayerPrefs.GetString ("fbase_AdSessionCount"));
 			Assert.Contains ("Firebase event: level_start level=1 level_name=Level_1", log);

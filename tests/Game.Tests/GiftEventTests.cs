@@ -49,7 +49,7 @@ public class GiftEventTests
 		using (var session = new Session ()) {
 			session.Write ("PlayerPrefs.json", Prefs ("1,22,30")).Boot ().Do ("wait 12", "back", "wait 1", "tap Level-1", "wait 1", "tap btn-Play", "wait 2");
 			GamePlay.instance.orderCount [0] = 3;
-			string log = session.Do ("tap Block-0-2", "tap Block-1-2", "wait 6", "tap btn-map", "wait 8", "show LevelGiftEventWinner", "prefs GiftEventLevels");
+			string log = session.Settle ("tap Block-0-2", "tap Block-1-2", "wait 6", "tap btn-map", "wait 8", "show LevelGiftEventWinner", "prefs GiftEventLevels");
 			Assert.Contains ("Giftbox-1 [gift-box-wood]", Session.Shown (log, "show LevelGiftEventWinner"));
 			Assert.Contains ("GiftEventLevels = 0,22,30", log);
 			Assert.Contains ("Coins=\"50\"", session.Read ("GameData.xml"));

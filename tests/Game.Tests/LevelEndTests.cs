@@ -22,7 +22,7 @@ public class LevelEndTests
 
 	static string Swap (Session session)
 	{
-		return session.Do ("tap Block-0-2", "tap Block-1-2", "wait 6");
+		return session.Settle ("tap Block-0-2", "tap Block-1-2", "wait 6");
 	}
 
 	[Fact]

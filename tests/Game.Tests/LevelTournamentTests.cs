@@ -23,7 +23,7 @@ public class LevelTournamentTests
 	static void Win (Session session)
 	{
 		GamePlay.instance.orderCount [0] = 3;
-		session.Do ("tap Block-0-2", "tap Block-1-2", "wait 3");
+		session.Settle ("tap Block-0-2", "tap Block-1-2", "wait 3");
 	}
 
 	static string Show (Session session, string path)

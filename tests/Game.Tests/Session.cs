@@ -83,6 +83,20 @@ public sealed class Session : IDisposable
 		return Log.ToString ();
 	}
 
+	/// <summary>
+	/// Player commands in this process, each followed by the time the board takes to settle: a swap's
+	/// cascade lasts as long as its random refill makes it.
+	/// </summary>
+	public string Settle (params string[] commands)
+	{
+		foreach (string c in commands) {
+			Player.Execute (c);
+			for (int n = 0; n < 100 && !GamePlay.instance.canBeSwiped (); n++)
+				Player.Execute ("wait 0.5");
+		}
+		return Log.ToString ();
+	}
+
 	/// <summary>The lines the last `show` in a log printed, from the line naming that object on.</summary>
 	public static string Shown (string log, string command)
 	{

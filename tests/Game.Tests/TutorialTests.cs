@@ -5,10 +5,12 @@ using Xunit;
 [Collection ("InProcess")]
 public class TutorialTests
 {
+	/// <summary>The level on the GamePlay screen, its order out of reach (the level does not end under the test).</summary>
 	static Session Start (int level, Session session = null)
 	{
 		session = session ?? new Session ();
 		session.Levels (level).Boot ().Do ("wait 12", "tap Level-" + level, "wait 1", "tap btn-Play", "wait 3");
+		GamePlay.instance.orderCount [0] = 99;
 		return session;
 	}
 
@@ -26,15 +28,23 @@ public class TutorialTests
 	}
 
 	/// <summary>
-	/// Plays the level: the overlay shows the first text; then each guided move (commands split by ';')
-	/// is followed by the next stage's text, and the last one clears the tutorial.
+	/// Plays the level: the overlay shows the first text; then each guided move (commands split by ';',
+	/// each followed by the time the board takes to settle) is followed by the next stage's text, and the
+	/// last one clears the tutorial. "set Block-i-j colour[-tag]" fixes what a later guided swap needs
+	/// after the random refill, as the level's Candy rows fix the start.
 	/// </summary>
 	static void Play (int level, string help, params string[] steps)
 	{
 		using (var session = Start (level)) {
 			Assert.Contains (steps [0], Shown (session, help));
 			for (int i = 1; i < steps.Length; i += 2) {
-				session.Do (steps [i].Split (';'));
+				foreach (string c in steps [i].Split (';')) {
+					string[] set = c.Split (' ', '-');
+					if (set [0] == "set")
+						BoardTests.Set (int.Parse (set [2]), int.Parse (set [3]), int.Parse (set [4]), set.Length > 5 ? set [5] : "0");
+					else
+						session.Settle (c);
+				}
 				if (i + 1 < steps.Length)
 					Assert.Contains (steps [i + 1], Shown (session, help));
 			}
@@ -58,7 +68,7 @@ public class TutorialTests
 	public void Rainbow ()
 	{
 		Play (4, "helpNewRainbow", "Match 5 candies", "tap Block-2-3;tap Block-3-3;wait 6", "Swap the butterfly with a candy to clear",
-			"tap Block-3-3;wait 1", "Swap the butterfly with a candy next to it", "tap Block-3-3;tap Block-3-4;wait 12");
+			"set Block-3-3 1-4;tap Block-3-3;wait 1", "Swap the butterfly with a candy next to it", "tap Block-3-3;tap Block-3-4;wait 12");
 	}
 
 	[Fact]
@@ -84,7 +94,8 @@ public class TutorialTests
 	public void DiscoMode ()
 	{
 		Play (16, "helpNewDiscoMode", "Match candies to fill the dragon", "tap Block-2-3;tap Block-3-3;wait 6", "The dragon is ready",
-			"tap Dragon;wait 6", "Make matches quickly", "tap Block-2-3;tap Block-3-3;wait 6");
+			"tap Dragon;wait 6", "Make matches quickly",
+			"set Block-2-3 5;set Block-3-2 5;set Block-3-4 5;tap Block-2-3;tap Block-3-3;wait 6");
 		Assert.Equal (1f, Time.timeScale);
 	}
 
@@ -115,8 +126,9 @@ public class TutorialTests
 	[Fact]
 	public void Robot ()
 	{
-		Play (21, "HelpRobot", "fill its balloon", "tap Block-4-5;tap Block-4-6;wait 6", "adds air", "tap Block-3-2;tap Block-2-2;wait 6",
-			"send the bot flying", "tap Block-4-4;tap Block-4-5;wait 6");
+		Play (21, "HelpRobot", "fill its balloon", "tap Block-4-5;tap Block-4-6;wait 6", "adds air",
+			"set Block-2-1 2;set Block-2-3 2;set Block-3-2 2;tap Block-3-2;tap Block-2-2;wait 6", "send the bot flying",
+			"set Block-4-4 3;set Block-5-5 3;set Block-6-5 3;tap Block-4-4;tap Block-4-5;wait 6");
 	}
 
 	[Fact]
