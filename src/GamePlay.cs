@@ -1125,10 +1125,9 @@ public partial class GamePlay : MonoBehaviour {
                 {
                     b._Block.Find("root").gameObject.SetActive(true);
                 }
-                // Shows the hidden candies again. Targets stay hidden because the match update
-                // cleared them.
-                if (!block1.Contains(b) && !block2.Contains(b)
-                    && b._Candy != null)
+                // Shows the hidden candies again, those the refill moved into the cleared
+                // targets' cells too.
+                if (b._Candy != null)
                 {
                     b._Candy.SetActive(true);
                 }

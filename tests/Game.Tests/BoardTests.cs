@@ -39,9 +39,10 @@ public class BoardTests
 		return GameObject.Find ("txt-Moves").GetComponent<TextMesh> ().text;
 	}
 
+	/// <summary>Every cell holds a candy, shown.</summary>
 	static bool Full ()
 	{
-		return GamePlay.instance._BlockList.SelectMany (l => l).All (b => b._Candy != null && b._Candy.transform.parent == b._Block);
+		return GamePlay.instance._BlockList.SelectMany (l => l).All (b => b._Candy != null && b._Candy.transform.parent == b._Block && b._Candy.activeSelf);
 	}
 
 	[Fact]
@@ -168,6 +169,21 @@ public class BoardTests
 			session.Settle ("tap Block-3-3", "tap Block-3-4");
 			Assert.All (colour, c => Assert.True (c == null));
 			Assert.True (rainbow == null);
+			Assert.Equal ("19", Moves ());
+			Assert.True (Full ());
+		}
+	}
+
+	[Fact]
+	public void ARainbowSwappedWithAWrapperBlastsItsColourAndEveryCellEmptiedIsRefilled ()
+	{
+		using (var session = Play ()) {
+			Set (0, 5, 7, "4");
+			Set (0, 6, 5, "3");
+			Set (6, 0, 5);
+			GameObject[] colour = { Cell (0, 6)._Candy, Cell (6, 0)._Candy, Cell (6, 2)._Candy, Cell (4, 0)._Candy };
+			session.Settle ("tap Block-0-5", "tap Block-0-6");
+			Assert.All (colour, c => Assert.True (c == null));
 			Assert.Equal ("19", Moves ());
 			Assert.True (Full ());
 		}
