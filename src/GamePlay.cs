@@ -36,8 +36,10 @@ public partial class GamePlay : MonoBehaviour {
     public bool powerGenerated, IsEpisodeAvailable, gameOver, gameComplete, askedOnce, sugerCrushComplete, isRescueDone, doShowRescueVideo;
     public GameObject joker;
 
-    // Tutorials: one is showing, its step, and the Skip button.
-    public bool helpIsOn, helpTouch, skipHelp, helpNewRainbowCombBool;
+    // Tutorials: one is showing (its end, last step or skip, is logged as it goes off, whatever follows), its step, and the Skip button.
+    public bool helpIsOn { get { return helpOn; } set { if (helpOn && !value) FirebaseController.analytics.EndTutorial(); helpOn = value; } }
+    bool helpOn;
+    public bool helpTouch, skipHelp, helpNewRainbowCombBool;
     public int helpNewBombStage, helpNewCombinationsStage, helpNewGiftStage, helpNewStripeStage, helpNewRainbowCombStage, helpPowerBreakerStage;
     // Board input: swipes are taken only while gameInput is on and the board is not busy (canBeSwiped).
     public bool gameInput = true, boardBusy;
@@ -264,11 +266,14 @@ public partial class GamePlay : MonoBehaviour {
         return i >= 0 && i < _BlockList.Count && j >= 0 && j < _BlockList[i].Count ? _BlockList[i][j] : null;
     }
 
-    /// <summary>The cell whose collider is hit at that point (layer 8: the board).</summary>
+    /// <summary>
+    /// The cell whose collider is hit at that point (layer 8: the board). A tutorial's dim sheet in front
+    /// takes the touch, unless the cell is lifted out of it (z below 0, under the sheet's hole).
+    /// </summary>
     BlockManager CellAt(Vector2 pos)
     {
-        Collider2D hit = Physics2D.Raycast(pos, Vector2.zero, float.PositiveInfinity, 1 << 8).collider;
-        return hit == null ? null : _BlockList.SelectMany(l => l).FirstOrDefault(b => b._Block == hit.transform && b._Candy != null);
+        Collider2D hit = Physics2D.Raycast(pos, Vector2.zero, float.PositiveInfinity, 1 << 8).collider, front = Physics2D.Raycast(pos, Vector2.zero, float.PositiveInfinity, ~0).collider;
+        return hit == null || hit != front && hit.transform.localPosition.z >= 0f ? null : _BlockList.SelectMany(l => l).FirstOrDefault(b => b._Block == hit.transform && b._Candy != null);
     }
 
     void OnTouchDown(Vector2 pos)
@@ -563,14 +568,6 @@ public partial class GamePlay : MonoBehaviour {
         skipHelp = false;
         SetHelpStage();
         FirebaseController.analytics.BeginTutorial();
-        StartCoroutine(EndHelp());
-    }
-
-    /// <summary>The tutorial clears itself (helpIsOn false) after its last step or a skip.</summary>
-    IEnumerator EndHelp()
-    {
-        yield return new WaitWhile(() => helpIsOn);
-        FirebaseController.analytics.EndTutorial();
     }
 
     /// <summary>Calls the tutorial's next step if it waits for a swap (target null) or for this tap.</summary>

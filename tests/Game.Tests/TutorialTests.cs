@@ -138,6 +138,31 @@ public class TutorialTests
 	}
 
 	[Fact]
+	public void DuringAStageTheDimSheetTakesTheSwapsOffTheLitCells ()
+	{
+		using (var session = Start (11)) {
+			GameObject a = GamePlay.instance._BlockList [4] [0]._Candy, b = GamePlay.instance._BlockList [5] [0]._Candy;
+			session.Settle ("tap Block-4-0", "tap Block-5-0", "drag Block-5-0 0 0.75", "wait 6");
+			Assert.Same (a, GamePlay.instance._BlockList [4] [0]._Candy);
+			Assert.Same (b, GamePlay.instance._BlockList [5] [0]._Candy);
+			Assert.Equal (25, GamePlay.instance.moveCounter);
+			Assert.Contains ("Match 4 candies in a row", Shown (session, "helpNewStripe"));
+		}
+	}
+
+	[Fact]
+	public void ALastGuidedSwapThatWinsTheLevelStillLogsTheTutorialsEnd ()
+	{
+		using (var session = new Session ().Write ("PlayerPrefs.json", "{\"GDPRComply\": 1}")) {
+			Start (19, session);
+			GamePlay.instance.orderCount [0] = 0;
+			session.Settle ("tap Block-3-4", "tap Block-4-4", "wait 2");
+			Assert.True (GameObject.Find ("LevelComplete") != null);
+			Assert.Contains ("tutorial_complete", session.Log.ToString ());
+		}
+	}
+
+	[Fact]
 	public void SkipEndsTheTutorialAndAnalyticsLogsItsBeginAndEnd ()
 	{
 		using (var session = new Session ().Write ("PlayerPrefs.json", "{\"GDPRComply\": 1}")) {
