@@ -94,6 +94,21 @@ public class LevelEndTests
 		}
 	}
 
+	[Fact]
+	public void ATimeLevelCountsItsSecondsDownAndRunningOutFailsIt ()
+	{
+		using (var session = new Session ().Levels (7).Write ("PlayerPrefs.json", Today)) {
+			session.Boot ().Do ("wait 12", "tap Level-7", "wait 1", "tap btn-Play", "wait 2");
+			TextMesh time = GameObject.Find ("GamePlay/GamePlayUI/Moves-Container/txt-Moves").GetComponent<TextMesh> ();
+			int left = int.Parse (time.text);
+			session.Do ("wait 5");
+			Assert.Equal (left - 5, int.Parse (time.text));
+			session.Do ("wait " + left);
+			Assert.True (GameObject.Find ("LevelFailed") != null);
+			Assert.Contains ("<level id=\"7\" status=\"1\" score=\"0\" ratings=\"0\" retry=\"1\"", session.Read ("LevelData.xml"));
+		}
+	}
+
 	/// <summary>Every cell a plain candy in a pattern no swap matches, but Block-0-2 and Block-1-2 swap into three Candy_3.</summary>
 	static void OneRun ()
 	{
