@@ -48,10 +48,10 @@ public class BoardTests
 	[Fact]
 	public void PlayShowsTheBoardAndAMatchingSwapClearsScoresRefillsAndSpendsAMove ()
 	{
-		using (var session = new Session ()) {
-			string log = session.Run ("wait 12", "tap Level-1", "wait 1", "tap btn-Play", "wait 2", "show GamePlay",
-				"tap Block-0-2", "tap Block-1-2", "wait 30", "show GamePlay");
-			string before = log.Split ("> show GamePlay") [1], after = Session.Shown (log, "show GamePlay");
+		using (var session = new Session ().Boot ()) {
+			string before = Session.Shown (session.Do ("wait 12", "tap Level-1", "wait 1", "tap btn-Play", "wait 2", "show GamePlay"), "show GamePlay");
+			GamePlay.instance.orderCount [0] = 99; // out of reach: a cascade may collect the nine Candy_1 and win
+			string after = Session.Shown (session.Settle ("tap Block-0-2", "tap Block-1-2", "show GamePlay"), "show GamePlay");
 			Assert.Contains ("txt-Moves \"20\"", before);
 			Assert.Contains ("txt-Score \"0\"", before);
 			Assert.Contains ("img-objective [Candy_1]\n        txt-Count \"9\"", before.Replace ("\r", ""));
@@ -59,8 +59,8 @@ public class BoardTests
 			Assert.Equal (49, before.Split ("[Candy_").Length - 2);
 			Assert.Contains ("txt-Moves \"19\"", after);
 			Assert.DoesNotContain ("txt-Score \"0\"", after);
-			Assert.DoesNotContain ("txt-Count \"9\"", after);
-			Assert.Equal (49, after.Split ("[Candy_").Length - 2);
+			Assert.DoesNotContain ("txt-Count \"99\"", after);
+			Assert.True (Full ());
 		}
 	}
 
