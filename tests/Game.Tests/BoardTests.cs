@@ -26,7 +26,7 @@ public class BoardTests
 		return session;
 	}
 
-	static void Set (int i, int j, int colour, string tag = "0")
+	internal static void Set (int i, int j, int colour, string tag = "0")
 	{
 		GameObject candy = Cell (i, j)._Candy;
 		candy.name = "Candy_" + colour + (tag == "0" ? "" : "," + tag);
@@ -34,31 +34,24 @@ public class BoardTests
 		candy.GetComponent<tk2dSprite> ().SetSprite (tag == "4" ? "butterflyMain" : candy.name);
 	}
 
-	/// <summary>The player's commands, then the time the board takes to settle.</summary>
-	static void Swap (Session session, params string[] commands)
-	{
-		session.Do (commands);
-		for (int n = 0; n < 100 && !GamePlay.instance.canBeSwiped (); n++)
-			session.Do ("wait 0.5");
-	}
-
 	static string Moves ()
 	{
 		return GameObject.Find ("txt-Moves").GetComponent<TextMesh> ().text;
 	}
 
+	/// <summary>Every cell holds a candy, shown.</summary>
 	static bool Full ()
 	{
-		return GamePlay.instance._BlockList.SelectMany (l => l).All (b => b._Candy != null && b._Candy.transform.parent == b._Block);
+		return GamePlay.instance._BlockList.SelectMany (l => l).All (b => b._Candy != null && b._Candy.transform.parent == b._Block && b._Candy.activeSelf);
 	}
 
 	[Fact]
 	public void PlayShowsTheBoardAndAMatchingSwapClearsScoresRefillsAndSpendsAMove ()
 	{
-		using (var session = new Session ()) {
-			string log = session.Run ("wait 12", "tap Level-1", "wait 1", "tap btn-Play", "wait 2", "show GamePlay",
-				"tap Block-0-2", "tap Block-1-2", "wait 10", "show GamePlay");
-			string before = log.Split ("> show GamePlay") [1], after = Session.Shown (log, "show GamePlay");
+		using (var session = new Session ().Boot ()) {
+			string before = Session.Shown (session.Do ("wait 12", "tap Level-1", "wait 1", "tap btn-Play", "wait 2", "show GamePlay"), "show GamePlay");
+			GamePlay.instance.orderCount [0] = 99; // out of reach: a cascade may collect the nine Candy_1 and win
+			string after = Session.Shown (session.Settle ("tap Block-0-2", "tap Block-1-2", "show GamePlay"), "show GamePlay");
 			Assert.Contains ("txt-Moves \"20\"", before);
 			Assert.Contains ("txt-Score \"0\"", before);
 			Assert.Contains ("img-objective [Candy_1]\n        txt-Count \"9\"", before.Replace ("\r", ""));
@@ -66,8 +59,8 @@ public class BoardTests
 			Assert.Equal (49, before.Split ("[Candy_").Length - 2);
 			Assert.Contains ("txt-Moves \"19\"", after);
 			Assert.DoesNotContain ("txt-Score \"0\"", after);
-			Assert.DoesNotContain ("txt-Count \"9\"", after);
-			Assert.Equal (49, after.Split ("[Candy_").Length - 2);
+			Assert.DoesNotContain ("txt-Count \"99\"", after);
+			Assert.True (Full ());
 		}
 	}
 
@@ -76,7 +69,7 @@ public class BoardTests
 	{
 		using (var session = Play ()) {
 			GameObject a = Cell (2, 2)._Candy, b = Cell (2, 3)._Candy;
-			Swap (session, "tap Block-2-2", "tap Block-2-3");
+			session.Settle ("tap Block-2-2", "tap Block-2-3");
 			Assert.Same (a, Cell (2, 2)._Candy);
 			Assert.Same (b, Cell (2, 3)._Candy);
 			Assert.Equal ("20", Moves ());
@@ -85,7 +78,7 @@ public class BoardTests
 			Set (1, 3, 5);
 			Set (2, 4, 5);
 			GameObject[] run = { Cell (0, 3)._Candy, Cell (1, 3)._Candy, Cell (2, 4)._Candy };
-			Swap (session, "drag Block-2-4 -0.75 0");
+			session.Settle ("drag Block-2-4 -0.75 0");
 			Assert.All (run, c => Assert.True (c == null));
 			Assert.Equal ("19", Moves ());
 			Assert.True (GamePlay.instance.levelScore >= 75);
@@ -102,7 +95,7 @@ public class BoardTests
 			Set (3, 3, 5);
 			Set (2, 2, 5);
 			GameObject stripe = Cell (2, 2)._Candy;
-			Swap (session, "tap Block-2-2", "tap Block-3-2");
+			session.Settle ("tap Block-2-2", "tap Block-3-2");
 			Assert.Equal ("1", stripe.tag);
 			Assert.Equal ("Candy_5_Stripe_Up", stripe.GetComponent<tk2dSprite> ().spriteName);
 
@@ -112,14 +105,14 @@ public class BoardTests
 			Set (6, 3, 6);
 			Set (6, 0, 6);
 			GameObject wrapper = Cell (6, 0)._Candy;
-			Swap (session, "drag Block-6-0 0.75 0");
+			session.Settle ("drag Block-6-0 0.75 0");
 			Assert.Equal ("3", wrapper.tag);
 
 			foreach (int j in new[] { 0, 1, 3, 4 })
 				Set (0, j, 7);
 			Set (1, 2, 7);
 			GameObject rainbow = Cell (1, 2)._Candy;
-			Swap (session, "drag Block-1-2 0 0.75");
+			session.Settle ("drag Block-1-2 0 0.75");
 			Assert.Equal ("4", rainbow.tag);
 			Assert.Equal ("butterflyMain", rainbow.GetComponent<tk2dSprite> ().spriteName);
 			Assert.Equal ("17", Moves ());
@@ -138,7 +131,7 @@ public class BoardTests
 			Set (3, 3, 7);
 			Set (4, 3, 6);
 			GameObject[] runs = { Cell (3, 0)._Candy, Cell (2, 1)._Candy, Cell (2, 2)._Candy, Cell (3, 1)._Candy, Cell (3, 2)._Candy, Cell (4, 3)._Candy };
-			Swap (session, "tap Block-3-3", "tap Block-4-3");
+			session.Settle ("tap Block-3-3", "tap Block-4-3");
 			Assert.All (runs, c => Assert.True (c == null));
 			Assert.Equal ("19", Moves ());
 			Assert.True (Full ());
@@ -155,7 +148,7 @@ public class BoardTests
 			Set (3, 0, 4, "1");
 			GameObject[] lines = Enumerable.Range (0, 7).SelectMany (k => new[] { Cell (k == 4 ? 2 : 3, k)._Candy, Cell (k, 0)._Candy }).ToArray ();
 			int score = GamePlay.instance.levelScore;
-			Swap (session, "tap Block-2-4", "tap Block-3-4");
+			session.Settle ("tap Block-2-4", "tap Block-3-4");
 			Assert.All (lines, c => Assert.True (c == null));
 			Assert.True (GamePlay.instance.levelScore - score >= 3 * 150 + 13 * 25);
 			Assert.True (Full ());
@@ -173,9 +166,24 @@ public class BoardTests
 			Set (5, 1, 5);
 			GameObject rainbow = Cell (3, 3)._Candy;
 			GameObject[] colour = { Cell (3, 4)._Candy, Cell (0, 0)._Candy, Cell (6, 6)._Candy, Cell (5, 1)._Candy };
-			Swap (session, "tap Block-3-3", "tap Block-3-4");
+			session.Settle ("tap Block-3-3", "tap Block-3-4");
 			Assert.All (colour, c => Assert.True (c == null));
 			Assert.True (rainbow == null);
+			Assert.Equal ("19", Moves ());
+			Assert.True (Full ());
+		}
+	}
+
+	[Fact]
+	public void ARainbowSwappedWithAWrapperBlastsItsColourAndEveryCellEmptiedIsRefilled ()
+	{
+		using (var session = Play ()) {
+			Set (0, 5, 7, "4");
+			Set (0, 6, 5, "3");
+			Set (6, 0, 5);
+			GameObject[] colour = { Cell (0, 6)._Candy, Cell (6, 0)._Candy, Cell (6, 2)._Candy, Cell (4, 0)._Candy };
+			session.Settle ("tap Block-0-5", "tap Block-0-6");
+			Assert.All (colour, c => Assert.True (c == null));
 			Assert.Equal ("19", Moves ());
 			Assert.True (Full ());
 		}

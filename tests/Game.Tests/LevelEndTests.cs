@@ -22,7 +22,7 @@ public class LevelEndTests
 
 	static string Swap (Session session)
 	{
-		return session.Do ("tap Block-0-2", "tap Block-1-2", "wait 6");
+		return session.Settle ("tap Block-0-2", "tap Block-1-2", "wait 6");
 	}
 
 	[Fact]
@@ -120,6 +120,21 @@ public class LevelEndTests
 			session.Do ("tap btn-close", "wait 1");
 			Assert.True (GameObject.Find ("LevelTournament_LevelFailed") != null);
 			Assert.Equal (5, GameController.Coins);
+		}
+	}
+
+	[Fact]
+	public void ATimeLevelCountsItsSecondsDownAndRunningOutFailsIt ()
+	{
+		using (var session = new Session ().Levels (7).Write ("PlayerPrefs.json", Today)) {
+			session.Boot ().Do ("wait 12", "tap Level-7", "wait 1", "tap btn-Play", "wait 2");
+			TextMesh time = GameObject.Find ("GamePlay/GamePlayUI/Moves-Container/txt-Moves").GetComponent<TextMesh> ();
+			int left = int.Parse (time.text);
+			session.Do ("wait 5");
+			Assert.Equal (left - 5, int.Parse (time.text));
+			session.Do ("wait " + left);
+			Assert.True (GameObject.Find ("LevelFailed") != null);
+			Assert.Contains ("<level id=\"7\" status=\"1\" score=\"0\" ratings=\"0\" retry=\"1\"", session.Read ("LevelData.xml"));
 		}
 	}
 
