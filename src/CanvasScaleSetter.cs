@@ -61,9 +61,9 @@ public class CanvasScaleSetter : MonoBehaviour
 
     private void OrientationDetector_OnOrientationChanged(ScreenOrientation obj)
     {
-        // Only LandscapeLeft is handled as landscape; every other orientation gets the portrait
-        // values.
-        if (obj == ScreenOrientation.LandscapeLeft)
+        // Both landscape orientations get the landscape value; every other orientation gets the
+        // portrait values.
+        if (obj == ScreenOrientation.LandscapeLeft || obj == ScreenOrientation.LandscapeRight)
         {
             GetComponent<CanvasScaler>().matchWidthOrHeight = 0.8f;
         }

@@ -33,17 +33,21 @@ public partial class GamePlay : MonoBehaviour
             {
                 string poolName = "morph-final-" + b._Candy.name.Substring(0, 7);
                 var particle = ParticleSpawner.ParticlePool.Spawn(poolName);
-                particle.gameObject.SetLayerRecursively(8);
                 if (particle != null)
+                {
+                    particle.gameObject.SetLayerRecursively(8);
                     particle.transform.position = new Vector3(b._Block.transform.position.x, b._Block.transform.position.y, b._Block.transform.position.z - 0.5f);
+                }
             }
             else if (b._Candy.GetComponent<tk2dSprite>().CurrentSprite.name != b._Candy.name)
             {
                 string poolName = "morph-final-" + b._Candy.name.Substring(0, 7);
                 var particle = ParticleSpawner.ParticlePool.Spawn(poolName);
-                particle.gameObject.SetLayerRecursively(8);
                 if (particle != null)
+                {
+                    particle.gameObject.SetLayerRecursively(8);
                     particle.transform.position = new Vector3(b._Block.transform.position.x, b._Block.transform.position.y, b._Block.transform.position.z - 0.5f);
+                }
             }
         }
 

@@ -188,7 +188,7 @@ public class HelpRobot : MonoBehaviour {
 			TextMesh helptextHindi = helptextObjHindi.GetComponent<TextMesh> ();
 			helptextHindi.transform.localPosition = new Vector3 (0.23f, 0.8f, -0.02f);
 			helptextHindi.gameObject.AddComponent<LocaleText> ();
-            helpText.gameObject.GetComponent<LocaleText>().DoChangeFontForIndia = false;
+            helptextHindi.gameObject.GetComponent<LocaleText>().DoChangeFontForIndia = false;
 
 
             helptextHindi.gameObject.GetComponent<LocaleText>().SetLocaleTextID("txt_bot_object", 4);
@@ -411,7 +411,7 @@ public class HelpRobot : MonoBehaviour {
             TextMesh helptextHindi = helptextObjHindi.GetComponent<TextMesh>();
             helptextHindi.transform.localPosition = new Vector3(0.23f, 0.8f, -0.02f);
             helptextHindi.gameObject.AddComponent<LocaleText>();
-            helpText.gameObject.GetComponent<LocaleText>().DoChangeFontForIndia = false;
+            helptextHindi.gameObject.GetComponent<LocaleText>().DoChangeFontForIndia = false;
 
             helptextHindi.gameObject.GetComponent<LocaleText>().SetLocaleTextID("txt_bot_object", 4);
         }
@@ -604,7 +604,7 @@ public class HelpRobot : MonoBehaviour {
             TextMesh helptextHindi = helptextObjHindi.GetComponent<TextMesh>();
             helptextHindi.transform.localPosition = new Vector3(0.23f, 0.8f, -0.02f);
             helptextHindi.gameObject.AddComponent<LocaleText>();
-            helpText.gameObject.GetComponent<LocaleText>().DoChangeFontForIndia = false;
+            helptextHindi.gameObject.GetComponent<LocaleText>().DoChangeFontForIndia = false;
 
             helptextHindi.gameObject.GetComponent<LocaleText>().SetLocaleTextID("txt_bot_object", 4);
         }
