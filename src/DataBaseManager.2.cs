@@ -380,7 +380,7 @@ public partial class DataBaseManager : MonoBehaviour
 
     /// <summary>
     /// SET overwrites the four profile fields with the local counters as they are now.
-    /// UpdateUserTournamentTotalRetries sends the same values with ADD to the same attribute names.
+    /// UpdateUserTournamentTotalRetries adds the same values to the four _Total_ fields.
     /// </summary>
     public void UpdateUserTournamentRetries()
     {
@@ -397,9 +397,9 @@ public partial class DataBaseManager : MonoBehaviour
                 ExpressionAttributeNames = new Dictionary<string, string>
                     {
                         {"#a","Level_5_Tournament_Retries"},
-                        { "#b", "Level_5_Reapet_1_Total_Retries"},
-                        { "#c", "Level_5_Reapet_2_Total_Retries"},
-                        { "#d", "Level_5_Reapet_3_Total_Retries"}
+                        { "#b", "Level_5_Reapet_1_Retries"},
+                        { "#c", "Level_5_Reapet_2_Retries"},
+                        { "#d", "Level_5_Reapet_3_Retries"}
                     },
                 ExpressionAttributeValues = new Dictionary<string, AttributeValue>
                     {
@@ -440,7 +440,7 @@ public partial class DataBaseManager : MonoBehaviour
                 UpdateExpression = "ADD #a :val, #b :val1, #c :val2, #d :val3",
                 ExpressionAttributeNames = new Dictionary<string, string>
                     {
-                        {"#a","Level_5_Tournament_Retries"},
+                        {"#a","Level_5_Tournament_Total_Retries"},
                         { "#b", "Level_5_Reapet_1_Total_Retries"},
                         { "#c", "Level_5_Reapet_2_Total_Retries"},
                         { "#d", "Level_5_Reapet_3_Total_Retries"}

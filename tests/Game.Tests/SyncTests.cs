@@ -140,4 +140,21 @@ public class SyncTests
 			Assert.Equal ((1, 1), ((int)gift ["TotalUsers"], (int)gift ["Total_Completed"]));
 		}
 	}
+
+	[Fact]
+	public void ACompletedTournamentAddsItsRetriesToThePlayersTotals ()
+	{
+		using (var session = Device (30, 2000)) {
+			session.Write ("dynamodb/bp_level_tournament.json", "[{\"Id\": 1, \"StartDate\": \"2024-05-01 00:00:00\", \"EndDate\": \"2099-01-01 00:00:00\", \"EventType\": \"Level_5\", \"Rewards\": \"Coin_50\"}]");
+			session.Write ("dynamodb/bp_userprofile.json", "[{\"Unique_Id\": \"" + Id + "\", \"Level_5_Tournament_Total_Retries\": 3, \"Level_5_Reapet_1_Total_Retries\": 4}]");
+			session.Boot ().Do ("wait 12");
+			PlayerPrefs.SetInt ("TournamentRetries", 2);
+			PlayerPrefs.SetInt ("Level_5_Repeat_1_Retries", 1);
+			DataBaseManager.instance.UpdateLevelTournamentCompleteUser ("1");
+			session.Do ("wait 1");
+			var profile = JsonNode.Parse (session.Read ("dynamodb/bp_userprofile.json")) [0];
+			Assert.Equal ((5, 5), ((int)profile ["Level_5_Tournament_Total_Retries"], (int)profile ["Level_5_Reapet_1_Total_Retries"]));
+			Assert.Equal (0, PlayerPrefs.GetInt ("TournamentRetries"));
+		}
+	}
 }
