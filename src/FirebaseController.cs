@@ -1,4 +1,5 @@
 using Firebase;
+using Firebase.Extensions;
 using System;
 using UnityEngine;
 
@@ -62,7 +63,7 @@ public class FirebaseController : MonoBehaviour
         if (Singleton<IpAddressManager>.Instance.gameUserType == IpAddressManager.GameUser.Live) 
         {
             // Check that all of the necessary dependencies for firebase are present on the system.
-            Firebase.FirebaseApp.CheckAndFixDependenciesAsync().ContinueWith(task => {
+            Firebase.FirebaseApp.CheckAndFixDependenciesAsync().ContinueWithOnMainThread(task => {
                 dependencyStatus = task.Result;
 
                 if (dependencyStatus == Firebase.DependencyStatus.Available)

@@ -1,3 +1,4 @@
+using Firebase.Extensions;
 using Firebase.RemoteConfig;
 using System;
 using System.Collections;
@@ -82,9 +83,9 @@ public class RemoteConfig : MonoBehaviour
     public Task FetchDataAsync()
     {
         System.Threading.Tasks.Task fetchTask = FirebaseRemoteConfig.FetchAsync(dataRefreshTimeSpan);
-        // FetchComplete runs whether the fetch succeeded or failed. It checks LastFetchStatus
-        // instead of the task.
-        return fetchTask.ContinueWith(FetchComplete);
+        // FetchComplete runs on the main thread whether the fetch succeeded or failed. It checks
+        // LastFetchStatus instead of the task.
+        return fetchTask.ContinueWithOnMainThread(FetchComplete);
     }
 
     private void FetchComplete(Task fetchTask)

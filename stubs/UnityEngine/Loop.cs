@@ -72,6 +72,9 @@ namespace UnityEngine
 		/// <summary>An outside operation (HTTP) whose result the next frame waits for.</summary>
 		internal static void Track(Task t) { lock (tracked) tracked.Add(t); }
 
+		/// <summary>The main thread's scheduler: a task queued on it runs in the frame loop.</summary>
+		internal static TaskScheduler MainThread { get { return scheduler; } }
+
 		/// <summary>Runs an action on the main thread at the next frame.</summary>
 		internal static void Post(Action a) { Task.Factory.StartNew(() => Guard(a), default, TaskCreationOptions.None, scheduler); }
 
