@@ -3,7 +3,7 @@ using System;
 
 /// <summary>
 /// Wraps a Java local-notification plugin; every plugin call except checkStartedFromNotification
-/// assumes Android, since the plugin class and activity are only created there.
+/// and getRewardData assumes Android, since the plugin class and activity are only created there.
 /// </summary>
 public class NotificationController : MonoBehaviour
 {
@@ -42,8 +42,7 @@ public class NotificationController : MonoBehaviour
             pluginNotification.CallStatic("initialize", activityNotification, className);
         }
 
-        // Runs on every platform, so off Android pluginNotification is still null when
-        // getRewardData calls it.
+        // Runs on every platform; off Android getRewardData answers "NA" without the plugin.
         getRewardData();
     }
 
@@ -112,8 +111,11 @@ public class NotificationController : MonoBehaviour
     {
         string rewardData = "NA";
 
-        // The "NA" default is always overwritten by the plugin's result.
-        rewardData = pluginNotification.CallStatic<string>("getRewardData", activityNotification);
+        // The "NA" default is overwritten by the plugin's result, which exists only on Android.
+        if (Application.platform == RuntimePlatform.Android)
+        {
+            rewardData = pluginNotification.CallStatic<string>("getRewardData", activityNotification);
+        }
 
         return rewardData;
     }

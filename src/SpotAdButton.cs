@@ -124,8 +124,8 @@ public class SpotAdButton : MonoBehaviour
 		}
 
 		// Matches the icon by game name rather than by position, so the order of icons need not
-		// follow the display list.
-		if (icons.Find(f => f.GameName == GameDataManager.instance.lstSpotAdsDisplay[NavigateURLIndex].ApplicationName).ImageList.Count <= 0)
+		// follow the display list. A game with no icon entry hides the button like an empty one.
+		if ((icons.Find(f => f.GameName == GameDataManager.instance.lstSpotAdsDisplay[NavigateURLIndex].ApplicationName)?.ImageList.Count ?? 0) <= 0)
 		{
 			gameObject.SetActive(false);
 			return;

@@ -4,10 +4,10 @@ namespace Amazon {
 
     [Flags]
     public enum LoggingOptions {
-        None,
-        Log4Net,
-        SystemDiagnostics,
-        UnityLogger
+        None = 0,
+        Log4Net = 1,
+        SystemDiagnostics = 2,
+        UnityLogger = 4
     }
     /// <summary>
     /// Ordered from least to most response logging: Never, OnError, Always.
