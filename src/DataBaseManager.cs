@@ -619,9 +619,10 @@ public partial class DataBaseManager : MonoBehaviour
         }
     }
 
-    public void GetFriendsLastUnlockedLevelsHelper(QueryRequest request, Dictionary<string, AttributeValue> lastKeyEvaluated, string FB_Id, int totalFriends)
+    public void GetFriendsLastUnlockedLevelsHelper(QueryRequest request, Dictionary<string, AttributeValue> lastKeyEvaluated, string FB_Id, int totalFriends, List<FriendsAllData> lstFriendProfileData = null)
     {
-        List<FriendsAllData> lstFriendProfileData = new List<FriendsAllData>();
+        // A later page adds to the profiles of the pages before it.
+        lstFriendProfileData = lstFriendProfileData ?? new List<FriendsAllData>();
         request.TableName = "bp_userprofile";
         request.IndexName = "FB_Id-index";
         string keyConditionExpress;
@@ -649,7 +650,7 @@ public partial class DataBaseManager : MonoBehaviour
                 if (lastKeyEvaluated != null && lastKeyEvaluated.Count > 0)
                 {
                     // Pages are followed until DynamoDB returns no LastEvaluatedKey.
-                    GetFriendsLastUnlockedLevelsHelper(request, result.Response.LastEvaluatedKey, FB_Id, totalFriends);
+                    GetFriendsLastUnlockedLevelsHelper(request, result.Response.LastEvaluatedKey, FB_Id, totalFriends, lstFriendProfileData);
                 }
                 else
                 {

@@ -27,4 +27,8 @@ public class MainMenuDataLoadAsync : MonoBehaviour {
         }
         CancelInvoke("CheckEventFetched");
     }
+    void OnDestroy()
+    {
+        IpAddressManager.OnIpAddressReceived -= onIpAddressFetched;
+    }
 }

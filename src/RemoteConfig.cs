@@ -207,10 +207,10 @@ public class RemoteConfig : MonoBehaviour
         fix_inter_ads_levels = FirebaseController.remoteConfig.GetStringValue("fix_inter_ads_levels", "2,5,8");
         inter_ads_interval = (int)FirebaseController.remoteConfig.GetLongValue("inter_ads_interval", 3);
         levelcomplete_rateus_freq = FirebaseController.remoteConfig.GetStringValue("levelcomplete_rateus_freq", "20,36,58,77,84,99,105,116,131,153,172,193,223,248,260,275,295,313,336,351,372,391,408,427,449,468,494");
-        // Every comma-separated item must be an integer. A blank or non-numeric item throws
-        // FormatException and stops the rest of this method.
-        inter_ads_fix_levels = fix_inter_ads_levels.Split(',').Select(int.Parse).ToList();
-        levelcomplete_rateus_freq_lst = levelcomplete_rateus_freq.Split(',').Select(int.Parse).ToList();
+        // Blank items (an empty list, a trailing comma or space) are skipped. A non-numeric item
+        // throws FormatException and stops the rest of this method.
+        inter_ads_fix_levels = fix_inter_ads_levels.Split(new[] { ',', ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToList();
+        levelcomplete_rateus_freq_lst = levelcomplete_rateus_freq.Split(new[] { ',', ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToList();
         gameupdate_coin = FirebaseController.remoteConfig.GetStringValue("gameupdate_coin", "0-0");
         show_ad_on_first_session= FirebaseController.remoteConfig.GetStringValue("show_ad_on_first_session","true");
 

@@ -39,6 +39,12 @@ public class SpotBannerContainer:MonoBehaviour,IDragHandler, IBeginDragHandler {
 		Invoke("StartAnimation", 5);
 	}
 
+	// The auto-slide chain stops while hidden; OnEnable starts it again.
+	void OnDisable()
+	{
+		CancelInvoke("StartAnimation");
+	}
+
 	void TilteTextDisplay(){
 		TitleText.GetComponent<LocaleText_UGUI>().SetLocaleTextID("txtSpotAdTitle");
 	}
