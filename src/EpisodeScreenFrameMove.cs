@@ -81,7 +81,7 @@ public class EpisodeScreenFrameMove : MonoBehaviour
 
             // This runs without being awaited so the curve move below starts at the same moment as
             // the particle.
-            StartCoroutine(SetLevelUnlockParticle(NextLevelObject.Find("Level-Content"),EpisodeScreenManager.instance.EpisodeData._unlockLevel));
+            StartCoroutine(SetLevelUnlockParticle(NextLevelObject != null ? NextLevelObject.Find("Level-Content") : null,EpisodeScreenManager.instance.EpisodeData._unlockLevel));
 
             if (NextLevelObject != null)
                 Curvedpath.TransitObject(NextLevelObject.gameObject);

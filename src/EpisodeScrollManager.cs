@@ -444,7 +444,7 @@ public class EpisodeScrollManager : MonoBehaviour {
         Transform currentLevel = levelContainer.transform.Find("Level-" + levelNo);
         if (currentLevel != null)
         {
-            currentLevel.transform.Find("Level-Content/disable").gameObject.SetActive(true);
+            currentLevel.transform.Find("Level-Content/disable").gameObject.SetActive(EpisodeScreenManager.instance.EpisodeData._unlockLevel);
             currentLevel.transform.Find("Level-Content/enable").GetComponent<Image>().sprite = lastUnlockLevelSprite;
             if (currentLevel.Find("Level-Content/txt-level").GetComponent<Outline>() != null)
             {

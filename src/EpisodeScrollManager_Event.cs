@@ -95,9 +95,7 @@ public class EpisodeScrollManager_Event : MonoBehaviour {
 
                     if (unlockLevelBackground != null)
                     {
-                        // Compares against the main LastUnlockedLevel, while the check for the
-                        // current level below uses Event_LastUnlokedLevel.
-                        if (EpisodeScreenManager.instance.EpisodeData._unlockLevel && levelData.LevelNo == GameController.LastUnlockedLevel)
+                        if (EpisodeScreenManager.instance.EpisodeData._unlockLevel && levelData.LevelNo == GameController.Event_LastUnlokedLevel)
                         {
                             CompletedLevelBackground.gameObject.SetActive(true);
                             unlockLevelBackground.gameObject.SetActive(false);

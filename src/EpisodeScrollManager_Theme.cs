@@ -285,7 +285,7 @@ public class EpisodeScrollManager_Theme : MonoBehaviour {
         }
         var currentLevelData = levelContainer.transform.Find("Level-" + levelNo);
         if (currentLevelData != null) {
-            currentLevelData.transform.Find("Level-Content/disable").gameObject.SetActive(true);
+            currentLevelData.transform.Find("Level-Content/disable").gameObject.SetActive(EpisodeScreenManager.instance.EpisodeData._unlockLevel);
             currentLevelData.transform.Find("Level-Content/enable").GetComponent<Image>().sprite = lastUnlockLevelSprite;
             if (currentLevelData.Find("Level-Content/txt-level").GetComponent<Outline>() != null)
                 currentLevelData.Find("Level-Content/txt-level").GetComponent<Outline>().effectColor = UnlockedLevelButtonStroke;

@@ -238,7 +238,7 @@ public class EpisodeScrollManager_Tournament : MonoBehaviour
 							{
 								// While the unlock animation flag is set, the newly unlocked level
 								// stays shown as locked so the animation can reveal it.
-								if(EpisodeScreenManager.instance.EpisodeData._unlockLevel&&_mp.LevelNo==GameController.LastUnlockedLevel)
+								if(EpisodeScreenManager.instance.EpisodeData._unlockLevel&&_mp.LevelNo==GameController.Event_LastUnlokedLevel)
 								{
 									_lockContentGO.gameObject.SetActive(true);
 									_enableContentGO.gameObject.SetActive(false);
@@ -388,7 +388,7 @@ public class EpisodeScrollManager_Tournament : MonoBehaviour
 		Transform currentLevel=levelContainer.transform.Find("Level-"+levelNo);
 		if(currentLevel!=null)                                                	//IF Current LEVEL IS EXIST THEN UPDATE IS TURN
 		{
-			currentLevel.transform.Find("Level-Content/disable").gameObject.SetActive(true);				
+			currentLevel.transform.Find("Level-Content/disable").gameObject.SetActive(EpisodeScreenManager.instance.EpisodeData._unlockLevel);				
 			currentLevel.transform.Find("Level-Content/enable").GetComponent<Image>().sprite=lastUnlockLevelSprite;	
 			if(currentLevel.Find("Level-Content/txt-level").GetComponent<Outline>()!=null)
 				currentLevel.Find("Level-Content/txt-level").GetComponent<Outline>().effectColor=UnlockedLevelButtonStroke;

@@ -22,8 +22,8 @@ public class Episode_BgSetter : MonoBehaviour
 	void OnChangeOrientation ()
 	{
 		if (OrientationDetector.instance.currentOrientation == ScreenOrientation.LandscapeLeft) {
-			// Objects must hold at least one entry with a ScrollRect parent, or this throws in
-			// landscape.
+			// Objects must hold at least one entry with a ScrollRect parent, or this throws; the
+			// ScrollRect is turned on again in portrait.
 			ScrollRect ScrollRect = Objects [0].GetComponentInParent<ScrollRect> ();
 			ScrollRect.enabled = false;
 			ScrollRect.StopMovement ();
@@ -40,6 +40,7 @@ public class Episode_BgSetter : MonoBehaviour
 			}
 
 		} else {
+			Objects [0].GetComponentInParent<ScrollRect> ().enabled = true;
 			// The container is stretched vertically at a width of 1024 only once per component
 			// life; later portrait changes only resize the children.
 			if (!SetPosition) {

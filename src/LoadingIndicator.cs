@@ -25,7 +25,7 @@ public class LoadingIndicator : MonoBehaviour {
 	public string LastScreen = string.Empty;
 	/// <summary>
 	/// Set by either button, so the OnEscape call from OnDisable does not close screens a second
-	/// time.
+	/// time; cleared on every enable.
 	/// </summary>
 	bool ClickedCloseButton;
 	public TextMesh txtHint;
@@ -42,6 +42,7 @@ public class LoadingIndicator : MonoBehaviour {
 	// each tap twice.
 	Gesture.onTouchDownE += OnTapDown;
 	Gesture.onMouse1DownE += OnTapDown;
+		ClickedCloseButton = false;
 		thisTransform = transform.FindChild("PopUpBox");
 		if(!s_episodeScreen.IsSpecialMode){
 			Fetch_Level_Data();	

@@ -53,6 +53,35 @@ public class MapTests
 	}
 
 	[Fact]
+	public void RotatingBackToPortraitTurnsTheBackgroundsScrollOnAgain ()
+	{
+		using (var session = new Session ().Levels (5)) {
+			session.Boot ().Do ("wait 12", "rotate landscape", "wait 1", "rotate portrait", "wait 1");
+			Assert.True (GameObject.Find ("EpisodeScreen-Content-1/Background").GetComponent<ScrollRect> ().enabled);
+		}
+	}
+
+	[Fact]
+	public void WithNoUnlockPendingTheCurrentLevelIsNeverShownLocked ()
+	{
+		using (var session = new Session ().Levels (21)) {
+			session.Boot ().Do ("wait 12", "tap btn-Christmas");
+			for (int i = 0; i < 16; i++) {
+				session.Do ("wait 0.25");
+				Assert.Null (GameObject.Find ("EpisodeScreen-Content-1-SPL/EpisodeContainer/LevelContainer/Level-1/Level-Content/disable"));
+			}
+			Assert.NotNull (GameObject.Find ("EpisodeScreen-Content-1-SPL/EpisodeContainer/LevelContainer/Level-1/Level-Content/enable"));
+		}
+		using (var session = new Session ()) {
+			session.Boot ();
+			for (int i = 0; i < 48; i++) {
+				session.Do ("wait 0.25");
+				Assert.Null (GameObject.Find (Nodes + "Level-1/Level-Content/disable"));
+			}
+		}
+	}
+
+	[Fact]
 	public void ALevelOpensOnlyWhenUnlockedAndPlaySpendsALife ()
 	{
 		using (var session = new Session ()) {
