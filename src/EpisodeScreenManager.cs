@@ -1094,14 +1094,15 @@ public class EpisodeScreenManager : MonoBehaviour
 
 	public void SetLevelGiftboxes(float delay, bool doAnimateBoxes = false)
 	{
-		// Destroys the boxes from the last placement so repeated calls do not stack them. The list
-		// is not cleared here, so it keeps references to destroyed objects.
+		// Destroys the boxes from the last placement so repeated calls do not stack them, and
+		// empties the list.
 		if (levelGiftBoxes.Count > 0)
 		{
 			foreach (GameObject levelGiftBox in levelGiftBoxes)
 			{
 				UnityEngine.Object.Destroy(levelGiftBox);
 			}
+			levelGiftBoxes.Clear();
 		}
 		StartCoroutine(SetLevelGiftboxesWithDelay(delay, doAnimateBoxes));
 	}
@@ -1733,7 +1734,7 @@ public class EpisodeScreenManager : MonoBehaviour
 				currentUnlockedLevel.Find("disable").gameObject.SetActive(true);
 				currentUnlockedLevel.Find("enable").gameObject.SetActive(false);
 				currentUnlockedLevel.Find("txt-level").gameObject.SetActive(false);
-				int FramePositionLevel = GameController.LastUnlockedLevel;
+				int FramePositionLevel = currentUnlockedLevelNumber;
 				if (currentUnlockedLevelNumber == 1)
 				{
 					yield return _movingObject.StartCoroutine("SetPositionForFrame", FramePositionLevel);
@@ -1982,8 +1983,11 @@ public class EpisodeScreenManager : MonoBehaviour
 		Constants.CurrentEventLevelNo = "1";
 		// Moves the shared inactive-level particle back to the container and hides it after the
 		// rewind.
-		deactivePaticle.SetParent(_container_episodeLevel);
-		deactivePaticle.gameObject.SetActive(false);
+		if (deactivePaticle != null)
+		{
+			deactivePaticle.SetParent(_container_episodeLevel);
+			deactivePaticle.gameObject.SetActive(false);
+		}
 		_movingObject.GetComponent<EpisodeFrameCurve>().delay = 1.5f;
 		// Retries are counted under one key for the first run. Each repeat round uses its own key
 		// built from the tournament name and the repeat count.

@@ -115,7 +115,7 @@ public class EpisodeStarAnim : MonoBehaviour {
             if(!Constants.isReturnedToEpisode)
             {
                 StartCoroutine(LoadBoost());
-                Constants.isReturnedToEpisode = false;
+                Constants.isReturnedToEpisode = true;
             }
         }
     }

@@ -63,7 +63,8 @@ public class Scrolling : MonoBehaviour
 			// The frame-scaled speed is shrunk again before it becomes a UV offset, so fast flings
 			// still move the clouds only slightly.
 			velocity=velocity/10f*Time.smoothDeltaTime;
-			UpdateOffsetForClouds(velocity);
+			if (UpdateOffset)
+				UpdateOffsetForClouds(velocity);
 			yPos = transform.GetChild(0).GetComponent<RectTransform>().anchoredPosition.y;
 			CancelInvoke(nameof(OnScrollEnd));
 			// Each scroll event pushes the end back by 0.05 seconds, so the idle drift resumes
