@@ -2,8 +2,8 @@ using UnityEngine;
 using System;
 
 /// <summary>
-/// Counts RemainingTime down in whole seconds with InvokeRepeating and corrects it for time spent
-/// paused or unfocused.
+/// Counts RemainingTime down in whole seconds with InvokeRepeating and corrects it for the time its
+/// ticks missed while paused.
 /// </summary>
 public class LevelGiftEventTimerController : Singleton<LevelGiftEventTimerController>
 {
@@ -40,6 +40,7 @@ public class LevelGiftEventTimerController : Singleton<LevelGiftEventTimerContro
 		UpdateTimer ();
 		if (RemainingTime <= 0) {
 			RemainingTime = 0;            
+			UpdateTimer ();
             CancelInvoke("CalculateTimer");
 
             // The close screen is only shown while unclaimed boxes remain.
@@ -106,15 +107,16 @@ public class LevelGiftEventTimerController : Singleton<LevelGiftEventTimerContro
     {
         if (!IsPaused)
         {           
-            resumeTime = Mathf.Floor(Time.realtimeSinceStartup);
+            resumeTime = Mathf.Floor(Time.realtimeSinceStartup - Time.time);
             // Invoke does not run while the app is suspended, so the whole seconds of real time
-            // elapsed are subtracted. RemainingTime can go negative until the next tick sets it to
+            // that the ticks' game clock did not count are subtracted (none while focus alone was
+            // lost and the ticks ran). RemainingTime can go negative until the next tick sets it to
             // zero.
             RemainingTime -= (resumeTime - pauseTime);            
         }
         else
         {
-            pauseTime = Mathf.Floor(Time.realtimeSinceStartup);            
+            pauseTime = Mathf.Floor(Time.realtimeSinceStartup - Time.time);            
         }
     }
 }

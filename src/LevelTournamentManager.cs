@@ -49,10 +49,11 @@ public class LevelTournamentManager : Singleton<LevelTournamentManager>
 
                 List<RewardDetails> _rewards = DataBaseManager.instance.GetRewardsList(_str_rewards.Split(','));
 
-                // Saved details are "type:totalLevels:slot:start:end"; fewer than five fields
-                // throws here, and an unparsable level count falls back to 5.
+                // Saved details are "type:totalLevels:slot:start:end", the dates escaped so their
+                // colons stay inside their fields; fewer than five fields throws here, and an
+                // unparsable level count falls back to 5.
                 CurrentTournamentDetails = new LevelTournament((TournamentTypes)Enum.Parse(typeof(TournamentTypes), _str_details.Split(':')[0]), _str_details.Split(':')[1].TryParseInt(5), _str_details.Split(':')[2],
-                                                          _str_details.Split(':')[3], _rewards, _str_details.Split(':')[4]);
+                                                          Uri.UnescapeDataString(_str_details.Split(':')[3]), _rewards, Uri.UnescapeDataString(_str_details.Split(':')[4]));
 
                 DateTime currentTime = Singleton<IpAddressManager>.Instance.GetCurrentServerTime();
                 // When local time is in use, the device's unbiased clock replaces server time, so
@@ -144,7 +145,7 @@ public class LevelTournamentManager : Singleton<LevelTournamentManager>
                 List<RewardDetails> _rewards = DataBaseManager.instance.GetRewardsList(_str_rewards.Split(','));
 
                 CurrentTournamentDetails = new LevelTournament((TournamentTypes)Enum.Parse(typeof(TournamentTypes), _str_details.Split(':')[0]), _str_details.Split(':')[1].TryParseInt(5), _str_details.Split(':')[2],
-                                                          _str_details.Split(':')[3], _rewards, _str_details.Split(':')[4]);
+                                                          Uri.UnescapeDataString(_str_details.Split(':')[3]), _rewards, Uri.UnescapeDataString(_str_details.Split(':')[4]));
 
                 DateTime _eventCompleteTime = GameDataManager.instance.GetEventCompletionTime(PlayerPrefs.GetString("LevelTournamentStatus", Singleton<IpAddressManager>.Instance.GetCurrentServerTime().ToString()), "LevelEventCompleteUnbiased");
 
@@ -242,10 +243,9 @@ public class LevelTournamentManager : Singleton<LevelTournamentManager>
                 _levelTournament.endTime = LevelTournamentEventDetails.EndDate;
 
                 // This ':'-joined layout is what InitLevelTournament splits by index; the field
-                // order must stay in step with it. A ':' inside a date string shifts every later
-                // field.
-                string _str_info = _levelTournament.tournamentType.ToString() + ":" + _levelTournament.totalLevels + ":" + _levelTournament.levelSlot + ":" + _levelTournament.startTime
-                    + ":" + _levelTournament.endTime;
+                // order must stay in step with it. The dates are escaped, as their times hold ':'.
+                string _str_info = _levelTournament.tournamentType.ToString() + ":" + _levelTournament.totalLevels + ":" + _levelTournament.levelSlot + ":" + Uri.EscapeDataString(_levelTournament.startTime)
+                    + ":" + Uri.EscapeDataString(_levelTournament.endTime);
 
                 TimeSpan _remainingTime = _endDateTime - Singleton<IpAddressManager>.Instance.GetCurrentServerTime();
 
@@ -312,6 +312,7 @@ public class LevelTournamentManager : Singleton<LevelTournamentManager>
             LevelTournamentEventDetails.StartDate = PlayerPrefs.GetString("LevelTournament_RepeatModeStartTime");
             LevelTournamentEventDetails.EventType = CurrentTournamentDetails.tournamentType.ToString();
             LevelTournamentEventDetails.Rewards = PlayerPrefs.GetString("LevelTournamentRewardsDetails_Repeat");
+            LevelTournamentEventDetails.Id = PlayerPrefs.GetString("LevelTournamentId").TryParseInt(0);
 
             if (GameController.LastUnlockedLevel > Constants.LevelTournament_MinLevel)
             {
@@ -346,8 +347,8 @@ public class LevelTournamentManager : Singleton<LevelTournamentManager>
                     _levelTournament.startTime = LevelTournamentEventDetails.StartDate;
                     _levelTournament.endTime = LevelTournamentEventDetails.EndDate;
 
-                    string _str_info = _levelTournament.tournamentType.ToString() + ":" + _levelTournament.totalLevels + ":" + _levelTournament.levelSlot + ":" + _levelTournament.startTime
-                        + ":" + _levelTournament.endTime;
+                    string _str_info = _levelTournament.tournamentType.ToString() + ":" + _levelTournament.totalLevels + ":" + _levelTournament.levelSlot + ":" + Uri.EscapeDataString(_levelTournament.startTime)
+                        + ":" + Uri.EscapeDataString(_levelTournament.endTime);
 
                     TimeSpan _remainingTime = _endDateTime - Singleton<IpAddressManager>.Instance.GetCurrentServerTime();
 

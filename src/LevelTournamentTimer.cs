@@ -125,14 +125,16 @@ public class LevelTournamentTimer : Singleton<LevelTournamentTimer>
         if (!IsPaused)
         {
             // Both readings are floored to whole seconds, so the deduction can be off by up to a
-            // second. The tick that follows handles reaching zero.
-            resumeTime = Mathf.Floor(Time.realtimeSinceStartup);
+            // second. The tick that follows handles reaching zero. Each reading is the real clock
+            // less the game clock the ticks run on, so only the time no tick counted (paused) is
+            // taken off, not the ticks that ran while focus alone was lost.
+            resumeTime = Mathf.Floor(Time.realtimeSinceStartup - Time.time);
             RemainingTime -= resumeTime - pauseTime;
         }
         else
         {
 
-            pauseTime = Mathf.Floor(Time.realtimeSinceStartup);
+            pauseTime = Mathf.Floor(Time.realtimeSinceStartup - Time.time);
         }
     }
     #endregion

@@ -111,13 +111,15 @@ public class LevelTournamentTimer_Repeat : Singleton<LevelTournamentTimer_Repeat
     {
         if (!IsPaused)
         {
-            resumeTime = Mathf.Floor(Time.realtimeSinceStartup);
+            // Real clock less the ticks' game clock, as in LevelTournamentTimer: only the time no
+            // tick counted is taken off.
+            resumeTime = Mathf.Floor(Time.realtimeSinceStartup - Time.time);
             RemainingTime_Repeat -= resumeTime - pauseTime;
         }
         else
         {
 
-            pauseTime = Mathf.Floor(Time.realtimeSinceStartup);
+            pauseTime = Mathf.Floor(Time.realtimeSinceStartup - Time.time);
         }
     }
     #endregion

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Counts down the tournament once per second and subtracts time spent paused or without focus.
+/// Counts down the tournament once per second and subtracts the time its ticks missed while paused.
 /// </summary>
 public class TournamentTimerController : Singleton<TournamentTimerController>
 {
@@ -33,11 +33,12 @@ public class TournamentTimerController : Singleton<TournamentTimerController>
         TournamentRemainingTime--;
         UpdateTimer();
 
-        // The time is clamped to 0 and the tournament is ended once, after the final update has
-        // been sent.
+        // The time is clamped to 0 and shown as such (a long pause can leave it negative), and
+        // the tournament is ended once, after the final update has been sent.
         if (TournamentRemainingTime <= 0)
         {
             TournamentRemainingTime = 0;
+            UpdateTimer();
             CancelInvoke("CalculateTimer");
             Singleton<TournamentController>.Instance.CallAfterTimerStop();
         }
@@ -100,14 +101,16 @@ public class TournamentTimerController : Singleton<TournamentTimerController>
     {
         if (!IsPaused)
         {
-            // Whole seconds away are removed: pausing at 100.7 and resuming at 160.2 subtracts 60.
-            resumeTime = Mathf.Floor(Time.realtimeSinceStartup);
+            // Whole seconds that no tick counted are removed: each reading is the real clock less
+            // the game clock the ticks run on, so 60 s paused subtracts 60, and the ticks that ran
+            // while focus alone was lost are not subtracted again.
+            resumeTime = Mathf.Floor(Time.realtimeSinceStartup - Time.time);
             // A long absence can make the value negative until the next tick clamps it.
             TournamentRemainingTime = (TournamentRemainingTime - (resumeTime - pauseTime));
         }
         else
         {
-            pauseTime = Mathf.Floor(Time.realtimeSinceStartup);
+            pauseTime = Mathf.Floor(Time.realtimeSinceStartup - Time.time);
         }
     }
 }

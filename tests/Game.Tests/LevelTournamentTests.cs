@@ -160,7 +160,7 @@ public class LevelTournamentTests
 	}
 
 	[Fact]
-	public void ARestartRestoresTheRunningEventAndItsEndOnTheEventMapShowsTheClosedPopup ()
+	public void ARestartRestoresTheRunningEventWithItsDatesItsTimeCountsOnceOutOfFocusAndItsEndShowsTheClosedPopup ()
 	{
 		using (var session = Event ("Level_5")) {
 			session.Run ("wait 12");
@@ -168,6 +168,14 @@ public class LevelTournamentTests
 			session.Boot ().Do ("wait 12");
 			Assert.NotNull (GameObject.Find ("Level5Event-container"));
 			Assert.InRange (LevelTournamentTimer.Instance.RemainingTime, 71 * 3600, 72 * 3600);
+			Assert.Equal ("2024-05-01 00:00:00", LevelTournamentManager.Instance.CurrentTournamentDetails.startTime);
+
+			// Focus lost without a pause: the ticks go on, and focus back takes nothing more off.
+			double left = LevelTournamentTimer.Instance.RemainingTime;
+			LevelTournamentTimer.Instance.SendMessage ("OnApplicationFocus", false);
+			session.Do ("wait 10");
+			LevelTournamentTimer.Instance.SendMessage ("OnApplicationFocus", true);
+			Assert.InRange (left - LevelTournamentTimer.Instance.RemainingTime, 9, 11);
 
 			session.Do ("tap Level5Event-container", "wait 4");
 			LevelTournamentTimer.Instance.RemainingTime = 2;
