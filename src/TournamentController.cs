@@ -449,7 +449,9 @@ public class TournamentController : Singleton<TournamentController> {
 
                 }
 
-                if (rank > 0 && rank < 11)
+                // The reward needs the player on the list; rank alone keeps 1 or a stale value
+                // when the player is not on it.
+                if (rank > 0 && rank < 11 && lstTournamentPlayersDetails.Exists(f => f.Unique_Id == DataBaseManager.UniqueId))
                 {
                     UserRank = rank;
                     doShowRewardScreen = true;
@@ -533,6 +535,10 @@ public class TournamentController : Singleton<TournamentController> {
             {
                 callback(DataBaseManager.RequestStatus.Exception);
             }
+        }
+        else
+        {
+            callback(DataBaseManager.RequestStatus.Exception);
         }
         yield return new WaitForSeconds(0f);
     }

@@ -20,6 +20,7 @@ public class TournamentScreen : MonoBehaviour
     public RectTransform DragContent;
 
     List<GameObject> lstObjects = new List<GameObject>();
+    Vector2 contentSize;
 
     void FillData()
     {
@@ -70,6 +71,15 @@ public class TournamentScreen : MonoBehaviour
                         else
                         {
                             tempPlayer = PlayerContainer;
+                            // The fixed rows are reused by every fill: the last fill's badges go.
+                            for (int b = 1; b <= 4; b++)
+                            {
+                                PlayerDetails.Find("badge-" + b).gameObject.SetActive(false);
+                                tempPlayer.Find("badge-" + b).gameObject.SetActive(false);
+                            }
+                            // The gift box shows again for a rank back in the top ten.
+                            PlayerDetails.Find("img-frame").gameObject.SetActive(true);
+                            tempPlayer.Find("img-frame").gameObject.SetActive(true);
 
                             // Ranks 1 to 3 have their own badges; every other rank shares badge-4
                             // with the number as text.
@@ -140,11 +150,11 @@ public class TournamentScreen : MonoBehaviour
             }
         }
         // When the player's rank is below 6 the bottom panel is hidden and the scroll content
-        // grows by 100 to fill the space.
+        // grows by 100 over its first size to fill the space, once however many fills run.
         if (Index < 6)
         {
             BottomPanel.SetActive(false);
-            Vector2 size = DragContent.sizeDelta;
+            Vector2 size = contentSize;
             DragContent.sizeDelta = new Vector2(size.x, size.y + 100);
         }
         else
@@ -167,6 +177,11 @@ public class TournamentScreen : MonoBehaviour
     void OnClose()
     {
         GameController.instance.OnBackButtonPressed();
+    }
+
+    void Awake()
+    {
+        contentSize = DragContent.sizeDelta;
     }
 
     void OnEnable()

@@ -103,6 +103,25 @@ public class BlastTournamentTests
 	}
 
 	[Fact]
+	public void AClaimThatCannotReachTheServerReportsItsFailure ()
+	{
+		using (var s = Ended (500, ("Ann", 1200))) {
+			s.Boot ().Do ("wait 12");
+			Assert.NotNull (GameObject.Find ("Tournament_Winner"));
+			string hosts = Environment.GetEnvironmentVariable ("GAME_HOSTS");
+			DataBaseManager.RequestStatus? status = null;
+			try {
+				Environment.SetEnvironmentVariable ("GAME_HOSTS", null);
+				TournamentController.Instance.CallClaim (r => status = r);
+				s.Do ("wait 1");
+			} finally {
+				Environment.SetEnvironmentVariable ("GAME_HOSTS", hosts);
+			}
+			Assert.Equal (DataBaseManager.RequestStatus.Exception, status);
+		}
+	}
+
+	[Fact]
 	public void BelowTheTopTenTheClosedPopupsCloseEndsTheTournament ()
 	{
 		using (var s = Ended (0, Enumerable.Range (1, 10).Select (i => ("P" + i, 100 * i)).ToArray ())) {
