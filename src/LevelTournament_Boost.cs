@@ -62,7 +62,8 @@ public class LevelTournament_Boost : MonoBehaviour
         if (GameController.instance.isTouchAvailable())
         {
             // Marks the screen as left through a button so that OnEscape, run from OnDisable, does
-            // not close the underlying screen a second time.
+            // not close the underlying screen a second time; the video keeps the screen open, so
+            // OnWatchVideoClicked clears the mark again.
             ClickedCloseButton = true;
             OnButttonClick(ButtonClick);
             // The action runs after the shared touch delay so the button press effect can play
@@ -122,6 +123,7 @@ public class LevelTournament_Boost : MonoBehaviour
 
     private void OnWatchVideoClicked() 
     {
+        ClickedCloseButton = false;
         if (GameController.instance.isInternetAvailable())
         {
             AdMobController.Instance.ShowRewardedVideo(AdMobController.AdPlacement.BoostScreen);
@@ -360,11 +362,6 @@ public class LevelTournament_Boost : MonoBehaviour
         AdMobController.OnAdVideoCompleted -= SupersonicAds_OnAdVideoCompleted;
         AdMobController.OnAdVideoFailed -= SupersonicAds_OnAdVideoFailed;
         
-		// Records that boosts were used on the newest unlocked level by setting the flag after the
-		// ";" to 1. Start reads this flag back into watchvideo.
-		if (powerDataToSend.Count >0 && int.Parse (Constants.CurrentEventLevelNo) == GameController.Event_LastUnlokedLevel) {
-			PlayerPrefs.SetString ("BoostDetailsForLevel", Constants.CurrentEventLevelNo + ";1");
-		}
 		// Leaving without Play: the selection is discarded and background music goes back, except
 		// in special episodes.
 		if(!playbuttonPressed){
@@ -396,6 +393,11 @@ public class LevelTournament_Boost : MonoBehaviour
 				powerDataToSend.Add (s_watchVideo.powerIdToSend);
 				s_watchVideo.powerIdToSend = 0;
 			}
+		}
+		// Records that boosts were used on the newest unlocked level by setting the flag after the
+		// ";" to 1, once the list above holds them. Start reads this flag back into watchvideo.
+		if (powerDataToSend.Count >0 && int.Parse (Constants.CurrentEventLevelNo) == GameController.Event_LastUnlokedLevel) {
+			PlayerPrefs.SetString ("BoostDetailsForLevel", Constants.CurrentEventLevelNo + ";1");
 		}
         if (powerDataToSend.Count > 0)
         {
@@ -504,7 +506,9 @@ public class LevelTournament_Boost : MonoBehaviour
                         PowerData.RemoveAt(index);
                     }
 
-                    PowerData.Add(new powerDetails(powerId, 1, powerCount));
+                    // Built as SetPowerCount builds it: the owned count and the price, so selecting
+                    // an owned power is not taken for a purchase.
+                    PowerData.Add(new powerDetails(powerId, 1, powerCount, int.Parse(PowerDetailsXml.Descendants("power").Where(powers => int.Parse(powers.Attribute("id").Value) == powerId).First().Attribute("price").Value), false) { originalCount = powerCount });
                     currentSelected.Find("Count").gameObject.SetActive(true);
                     currentSelected.Find("disable").gameObject.SetActive(false);
 					// The "add" marker shows only when the player owns none of this power.

@@ -279,11 +279,12 @@ public class LevelTournament_LevelFailed : MonoBehaviour
         GameController.instance.UnloadData(1f);
 
 
-        // Only Level_5 stores the reset progress and draws the level path with the current level
-        // marked as failed.
+        // Only Level_5 stores the reset progress (on the map, when there is one, as checked above)
+        // and draws the level path with the current level marked as failed.
         if (Singleton<LevelTournamentManager>.Instance.CurrentTournamentDetails.tournamentType == TournamentTypes.Level_5)
         {
-            EpisodeScreenManager.instance.ResetEventProgress = CurrentLevel;
+            if ((EpisodeScreenManager.instance != null))
+                EpisodeScreenManager.instance.ResetEventProgress = CurrentLevel;
             DisplayLevelStatus(CurrentLevel);
         }
     }

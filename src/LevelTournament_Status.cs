@@ -245,15 +245,15 @@ public class LevelTournament_Status : MonoBehaviour
 					PowerContainer[index].transform.SetAsLastSibling();
 				}
 				if(IsCompletePopup){
-					if(rewards[i].Id == GameRewardType.Coin){
+					// The flights start from the reward's slot, so a reward without one has none.
+					if(rewards[i].Id == GameRewardType.Coin && index > -1){
 						totalCoins = GameController.Coins;
 						CoinsToAdd = rewards[i].Value;
-						// This passes PowerContainer[index] even when index is -1. The coroutine
-						// starts after the 1 second wait.
+						// The coroutine starts after the 1 second wait.
 						StartCoroutine("StartCoinAnimation",PowerContainer[index]);
 					}
 
-					if(rewards[i].Id == GameRewardType.InfiniteLife){
+					if(rewards[i].Id == GameRewardType.InfiniteLife && index > -1){
 						StartCoroutine("StartLifeAnimation",PowerContainer[index]);
 					}
 
@@ -317,6 +317,7 @@ public class LevelTournament_Status : MonoBehaviour
             // sprites and then snaps the label to the final total.
             for (int i = 1; i <= (CoinsToAdd > 10 ? 10 : CoinsToAdd); i++)
             {
+                int coin = i;
 
 
                 GameObject g = Instantiate(coinObj.transform.Find("Image").gameObject) as GameObject;
@@ -334,8 +335,8 @@ public class LevelTournament_Status : MonoBehaviour
                     go.gameObject.SetActive(true);
                     // The label counts up one per arriving coin. It never shows more than the real
                     // balance.
-                    if ((totalCoins + i) <= GameController.Coins)
-                        cointxt.text = (totalCoins + i).ToString();
+                    if ((totalCoins + coin) <= GameController.Coins)
+                        cointxt.text = (totalCoins + coin).ToString();
 					if(GameController.instance.isSoundEnabled){
 						transform.audio_playOneShot(CoinCollectSound);
 					}

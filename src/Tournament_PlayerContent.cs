@@ -15,9 +15,13 @@ public class Tournament_PlayerContent : MonoBehaviour {
 
 	private Vector2 initialSize;
 	private float disctance = 0.4f;
-	void OnEnable () {
-		// Sizes are restored from the value taken on enable, so the extra 100 never builds up.
+	void Awake () {
+		// Sizes are restored from the value taken once on wake, before any extra 100 is applied,
+		// so a disable and enable while enlarged does not build it up.
 		initialSize = DragContent.sizeDelta;
+	}
+
+	void OnEnable () {
 		StartCoroutine(CheckVisibility());
 	}
 	

@@ -278,9 +278,8 @@ public class TrophyTournamentScreen : MonoBehaviour
             var powerTrans = PowerContent.GetChild(i);
             for (int k = 0; k < 3; k++)
             {
-                // This hides only child 0 of each column. The inner loop repeats the same call
-                // three times.
-                powerTrans.GetChild(0).gameObject.SetActive(false);
+                // Hides the first three children (the reward rows) of each column.
+                powerTrans.GetChild(k).gameObject.SetActive(false);
             }
         }
 
