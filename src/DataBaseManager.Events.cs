@@ -17,7 +17,6 @@ public partial class DataBaseManager : MonoBehaviour
             // The list is rebuilt before every scan. FillLevelTournamentData appends to it and
             // checks for duplicates against it, so leftover entries would hide events and change
             // the count checked when the scan ends.
-            lstLevelTournamentEvents = null;
             lstLevelTournamentEvents = new List<LevelTournamentDetails>();
             bool fetchData = true;
             if (!string.IsNullOrEmpty(PlayerPrefs.GetString("LevelTournamentStatus", string.Empty)))
@@ -483,7 +482,6 @@ public partial class DataBaseManager : MonoBehaviour
     {
         if (Constants.AWSSync && GameController.instance.isInternetAvailable())
         {
-            lstEpisodeLevelEvents = null;
             lstEpisodeLevelEvents = new List<EpisodeLevelEventDetails>();
             // The scan runs only when no gift event levels are stored. Otherwise the stored event
             // is resumed through InitLevelGiftEvent.

@@ -420,9 +420,8 @@ public partial class DataBaseManager : MonoBehaviour
     }
     public void FillUserLocalLevels()
     {
-        List<LevelData> lstUserLocalLevelsData = new List<LevelData>();
-        // This aliases GameDataManager.LevelDetails, and the list created above is discarded.
-        lstUserLocalLevelsData = GameDataManager.LevelDetails;
+        // This aliases GameDataManager.LevelDetails.
+        List<LevelData> lstUserLocalLevelsData = GameDataManager.LevelDetails;
 
         //FillUserData
         int userIndex = FacebookHelper.instance.lstServerFriendData.FindIndex(f => f.id == FacebookHelper.instance.MeId);
@@ -477,10 +476,9 @@ public partial class DataBaseManager : MonoBehaviour
         if (Singleton<IpAddressManager>.Instance.gameUserType == IpAddressManager.GameUser.Live)
         {
             List<WriteRequest> myPlayerLevelRequest = new List<WriteRequest>();
-            int loopEnd = 0;
             // DynamoDB accepts at most 25 put requests in one BatchWriteItem call. 60 levels go
             // out as slices 0-25, 25-50 and 50-60.
-            loopEnd = loopStart + 25;
+            int loopEnd = loopStart + 25;
             if (loopEnd > lstserverLevelNo.Count)
             {
                 loopEnd = lstserverLevelNo.Count;
@@ -593,9 +591,8 @@ public partial class DataBaseManager : MonoBehaviour
                     // once per friend whose last page arrives, and the event fires when it equals
                     // the friend count. A failed query is never counted.
                     totalFetchedFriendsCounter = 0;
-                    int totalFriends = 0;
                     List<FacebookHelper.ServerFriendsData> lstConnectedFriendData = FacebookHelper.instance.lstServerFriendData.FindAll(f => f.id != FacebookHelper.instance.MeId);
-                    totalFriends = lstConnectedFriendData.Count;
+                    int totalFriends = lstConnectedFriendData.Count;
 
                     if (totalFriends > 0)
                     {
@@ -732,12 +729,11 @@ public partial class DataBaseManager : MonoBehaviour
                 if (FacebookHelper.instance.isUserLoggedIn() && FacebookHelper.instance.lstServerFriendData.Count > 1)
                 {
                     fetchedFriendsScoreCounter = 0;
-                    int totalFriends = 0;
                     // Only friends whose last unlocked level reaches levelNo and who have a
                     // uniqueId are queried, and GetFriendsLastUnlockedLevels is what sets both
                     // fields.
                     List<FacebookHelper.ServerFriendsData> lstConnectedFriendData = FacebookHelper.instance.lstServerFriendData.FindAll(f => f.LastUnlockLevel >= levelNo && f.uniqueId != string.Empty && f.id != FacebookHelper.instance.MeId);
-                    totalFriends = lstConnectedFriendData.Count;
+                    int totalFriends = lstConnectedFriendData.Count;
 
                     if (totalFriends > 0)
                     {
