@@ -212,7 +212,7 @@ public partial class DataBaseManager : MonoBehaviour
         // as the N value of the key.
         if ( GameController.instance.isInternetAvailable() && Constants.AWSSync && eventId.TryParseInt(0) > 0)
         {
-            var updateItemRequest1 = new UpdateItemRequest
+            var updateItemRequest = new UpdateItemRequest
             {
                 TableName = "bp_level_tournament",
                 Key = new Dictionary<string, AttributeValue>
@@ -228,11 +228,11 @@ public partial class DataBaseManager : MonoBehaviour
             // The attribute name is built from repeatCount. For example, repeatCount 2 increments
             // "Repeat_2_Completed". The #a placeholder lets a name built at runtime be used safely
             // in the update expression.
-            updateItemRequest1.ExpressionAttributeNames = new Dictionary<string, string>
+            updateItemRequest.ExpressionAttributeNames = new Dictionary<string, string>
                     {
                         {"#a","Repeat_" + repeatCount + "_Completed"}
                     };
-            Client.UpdateItemAsync(updateItemRequest1, (result) =>
+            Client.UpdateItemAsync(updateItemRequest, (result) =>
             {
                 if (result.Exception != null)
                 {
@@ -252,7 +252,7 @@ public partial class DataBaseManager : MonoBehaviour
     {
         if (GameController.instance.isInternetAvailable() && Constants.AWSSync && eventId.TryParseInt(0) > 0)
         {
-            var updateItemRequest1 = new UpdateItemRequest
+            var updateItemRequest = new UpdateItemRequest
             {
                 TableName = "bp_level_tournament",
                 Key = new Dictionary<string, AttributeValue>
@@ -265,11 +265,11 @@ public partial class DataBaseManager : MonoBehaviour
                         {":val",new AttributeValue{N="1"}}
                     }
             };
-            updateItemRequest1.ExpressionAttributeNames = new Dictionary<string, string>
+            updateItemRequest.ExpressionAttributeNames = new Dictionary<string, string>
                     {
                         {"#a","Total_Completed"}
                     };
-            Client.UpdateItemAsync(updateItemRequest1, (result) =>
+            Client.UpdateItemAsync(updateItemRequest, (result) =>
             {
                 if (result.Exception != null)
                 {

@@ -491,7 +491,7 @@ public partial class DataBaseManager : MonoBehaviour
                 if (levelIndex > -1)
                 {
                     LevelData data = lstLocalData.FindAll(f => f.LevelNo == lstserverLevelNo[i]).FirstOrDefault();
-                    var item1 = new Dictionary<string, AttributeValue>
+                    var levelItem = new Dictionary<string, AttributeValue>
                     {
                         { "Unique_Id", new AttributeValue { S = data.Unique_Id.ToString() } },
                         { "FB_Id",new AttributeValue { S = data.FB_Id.ToString() } },
@@ -517,7 +517,7 @@ public partial class DataBaseManager : MonoBehaviour
                     // of the row comes from the local record.
                     PutRequest userLevelRequest = new PutRequest
                     {
-                        Item = item1
+                        Item = levelItem
                     };
                     WriteRequest levelRequest = new WriteRequest
                     {
@@ -605,9 +605,9 @@ public partial class DataBaseManager : MonoBehaviour
             }
             else
             {
-                StartCoroutine(Singleton<IpAddressManager>.Instance.CheckForLocalUser((obj) =>
+                StartCoroutine(Singleton<IpAddressManager>.Instance.CheckForLocalUser((type) =>
                 {
-                    if (obj == IpAddressManager.GameUser.Live)
+                    if (type == IpAddressManager.GameUser.Live)
                     {
                         GetFriendsLastUnlockedLevels();
                     }
@@ -756,9 +756,9 @@ public partial class DataBaseManager : MonoBehaviour
             }
             else
             {
-                StartCoroutine(Singleton<IpAddressManager>.Instance.CheckForLocalUser((obj) =>
+                StartCoroutine(Singleton<IpAddressManager>.Instance.CheckForLocalUser((type) =>
                 {
-                    if (obj == IpAddressManager.GameUser.Live)
+                    if (type == IpAddressManager.GameUser.Live)
                     {
                         GetUserFriendsLevelsScore(levelNo);
                     }
