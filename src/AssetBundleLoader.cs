@@ -37,7 +37,7 @@ public class AssetBundleLoader : Singleton<AssetBundleLoader>
         }
 
         // An unmatched prefab name leaves this null and the LoadAsset call below throws.
-        AssetBundle temp=null;
+        AssetBundle bundle=null;
 
         if (prefabName == "EpisodeScreen-Content-1")
         {
@@ -45,7 +45,7 @@ public class AssetBundleLoader : Singleton<AssetBundleLoader>
             {
                 episode_normal_Bundle = AssetBundle.LoadFromFile(Application.streamingAssetsPath + "/episode_normal");
             }
-            temp = episode_normal_Bundle;
+            bundle = episode_normal_Bundle;
         }
         else if (prefabName == "EpisodeScreen-Content-1-Level_5")
         {
@@ -54,7 +54,7 @@ public class AssetBundleLoader : Singleton<AssetBundleLoader>
             {
                 episode_tournament_5_Bundle = AssetBundle.LoadFromFile(Application.streamingAssetsPath + "/episode_level_5");
             }
-            temp = episode_tournament_5_Bundle;
+            bundle = episode_tournament_5_Bundle;
         }
         else if (prefabName == "EpisodeScreen-Content-1-Level_10")
         {
@@ -63,7 +63,7 @@ public class AssetBundleLoader : Singleton<AssetBundleLoader>
             {
                 episode_tournament_10_Bundle = AssetBundle.LoadFromFile(Application.streamingAssetsPath + "/episode_level_10");
             }
-            temp = episode_tournament_10_Bundle;
+            bundle = episode_tournament_10_Bundle;
         }
         else if (prefabName == "EpisodeScreen-Content-1-SPL")
         {
@@ -71,14 +71,14 @@ public class AssetBundleLoader : Singleton<AssetBundleLoader>
             {
                 episode_theme_Bundle = AssetBundle.LoadFromFile(Application.streamingAssetsPath + "/episodescreen-content-1-spl");
             }
-            temp = episode_theme_Bundle;
+            bundle = episode_theme_Bundle;
         }
 
-		GameObject gameObjectTemp = (GameObject)Instantiate(temp.LoadAsset<GameObject>(prefabName + ".prefab"));
+		GameObject episodeContent = Instantiate(bundle.LoadAsset<GameObject>(prefabName + ".prefab"));
         // Strips the "(Clone)" suffix Instantiate adds, so the instance keeps the plain prefab
         // name.
-        gameObjectTemp.name = gameObjectTemp.name.Replace("(Clone)", string.Empty);
-        return gameObjectTemp;
+        episodeContent.name = episodeContent.name.Replace("(Clone)", string.Empty);
+        return episodeContent;
     }
 
     public XDocument LoadNormalLevel(string levelName)
