@@ -266,7 +266,7 @@ public class InAppDataManager : Singleton<InAppDataManager>
             string price = skudetail.Attribute("price").Value;
             string baseprice = skudetail.Attribute("baseprice").Value;
             string currencycode = skudetail.Attribute("currancyCode").Value;
-            float af = float.Parse(baseprice);
+            float basePriceAmount = float.Parse(baseprice);
             int isConsumable = 1;
             int obj_id = 1;
             int.TryParse(skudetail.Attribute("iscosumable").Value, out isConsumable);
@@ -296,7 +296,7 @@ public class InAppDataManager : Singleton<InAppDataManager>
 
                 }
             }
-            return new SkuData(sku, currencycode, price, isConsumable, obj_id, rewardtext, inappdescription, InAppPurchaseReward, baseprice, af, discount, actualprice);
+            return new SkuData(sku, currencycode, price, isConsumable, obj_id, rewardtext, inappdescription, InAppPurchaseReward, baseprice, basePriceAmount, discount, actualprice);
 
         }
         return null;
@@ -417,7 +417,7 @@ public class InAppDataManager : Singleton<InAppDataManager>
         UM_InAppPurchaseManager.Client.Purchase(productId);
     }
 
-    public CoinData GetSkuDataForKey1(string _sku)
+    public CoinData GetCoinDataForKey(string _sku)
     {
         return GoldsData.SingleOrDefault(item => item.sku == _sku);
     }
