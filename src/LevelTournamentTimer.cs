@@ -69,7 +69,7 @@ public class LevelTournamentTimer : Singleton<LevelTournamentTimer>
         if (OnLevelTournamentTimerUpdateEvent != null)
         {
             // Formats as hh:mm:ss. Example: 3725 s gives 01:02:05, and hours can go past 99.
-            OnLevelTournamentTimerUpdateEvent.Invoke(((int)RemainingTime / (int)(3600)).ToString("00") + ":" + ((int)(RemainingTime % 3600) / 60).ToString("00") + ":" + ((int)(RemainingTime % 3600) % 60).ToString("00"));
+            OnLevelTournamentTimerUpdateEvent.Invoke(((int)RemainingTime / 3600).ToString("00") + ":" + ((int)(RemainingTime % 3600) / 60).ToString("00") + ":" + ((int)(RemainingTime % 3600) % 60).ToString("00"));
         }
     }
 

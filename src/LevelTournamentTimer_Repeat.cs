@@ -56,7 +56,7 @@ public class LevelTournamentTimer_Repeat : Singleton<LevelTournamentTimer_Repeat
         if (OnLevelTournamentRepeatModeTimerUpdateEvent != null)
         {
             // Same hh:mm:ss layout as the main timer; example: 59 s gives 00:00:59.
-            OnLevelTournamentRepeatModeTimerUpdateEvent.Invoke(((int)RemainingTime_Repeat / (int)(3600)).ToString("00") + ":" + ((int)(RemainingTime_Repeat % 3600) / 60).ToString("00") + ":" + ((int)(RemainingTime_Repeat % 3600) % 60).ToString("00"));
+            OnLevelTournamentRepeatModeTimerUpdateEvent.Invoke(((int)RemainingTime_Repeat / 3600).ToString("00") + ":" + ((int)(RemainingTime_Repeat % 3600) / 60).ToString("00") + ":" + ((int)(RemainingTime_Repeat % 3600) % 60).ToString("00"));
         }
     }
 

@@ -803,7 +803,7 @@ public class LevelTournament_Boost : MonoBehaviour
         // Objectives is a comma-separated list of bools. Index 1 is jelly, 2 is orders, 3 is
         // walnut, 4 is princess, 5 is ingredient, and 6 and 7 are the two boss types. Indexes 1
         // and 2 are read without a length check, so the list needs at least three entries.
-        listData = ((XContainer)xdoc_LevelDetails.Root).Element("Objectives").Value.Split(',').Select(bool.Parse).ToArray();
+        listData = xdoc_LevelDetails.Root.Element("Objectives").Value.Split(',').Select(bool.Parse).ToArray();
         // A boss level shows only its boss container, and none of the regular objectives.
         if (listData.Length > 6 && listData[6])
         {
@@ -895,8 +895,8 @@ public class LevelTournament_Boost : MonoBehaviour
             {
                 List<int> orderNumbers = new List<int>();
                 List<int> orderCounts = new List<int>();
-				orderNumbers = ((XContainer)((XContainer)xdoc_LevelDetails.Root).Element("Orders")).Element("No").Value.Split(',').Select(int.Parse).ToArray().ToList();
-				orderCounts = ((XContainer)((XContainer)xdoc_LevelDetails.Root).Element("Orders")).Element("Counts").Value.Split(',').Select(int.Parse).ToArray().ToList();
+				orderNumbers = xdoc_LevelDetails.Root.Element("Orders").Element("No").Value.Split(',').Select(int.Parse).ToArray().ToList();
+				orderCounts = xdoc_LevelDetails.Root.Element("Orders").Element("Counts").Value.Split(',').Select(int.Parse).ToArray().ToList();
                 for (int i = 0; i < orderNumbers.Count; i++)
                 {
                     bool isObjectiveFilled = false;
@@ -929,7 +929,7 @@ public class LevelTournament_Boost : MonoBehaviour
             if (listData.Length > 4 && listData[4])
             {
                 bool IsPrincessObj = false;
-                XElement First = ((XContainer)xdoc_LevelDetails.Root).Element("IsPrincessObj");
+                XElement First = xdoc_LevelDetails.Root.Element("IsPrincessObj");
                 if (First != null)
                 {
                     IsPrincessObj = bool.Parse(First.Value);
@@ -943,7 +943,7 @@ public class LevelTournament_Boost : MonoBehaviour
                 if (IsPrincessObj)
                 {
                     List<int> princessDataList = new List<int>();
-                    princessDataList = ((XContainer)xdoc_LevelDetails.Root).Element("PrincessBlockX").Value.Split(',').Select(int.Parse).ToArray().ToList();
+                    princessDataList = xdoc_LevelDetails.Root.Element("PrincessBlockX").Value.Split(',').Select(int.Parse).ToArray().ToList();
 
                     for (int j = 1; j <= 4; j++)
                     {
@@ -961,7 +961,7 @@ public class LevelTournament_Boost : MonoBehaviour
             }
             if (listData.Length > 5 && (listData[5]))
             {
-                int NumIngredients = int.Parse(((XContainer)xdoc_LevelDetails.Root).Element("Ingredient").Value);
+                int NumIngredients = int.Parse(xdoc_LevelDetails.Root.Element("Ingredient").Value);
                 for (int j = 1; j <= 4; j++)
                 {
                     Transform child = ObjectiveContainer.Find("objective-" + j);

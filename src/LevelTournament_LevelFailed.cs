@@ -377,13 +377,13 @@ public class LevelTournament_LevelFailed : MonoBehaviour
                                 trans.Find("enable").gameObject.SetActive(true);
                                 trans.Find("checkMark").gameObject.SetActive(true);
                                 trans.Find("enable").GetComponent<Image>().sprite = icon_CompletedLevel;
-                                ((Shadow)trans.Find("txt-level").GetComponent<Outline>()).effectColor = new Color(0.41176471f, 0.18039216f, 0.61568628f);
+                                trans.Find("txt-level").GetComponent<Outline>().effectColor = new Color(0.41176471f, 0.18039216f, 0.61568628f);
                             }
                             else if (currentLevel == LastlevelNo)
                             {
                                 trans.Find("enable").gameObject.SetActive(false);
                                 trans.Find("checkMark").gameObject.SetActive(false);
-                                ((Shadow)trans.Find("txt-level").GetComponent<Outline>()).effectColor = new Color(0.27843137f, 0.27843137f, 0.27843137f);
+                                trans.Find("txt-level").GetComponent<Outline>().effectColor = new Color(0.27843137f, 0.27843137f, 0.27843137f);
                                 StartCoroutine("StartCrossAnimation", trans);
 
                             }
@@ -391,7 +391,7 @@ public class LevelTournament_LevelFailed : MonoBehaviour
                             {
                                 trans.Find("enable").gameObject.SetActive(false);
                                 trans.Find("checkMark").gameObject.SetActive(false);
-                                ((Shadow)trans.Find("txt-level").GetComponent<Outline>()).effectColor = new Color(0.27843137f, 0.27843137f, 0.27843137f);
+                                trans.Find("txt-level").GetComponent<Outline>().effectColor = new Color(0.27843137f, 0.27843137f, 0.27843137f);
                             }
                         }
                     }

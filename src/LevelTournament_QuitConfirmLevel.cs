@@ -182,20 +182,20 @@ public class LevelTournament_QuitConfirmLevel : MonoBehaviour
                                 trans.Find("enable").gameObject.SetActive(true);
                                 trans.Find("checkMark").gameObject.SetActive(true);
                                 trans.Find("enable").GetComponent<Image>().sprite = icon_CompletedLevel;
-                                ((Shadow)trans.Find("txt-level").GetComponent<Outline>()).effectColor = new Color(0.41176471f, 0.18039216f, 0.61568628f);
+                                trans.Find("txt-level").GetComponent<Outline>().effectColor = new Color(0.41176471f, 0.18039216f, 0.61568628f);
                             }
                             else if (currentLevel == GameController.Event_LastUnlokedLevel)
                             {
                                 trans.Find("enable").gameObject.SetActive(true);
                                 trans.Find("checkMark").gameObject.SetActive(false);
                                 trans.Find("enable").GetComponent<Image>().sprite = icon_CurrentLevel;
-                                ((Shadow)trans.Find("txt-level").GetComponent<Outline>()).effectColor = new Color(0f, 0.41568628f, 0f);
+                                trans.Find("txt-level").GetComponent<Outline>().effectColor = new Color(0f, 0.41568628f, 0f);
                             }
                             else
                             {
                                 trans.Find("enable").gameObject.SetActive(false);
                                 trans.Find("checkMark").gameObject.SetActive(false);
-                                ((Shadow)trans.Find("txt-level").GetComponent<Outline>()).effectColor = new Color(0.27843137f, 0.27843137f, 0.27843137f);
+                                trans.Find("txt-level").GetComponent<Outline>().effectColor = new Color(0.27843137f, 0.27843137f, 0.27843137f);
                             }
                         }
                     }

@@ -320,7 +320,7 @@ public class LevelTournament_Status : MonoBehaviour
                 int coin = i;
 
 
-                GameObject g = Instantiate(coinObj.transform.Find("Image").gameObject) as GameObject;
+                GameObject g = Instantiate(coinObj.transform.Find("Image").gameObject);
                 g.GetComponent<Image>().sprite = img_Coin;
                 g.transform.Find("Text").gameObject.SetActive(false);
                 g.transform.SetParent(coinObj.transform.parent.parent.transform);
@@ -329,7 +329,7 @@ public class LevelTournament_Status : MonoBehaviour
                 g.transform.DOScale(new Vector3(0.5f, 0.5f, 0.5f), 0.3f);
                 g.transform.DOMove(transform.Find("btn-Coins/img-coin").transform.position, 0.5f).OnComplete(() =>
                 {
-                    GameObject go = Instantiate(coinPaticle.gameObject) as GameObject;
+                    GameObject go = Instantiate(coinPaticle.gameObject);
                     go.transform.SetParent(transform);
                     go.transform.position = transform.Find("btn-Coins/img-coin").transform.position;
                     go.gameObject.SetActive(true);
@@ -355,14 +355,14 @@ public class LevelTournament_Status : MonoBehaviour
         // The 1.15 s wait starts the life flight just after the coin flight, which begins at 1 s.
         yield return new WaitForSeconds(1.15f);
         Text cointxt = this.transform.Find("EnergyRoot/img-heart/txt-Energy").GetComponent<Text>();
-        GameObject g = Instantiate(LifeAnim.gameObject) as GameObject;
+        GameObject g = Instantiate(LifeAnim.gameObject);
         g.transform.SetParent(transform);
         g.transform.localScale =  Vector3.one;
         g.transform.position = coinObj.transform.Find("Image/Text").position;
         g.gameObject.SetActive(true);
         g.transform.DOMove(cointxt.transform.position,2f).OnComplete(() =>
         {
-            GameObject go = Instantiate(coinPaticle.gameObject) as GameObject;
+            GameObject go = Instantiate(coinPaticle.gameObject);
             go.transform.SetParent(transform);
             go.transform.position = cointxt.transform.position;
             go.gameObject.SetActive(true);
