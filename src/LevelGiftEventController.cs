@@ -63,7 +63,6 @@ public class LevelGiftEventController : Singleton<LevelGiftEventController>
 				
 				string[] smallRewards = GiftEventRewards.Split (new char[]{ ';' });
 
-				lstLevelGiftDetails = null;
 				lstLevelGiftDetails = new List<LevelGiftEventRewards> ();
 
 				#region Giftbox_Level_Assignment
@@ -160,7 +159,6 @@ public class LevelGiftEventController : Singleton<LevelGiftEventController>
 			string[] smallRewards = GiftEventRewards.Split (new char[]{ ';' });
 			string[] levelNames = GiftEventLevels.Split (new char[]{ ',' });
 
-			lstLevelGiftDetails = null;
 			lstLevelGiftDetails = new List<LevelGiftEventRewards> ();
 
 			#region Giftbox_Level_Assignment
@@ -183,7 +181,6 @@ public class LevelGiftEventController : Singleton<LevelGiftEventController>
 				if (doShowRewardScreen) {
 					// Wood is marked "0" here, but silver is not marked when gold replaces it.
 					levelNames [0] = "0";
-					lstLevelGiftDetails = null;
 					lstLevelGiftDetails = new List<LevelGiftEventRewards> ();
 				} else {
 					doShowRewardScreen = true;
@@ -197,7 +194,6 @@ public class LevelGiftEventController : Singleton<LevelGiftEventController>
 			}
 			else if (levelNames [2] != "0") {
 				if (doShowRewardScreen) {
-					lstLevelGiftDetails = null;
 					lstLevelGiftDetails = new List<LevelGiftEventRewards> ();
 				} else {
 					doShowRewardScreen = true;
@@ -350,7 +346,6 @@ public class LevelGiftEventController : Singleton<LevelGiftEventController>
 		PlayerPrefs.SetString ("GiftEventLevels", string.Empty);
 		PlayerPrefs.SetString ("GiftEventRewards", string.Empty);
 		
-		lstLevelGiftDetails = null;
 		lstLevelGiftDetails = new List<LevelGiftEventRewards> ();
 		
 		GiftEventCompletionTime = string.Empty;

@@ -409,8 +409,7 @@ public class LevelTournament_Boost : MonoBehaviour
         // screen's object name.
         if (doOpenShopScreen)
         {
-            GameObject shopScreen = null;
-            shopScreen = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/ShopScreen", false, false);
+            GameObject shopScreen = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/ShopScreen", false, false);
             if (shopScreen != null)
             {
                 shopScreen.GetComponent<s_ShopScreen>().lastPowerPurchaseId = 0;
@@ -799,11 +798,10 @@ public class LevelTournament_Boost : MonoBehaviour
 
         XDocument xdoc_LevelDetails = XDocument.Parse(Resources.Load("Xmls/Levels/"+levelDirectory+"/Level-" + levelId).ToString());
         GamePlay.LevelType = "Regular";
-        bool[] listData = new bool[5];
         // Objectives is a comma-separated list of bools. Index 1 is jelly, 2 is orders, 3 is
         // walnut, 4 is princess, 5 is ingredient, and 6 and 7 are the two boss types. Indexes 1
         // and 2 are read without a length check, so the list needs at least three entries.
-        listData = xdoc_LevelDetails.Root.Element("Objectives").Value.Split(',').Select(bool.Parse).ToArray();
+        bool[] listData = xdoc_LevelDetails.Root.Element("Objectives").Value.Split(',').Select(bool.Parse).ToArray();
         // A boss level shows only its boss container, and none of the regular objectives.
         if (listData.Length > 6 && listData[6])
         {
@@ -893,10 +891,8 @@ public class LevelTournament_Boost : MonoBehaviour
             }
             if (listData[2])
             {
-                List<int> orderNumbers = new List<int>();
-                List<int> orderCounts = new List<int>();
-				orderNumbers = xdoc_LevelDetails.Root.Element("Orders").Element("No").Value.Split(',').Select(int.Parse).ToArray().ToList();
-				orderCounts = xdoc_LevelDetails.Root.Element("Orders").Element("Counts").Value.Split(',').Select(int.Parse).ToArray().ToList();
+				List<int> orderNumbers = xdoc_LevelDetails.Root.Element("Orders").Element("No").Value.Split(',').Select(int.Parse).ToArray().ToList();
+				List<int> orderCounts = xdoc_LevelDetails.Root.Element("Orders").Element("Counts").Value.Split(',').Select(int.Parse).ToArray().ToList();
                 for (int i = 0; i < orderNumbers.Count; i++)
                 {
                     bool isObjectiveFilled = false;
@@ -942,8 +938,7 @@ public class LevelTournament_Boost : MonoBehaviour
                 }
                 if (IsPrincessObj)
                 {
-                    List<int> princessDataList = new List<int>();
-                    princessDataList = xdoc_LevelDetails.Root.Element("PrincessBlockX").Value.Split(',').Select(int.Parse).ToArray().ToList();
+                    List<int> princessDataList = xdoc_LevelDetails.Root.Element("PrincessBlockX").Value.Split(',').Select(int.Parse).ToArray().ToList();
 
                     for (int j = 1; j <= 4; j++)
                     {

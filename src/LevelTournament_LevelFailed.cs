@@ -79,7 +79,6 @@ public class LevelTournament_LevelFailed : MonoBehaviour
                 icon.transform.localPosition = new Vector3(icon.transform.localPosition.x, 0.8f, icon.transform.localPosition.z);
             }
 
-            rmSprite = null;
             rmSprite = icon.GetComponent<tk2dSprite>();
             bool isComplete = objList[Id].objStatus;
 
@@ -152,50 +151,40 @@ public class LevelTournament_LevelFailed : MonoBehaviour
                     {
                         Transform objSet1 = ObjectiveContainer.Find("objBg1");
                         SetObjectives(objSet1, 0, 0);
-                        objSet1 = null;
 
                     }
                     else if (objList.Count == 2)
                     {
                         Transform objSet1 = ObjectiveContainer.Find("objBg1");
                         SetObjectives(objSet1, 0, -1);
-                        objSet1 = null;
 
                         objSet1 = ObjectiveContainer.Find("objBg2");
                         SetObjectives(objSet1, 1, 1);
-                        objSet1 = null;
                     }
                     else if (objList.Count == 3)
                     {
                         Transform objSet1 = ObjectiveContainer.Find("objBg1");
                         SetObjectives(objSet1, 0, -1.5f);
-                        objSet1 = null;
 
                         objSet1 = ObjectiveContainer.Find("objBg2");
                         SetObjectives(objSet1, 1, 0);
-                        objSet1 = null;
 
                         objSet1 = ObjectiveContainer.Find("objBg3");
                         SetObjectives(objSet1, 2, 1.5f);
-                        objSet1 = null;
                     }
                     else if (objList.Count == 4)
                     {
                         Transform objSet1 = ObjectiveContainer.Find("objBg1");
                         SetObjectives(objSet1, 0, -1.5f);
-                        objSet1 = null;
 
                         objSet1 = ObjectiveContainer.Find("objBg2");
                         SetObjectives(objSet1, 1, -0.5f);
-                        objSet1 = null;
 
                         objSet1 = ObjectiveContainer.Find("objBg3");
                         SetObjectives(objSet1, 2, 0.5f);
-                        objSet1 = null;
 
                         objSet1 = ObjectiveContainer.Find("objBg4");
                         SetObjectives(objSet1, 3, 1.5f);
-                        objSet1 = null;
                     }
 
                 }
@@ -221,11 +210,10 @@ public class LevelTournament_LevelFailed : MonoBehaviour
             }
 
             currentLevel_no = failed_Data.levelNo;
-            XElement eventData = null;
             // The node is looked up again, or created with 1 if missing. Status becomes "1" and
             // retry goes from n to n+1, for example "2" to "3", before the whole event document is
             // saved.
-            eventData = GameDataManager.instance.GetEventlevelNode(failed_Data.levelNo, GameDataManager.instance.GetCurrentRunningSpecialTheme());
+            XElement eventData = GameDataManager.instance.GetEventlevelNode(failed_Data.levelNo, GameDataManager.instance.GetCurrentRunningSpecialTheme());
             if (eventData == null)
                 eventData = GameDataManager.instance.CreateEventLevelNode(failed_Data.levelNo, 1, GameDataManager.instance.GetCurrentRunningSpecialTheme());
 

@@ -110,8 +110,6 @@ public class LevelTournament_QuitConfirmLevel : MonoBehaviour
             List<objectiveStatus> _objList = new List<objectiveStatus>();
 
             {
-                _remainingObjString = string.Empty;
-                _objList = new List<objectiveStatus>();
                 Transform objectiveContainer = ccms.transform.Find("GamePlayUI/ObjectiveContainer");
                 foreach (Transform childTrans in objectiveContainer)
                 {

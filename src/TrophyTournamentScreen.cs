@@ -292,8 +292,7 @@ public class TrophyTournamentScreen : MonoBehaviour
             // Items are shown in descending Id order. The Line on the last one found, the lowest
             // Id, is hidden so no separator trails the final entry.
             powerTypeDetials = powerTypeDetials.OrderByDescending(p => p.Id).ToList();
-            int trophyPowerIndex = i;
-            Transform parentTrans = PowerContent.GetChild(trophyPowerIndex);
+            Transform parentTrans = PowerContent.GetChild(i);
 
             Transform Line = null;
             foreach (var powerTypeDetail in powerTypeDetials)
