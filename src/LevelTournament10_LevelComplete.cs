@@ -98,40 +98,38 @@ public class LevelTournament10_LevelComplete : MonoBehaviour
 
 		GameController.instance.EnergyPlus (s_Energy.EnergyDecuctionSlot);
 
-		XElement nextLevelNode = null;
-
 		// A level number beyond the tournament total is replaced with the current event level
 		// before the node lookup.
 		if (levelCompleteData.levelNo > Singleton<LevelTournamentManager>.Instance.CurrentTournamentDetails.totalLevels) {
 			levelCompleteData.levelNo = int.Parse (Constants.CurrentEventLevelNo);
 		}
 
-		nextLevelNode = GameDataManager.instance.GetEventlevelNode (levelCompleteData.levelNo, GameDataManager.instance.GetCurrentRunningSpecialTheme ());
-		if (nextLevelNode == null) {
-			nextLevelNode = GameDataManager.instance.CreateEventLevelNode (levelCompleteData.levelNo, 1, GameDataManager.instance.GetCurrentRunningSpecialTheme ());
+		XElement levelNode = GameDataManager.instance.GetEventlevelNode (levelCompleteData.levelNo, GameDataManager.instance.GetCurrentRunningSpecialTheme ());
+		if (levelNode == null) {
+			levelNode = GameDataManager.instance.CreateEventLevelNode (levelCompleteData.levelNo, 1, GameDataManager.instance.GetCurrentRunningSpecialTheme ());
 		}
-		if (nextLevelNode != null) {
+		if (levelNode != null) {
       
 			// Check score is heighest or not
-			if (int.Parse (nextLevelNode.Attribute ("score").Value) < levelCompleteData.score) {
-				nextLevelNode.Attribute ("score").Value = levelCompleteData.score.ToString ();
+			if (int.Parse (levelNode.Attribute ("score").Value) < levelCompleteData.score) {
+				levelNode.Attribute ("score").Value = levelCompleteData.score.ToString ();
 			}
 
 			// Check star is Max or not
-			if (int.Parse (nextLevelNode.Attribute ("ratings").Value) < levelCompleteData.ratings) {
-				nextLevelNode.Attribute ("ratings").Value = levelCompleteData.ratings.ToString ();
+			if (int.Parse (levelNode.Attribute ("ratings").Value) < levelCompleteData.ratings) {
+				levelNode.Attribute ("ratings").Value = levelCompleteData.ratings.ToString ();
 			}
 
-			nextLevelNode.Attribute ("status").Value = 1.ToString ();
+			levelNode.Attribute ("status").Value = 1.ToString ();
 
 			// The cached entry is keyed by CurrentEventLevelNo, which may differ from
 			// levelCompleteData.levelNo.
 			LevelData leveldataToAdd = new LevelData {
 				LevelNo = int.Parse (Constants.CurrentEventLevelNo),
-				LevelStar = nextLevelNode.Attribute ("ratings").Value.TryParseInt (),
-				LevelScore = nextLevelNode.Attribute ("score").Value.TryParseInt (),
-				LevelRetry = nextLevelNode.Attribute ("retry").Value.TryParseInt (),
-				Category = nextLevelNode.Attribute ("category").Value,
+				LevelStar = levelNode.Attribute ("ratings").Value.TryParseInt (),
+				LevelScore = levelNode.Attribute ("score").Value.TryParseInt (),
+				LevelRetry = levelNode.Attribute ("retry").Value.TryParseInt (),
+				Category = levelNode.Attribute ("category").Value,
 				Status = 1
 			};
 			// Adds or replaces, so a level has at most one cached entry.
