@@ -376,10 +376,10 @@ public class LevelTournament_Boost : MonoBehaviour
 			// Play was pressed, so the selection is committed. Owned powers save their decremented
 			// count. Bought powers save 0, because the single bought unit is used in this level.
 			powerDataToSend.Clear();
-			List<powerDetails> list = PowerData.FindAll (delegate(powerDetails f) {
+			List<powerDetails> selectedPowers = PowerData.FindAll (delegate(powerDetails f) {
 				return f.isSelected;
 			});
-			foreach( powerDetails details in list){
+			foreach( powerDetails details in selectedPowers){
 				if (details.originalCount > 0) {
 					GameDataManager.instance.setPowerCount (details.powerId, details.powerCount, 1); 
 				} else {
@@ -492,13 +492,13 @@ public class LevelTournament_Boost : MonoBehaviour
         if(powerId != 0)
         {
         	Transform currentSelected = PowerContainer.Find("Power_" + powerId);
-			XElement firstOrDefault = GameDataManager.xdoc_gameData.Root.Elements("Power").Where(e => e.Attribute("id").Value == powerId.ToString()).FirstOrDefault();
-        	if(firstOrDefault != null)
+			XElement powerNode = GameDataManager.xdoc_gameData.Root.Elements("Power").Where(e => e.Attribute("id").Value == powerId.ToString()).FirstOrDefault();
+        	if(powerNode != null)
         	{
-				if(firstOrDefault.Attribute("status").Value == "1")
+				if(powerNode.Attribute("status").Value == "1")
 				{
 					int powerCount = 0;
-					int.TryParse(firstOrDefault.Attribute("count").Value,out powerCount);
+					int.TryParse(powerNode.Attribute("count").Value,out powerCount);
                     int index = PowerData.FindIndex(o => o.powerId == powerId);
                     if (index != -1)
                     {
@@ -550,16 +550,16 @@ public class LevelTournament_Boost : MonoBehaviour
                 int.TryParse(child.name.Split('_')[1], out powerid);
                 if (powerid != 0)
                 {
-                    XElement firstOrDefault = GameDataManager.xdoc_gameData.Root.Elements("Power").Where(e => e.Attribute("id").Value == powerid.ToString()).FirstOrDefault();
+                    XElement powerNode = GameDataManager.xdoc_gameData.Root.Elements("Power").Where(e => e.Attribute("id").Value == powerid.ToString()).FirstOrDefault();
                     // The first matching entry in powerdetails gives the coin price for this
                     // power.
                     XElement _specPower = PowerDetailsXml.Descendants("power").Where(powers => int.Parse(powers.Attribute("id").Value) == powerid).First();
-                    if (firstOrDefault != null)
+                    if (powerNode != null)
                     {
-                        if (firstOrDefault.Attribute("status").Value == "1")
+                        if (powerNode.Attribute("status").Value == "1")
                         {
                             int powerCount = 0;
-                            int.TryParse(firstOrDefault.Attribute("count").Value, out powerCount);
+                            int.TryParse(powerNode.Attribute("count").Value, out powerCount);
 
                             int index = PowerData.FindIndex(o => o.powerId == powerid);
                             if (index != -1)
@@ -830,7 +830,7 @@ public class LevelTournament_Boost : MonoBehaviour
                         // Each block id adds to the jelly, walnut and big-walnut totals according
                         // to the lists below. For example, block 3 adds 2 jelly and 4 walnut, and
                         // block 4 adds 1 jelly and 4 walnut.
-                        int jelly = int.Parse("" + item);
+                        int blockId = int.Parse("" + item);
                         List<int> jLevels = new List<int>() { 4,7,10,13,19,22,25,28,31,37,40,43,45 };
                         List<int> jLevels2 = new List<int>() { 3,6,9,12,18,21,24,27,30,36,39,42,44 };
                         List<int> walnutLevel4 = new List<int>() { 12, 13, 14, 30, 31, 32 };
@@ -838,19 +838,19 @@ public class LevelTournament_Boost : MonoBehaviour
                         List<int> walnutLevel2 = new List<int>() { 6, 7, 8, 24, 25, 26 };
                         List<int> walnutLevel1 = new List<int>() { 3, 4, 5, 21, 22, 23 };
                         List<int> walnutLevelBig = new List<int>() { 18, 19, 20, 36, 37, 38 };
-                        if (jLevels.Contains(jelly))
+                        if (jLevels.Contains(blockId))
                             collectJelly++;
-                        if (jLevels2.Contains(jelly))
+                        if (jLevels2.Contains(blockId))
                             collectJelly += 2;
-                        if (walnutLevel4.Contains(jelly))
+                        if (walnutLevel4.Contains(blockId))
                             supports++;
-                        if (walnutLevel3.Contains(jelly))
+                        if (walnutLevel3.Contains(blockId))
                             supports += 2;
-                        if (walnutLevel2.Contains(jelly))
+                        if (walnutLevel2.Contains(blockId))
                             supports += 3;
-                        if (walnutLevel1.Contains(jelly))
+                        if (walnutLevel1.Contains(blockId))
                             supports += 4;
-                        if (walnutLevelBig.Contains(jelly))
+                        if (walnutLevelBig.Contains(blockId))
                             cokies++;
                     }
                 }
@@ -925,10 +925,10 @@ public class LevelTournament_Boost : MonoBehaviour
             if (listData.Length > 4 && listData[4])
             {
                 bool IsPrincessObj = false;
-                XElement First = xdoc_LevelDetails.Root.Element("IsPrincessObj");
-                if (First != null)
+                XElement princessObjNode = xdoc_LevelDetails.Root.Element("IsPrincessObj");
+                if (princessObjNode != null)
                 {
-                    IsPrincessObj = bool.Parse(First.Value);
+                    IsPrincessObj = bool.Parse(princessObjNode.Value);
                 }
                 // Boss levels never show the princess objective. Its count is the number of
                 // entries in PrincessBlockX.
