@@ -63,7 +63,7 @@ public class LevelTournament_Rematch : MonoBehaviour
                 }
             }
         }
-        List<GameObject> list = new List<GameObject>();
+        List<GameObject> activeRewards = new List<GameObject>();
         if (rewardsContainer.Find("InfiniteLife") != null && rewardsContainer.Find("InfiniteLife").gameObject.activeSelf)
         {
             // Infinite life is always moved to the end of the row.
@@ -73,16 +73,16 @@ public class LevelTournament_Rematch : MonoBehaviour
         {
             if (item.gameObject.activeSelf)
             {
-                list.Add(item.gameObject);
+                activeRewards.Add(item.gameObject);
             }
         }
         // The last visible icon hides its "Image-plus" separator, so no plus sign trails the row.
-        if (list.Count > 0 && list[list.Count - 1] != null)
+        if (activeRewards.Count > 0 && activeRewards[activeRewards.Count - 1] != null)
         {
-            GameObject gameObject = list[list.Count - 1];
-            if (gameObject != null && gameObject.transform.Find("Image-plus") != null)
+            GameObject lastReward = activeRewards[activeRewards.Count - 1];
+            if (lastReward != null && lastReward.transform.Find("Image-plus") != null)
             {
-                gameObject.transform.Find("Image-plus").gameObject.SetActive(false);
+                lastReward.transform.Find("Image-plus").gameObject.SetActive(false);
             }
         }
     }
