@@ -83,20 +83,20 @@ public class TournamentRescueScreen : MonoBehaviour
             }
 
 
-            string objNameList = string.Empty;
+            string remainingObjString = string.Empty;
 
 
 
             // Each active child of the objective container adds its count text to the list.
-            Transform transform1 = GamePlay.instance.transform.Find("GamePlayUI/ObjectiveContainer");
+            Transform objectiveContainer = GamePlay.instance.transform.Find("GamePlayUI/ObjectiveContainer");
 
 
 
-            foreach (Transform child in transform1)
+            foreach (Transform child in objectiveContainer)
             {
                 if (child.gameObject.activeSelf)
                 {
-                    string str3 = child.Find("txt-Count").GetComponent<EasyFontTextMesh>().text;
+                    string count = child.Find("txt-Count").GetComponent<EasyFontTextMesh>().text;
 
                     if (!child.Find("img-status").gameObject.activeSelf)
                     {
@@ -105,15 +105,15 @@ public class TournamentRescueScreen : MonoBehaviour
                     }
 
                     // Counts are joined with "_", for example "3_0_5_".
-                    objNameList += str3;
-                    objNameList += "_";
+                    remainingObjString += count;
+                    remainingObjString += "_";
                 }
             }
             // Drops the trailing "_"; with no active objectives the string is empty and Substring
             // gets -1 and throws.
-            objNameList = objNameList.Substring(0, objNameList.Length - 1);
+            remainingObjString = remainingObjString.Substring(0, remainingObjString.Length - 1);
 
-            GamePlayController.instance.OnLevelFailed(new LevelFailedData(int.Parse(Constants.LevelNo), GamePlay.instance.levelScore, mode, 0, GameController.instance.objList, objNameList));
+            GamePlayController.instance.OnLevelFailed(new LevelFailedData(int.Parse(Constants.LevelNo), GamePlay.instance.levelScore, mode, 0, GameController.instance.objList, remainingObjString));
         }
     }
 }
