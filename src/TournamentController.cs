@@ -367,25 +367,25 @@ public class TournamentController : Singleton<TournamentController> {
                     playerData.Name = "Guest User";
                     foreach (KeyValuePair<string, object> kvp in table)
                     {
-                        Dictionary<string, object> table2 = (Dictionary<string, object>)kvp.Value;
-                        foreach (KeyValuePair<string, object> kvp2 in table2)
+                        Dictionary<string, object> attribute = (Dictionary<string, object>)kvp.Value;
+                        foreach (KeyValuePair<string, object> typedValue in attribute)
                         {
                             switch (kvp.Key)
                             {
                                 case "Unique_Id":
-                                    playerData.Unique_Id = kvp2.Value.ToString();
+                                    playerData.Unique_Id = typedValue.Value.ToString();
                                     break;
                                 case "Tournament_Id":
-                                    playerData.Tournament_Id = int.Parse(kvp2.Value.ToString());
+                                    playerData.Tournament_Id = int.Parse(typedValue.Value.ToString());
                                     break;
                                 case "SlotNo":
-                                    playerData.SlotNo = int.Parse(kvp2.Value.ToString());
+                                    playerData.SlotNo = int.Parse(typedValue.Value.ToString());
                                     break;
                                 case "Score":
-                                    playerData.Score = int.Parse(kvp2.Value.ToString());
+                                    playerData.Score = int.Parse(typedValue.Value.ToString());
                                     break;
                                 case "UserName":
-                                    playerData.Name = kvp2.Value.ToString();
+                                    playerData.Name = typedValue.Value.ToString();
                                     break;
                             }
                         }
@@ -493,9 +493,9 @@ public class TournamentController : Singleton<TournamentController> {
     {
         if (isTournamentAvailable)
         {
-            StartCoroutine(ClaimReward(obj =>
+            StartCoroutine(ClaimReward(status =>
             {
-                if (obj == DataBaseManager.RequestStatus.Success)
+                if (status == DataBaseManager.RequestStatus.Success)
                     callback(DataBaseManager.RequestStatus.Success);
                 else
                     callback(DataBaseManager.RequestStatus.Exception);
