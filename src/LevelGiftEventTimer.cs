@@ -18,9 +18,9 @@ public class LevelGiftEventTimer : MonoBehaviour {
 		LevelGiftEventTimerController_OnLevelGiftTimerUpdateEvent (((int)remTime / 3600).ToString ("00") + ":" + ((int)(remTime % 3600) / 60).ToString ("00") + ":" + ((int)(remTime % 3600) % 60).ToString ("00"));
 	}
 
-	void LevelGiftEventTimerController_OnLevelGiftTimerUpdateEvent (string obj)
+	void LevelGiftEventTimerController_OnLevelGiftTimerUpdateEvent (string timerText)
 	{
-		txtTimer.text = obj;
+		txtTimer.text = timerText;
 	}
 
 	void OnDisable ()

@@ -19,8 +19,8 @@ public class LevelTournament_TxtTimer : MonoBehaviour
 		txtTimer.text = "00" + ":" + "00" + ":" + "00";
     }
 
-    void LevelTournamentTimer_OnLevelTournamentTimerUpdateEvent(string obj){
-		txtTimer.text = obj;
+    void LevelTournamentTimer_OnLevelTournamentTimerUpdateEvent(string timerText){
+		txtTimer.text = timerText;
 	}
 
 	void OnDisable()

@@ -20,8 +20,8 @@ public class LevelTournament_TxtTimer_Repeat : MonoBehaviour
         txtTimer_Repeat.text = "00" + ":" + "00" + ":" + "00";
     }
 
-    void LevelTournamentTimer_OnLevelTournamentRepeatTimerUpdateEvent(string obj){
-        txtTimer_Repeat.text = obj;
+    void LevelTournamentTimer_OnLevelTournamentRepeatTimerUpdateEvent(string timerText){
+        txtTimer_Repeat.text = timerText;
     }
 
     void OnDisable()

@@ -27,8 +27,8 @@ public class TournamentTimer : MonoBehaviour
         TournamentTimerController.OnTournamentTimerUpdateEvent -= OnTournamentTimerUpdateEvent;
     }
 
-    private void OnTournamentTimerUpdateEvent(string obj)
+    private void OnTournamentTimerUpdateEvent(string timerText)
     {
-        txtTimer.text = obj;
+        txtTimer.text = timerText;
     }
 }
