@@ -161,11 +161,11 @@ public class LevelTournamentManager : Singleton<LevelTournamentManager>
 
                     // An entry without an underscore throws IndexOutOfRange; a non-numeric level
                     // becomes 1.
-                    List<int> temp = _str_levels.Split(':').Select(o => o.Split('_')[1].TryParseInt(1)).ToList<int>();
+                    List<int> levelFiles = _str_levels.Split(':').Select(o => o.Split('_')[1].TryParseInt(1)).ToList<int>();
 
-                    for (int i = 0; i < temp.Count; i++)
+                    for (int i = 0; i < levelFiles.Count; i++)
                     {
-                        Singleton<TournamentManager>.Instance.RandomlevelDetails.Add(i + 1, temp[i]);
+                        Singleton<TournamentManager>.Instance.RandomlevelDetails.Add(i + 1, levelFiles[i]);
                     }
                 }
 
