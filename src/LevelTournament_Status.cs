@@ -350,23 +350,23 @@ public class LevelTournament_Status : MonoBehaviour
             cointxt.text = GameController.Coins.ToString();
         }
     }
-    IEnumerator StartLifeAnimation(GameObject coinObj)
+    IEnumerator StartLifeAnimation(GameObject lifeObj)
     {
         // The 1.15 s wait starts the life flight just after the coin flight, which begins at 1 s.
         yield return new WaitForSeconds(1.15f);
-        Text cointxt = this.transform.Find("EnergyRoot/img-heart/txt-Energy").GetComponent<Text>();
+        Text energyTxt = this.transform.Find("EnergyRoot/img-heart/txt-Energy").GetComponent<Text>();
         GameObject g = Instantiate(LifeAnim.gameObject);
         g.transform.SetParent(transform);
         g.transform.localScale =  Vector3.one;
-        g.transform.position = coinObj.transform.Find("Image/Text").position;
+        g.transform.position = lifeObj.transform.Find("Image/Text").position;
         g.gameObject.SetActive(true);
-        g.transform.DOMove(cointxt.transform.position,2f).OnComplete(() =>
+        g.transform.DOMove(energyTxt.transform.position,2f).OnComplete(() =>
         {
             GameObject go = Instantiate(coinPaticle.gameObject);
             go.transform.SetParent(transform);
-            go.transform.position = cointxt.transform.position;
+            go.transform.position = energyTxt.transform.position;
             go.gameObject.SetActive(true);
-            cointxt.text = "∞";
+            energyTxt.text = "∞";
 			if(GameController.instance.isSoundEnabled){
 					transform.audio_playOneShot(LifeCollectSound);
 			}
