@@ -150,7 +150,7 @@ public class LevelTournament_Status : MonoBehaviour
 		
 		// The event is subscribed here and removed in OnDisable. Each enable must be matched by
 		// one disable, or OnLoginCompleted fires more than once.
-		FacebookHelper.OnFBLoginResponse += new System.Action(OnLoginCompleted);
+		FacebookHelper.OnFBLoginResponse += OnLoginCompleted;
 		if (IsCompletePopup)
         {
 	        TW_Share = transform.Find("MainContent/background/Bottom-Panel/btn-TW-share").gameObject;
@@ -172,7 +172,7 @@ public class LevelTournament_Status : MonoBehaviour
 
     void OnDisable()
     {
-        FacebookHelper.OnFBLoginResponse -= new System.Action(OnLoginCompleted);
+        FacebookHelper.OnFBLoginResponse -= OnLoginCompleted;
         if (IsCompletePopup)
         {
             if (EpisodeScreenManager.instance != null)
@@ -389,7 +389,7 @@ public class LevelTournament_Status : MonoBehaviour
             // Level_5 tournaments share under one event name, and every other type uses the second
             // name.
             string eventName = CurrentActiveType == TournamentTypes.Level_5 ? "Puzzle Palace" : "Treasure Trail";
-            FacebookHelper.instance.PostMessageDialog(Constants.FBSTORELINK, "I got some awesome prizes for completing the latest special event in Balloon Paradise. Want some rewards of your own? Come join me!", imagePath, eventName, new System.Action<bool>(OnShareCompleted));
+            FacebookHelper.instance.PostMessageDialog(Constants.FBSTORELINK, "I got some awesome prizes for completing the latest special event in Balloon Paradise. Want some rewards of your own? Come join me!", imagePath, eventName, OnShareCompleted);
         }
     }
 
