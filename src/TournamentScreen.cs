@@ -41,7 +41,7 @@ public class TournamentScreen : MonoBehaviour
                 {
                     // Distinct keeps first-seen order, so the ranking below depends on the list
                     // already being sorted by score.
-                    List<int> DistinctScoreList = System.Linq.Enumerable.ToList(System.Linq.Enumerable.Distinct(Singleton<TournamentController>.Instance.lstTournamentPlayersDetails.Select(f => f.Score)));
+                    List<int> DistinctScoreList = Singleton<TournamentController>.Instance.lstTournamentPlayersDetails.Select(f => f.Score).Distinct().ToList();
 
                     for (int i = 0; i < Singleton<TournamentController>.Instance.lstTournamentPlayersDetails.Count; i++)
                     {
