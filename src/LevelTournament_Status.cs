@@ -150,7 +150,7 @@ public class LevelTournament_Status : MonoBehaviour
 		
 		// The event is subscribed here and removed in OnDisable. Each enable must be matched by
 		// one disable, or OnLoginCompleted fires more than once.
-		FacebookHelper.OnFBLoginResponse += new System.Action(OnLoginCompleted);
+		FacebookHelper.OnFBLoginResponse += OnLoginCompleted;
 		if (IsCompletePopup)
         {
 	        TW_Share = transform.Find("MainContent/background/Bottom-Panel/btn-TW-share").gameObject;
@@ -172,7 +172,7 @@ public class LevelTournament_Status : MonoBehaviour
 
     void OnDisable()
     {
-        FacebookHelper.OnFBLoginResponse -= new System.Action(OnLoginCompleted);
+        FacebookHelper.OnFBLoginResponse -= OnLoginCompleted;
         if (IsCompletePopup)
         {
             if (EpisodeScreenManager.instance != null)
@@ -320,7 +320,7 @@ public class LevelTournament_Status : MonoBehaviour
                 int coin = i;
 
 
-                GameObject g = Instantiate(coinObj.transform.Find("Image").gameObject) as GameObject;
+                GameObject g = Instantiate(coinObj.transform.Find("Image").gameObject);
                 g.GetComponent<Image>().sprite = img_Coin;
                 g.transform.Find("Text").gameObject.SetActive(false);
                 g.transform.SetParent(coinObj.transform.parent.parent.transform);
@@ -329,7 +329,7 @@ public class LevelTournament_Status : MonoBehaviour
                 g.transform.DOScale(new Vector3(0.5f, 0.5f, 0.5f), 0.3f);
                 g.transform.DOMove(transform.Find("btn-Coins/img-coin").transform.position, 0.5f).OnComplete(() =>
                 {
-                    GameObject go = Instantiate(coinPaticle.gameObject) as GameObject;
+                    GameObject go = Instantiate(coinPaticle.gameObject);
                     go.transform.SetParent(transform);
                     go.transform.position = transform.Find("btn-Coins/img-coin").transform.position;
                     go.gameObject.SetActive(true);
@@ -350,23 +350,23 @@ public class LevelTournament_Status : MonoBehaviour
             cointxt.text = GameController.Coins.ToString();
         }
     }
-    IEnumerator StartLifeAnimation(GameObject coinObj)
+    IEnumerator StartLifeAnimation(GameObject lifeObj)
     {
         // The 1.15 s wait starts the life flight just after the coin flight, which begins at 1 s.
         yield return new WaitForSeconds(1.15f);
-        Text cointxt = this.transform.Find("EnergyRoot/img-heart/txt-Energy").GetComponent<Text>();
-        GameObject g = Instantiate(LifeAnim.gameObject) as GameObject;
+        Text energyTxt = this.transform.Find("EnergyRoot/img-heart/txt-Energy").GetComponent<Text>();
+        GameObject g = Instantiate(LifeAnim.gameObject);
         g.transform.SetParent(transform);
         g.transform.localScale =  Vector3.one;
-        g.transform.position = coinObj.transform.Find("Image/Text").position;
+        g.transform.position = lifeObj.transform.Find("Image/Text").position;
         g.gameObject.SetActive(true);
-        g.transform.DOMove(cointxt.transform.position,2f).OnComplete(() =>
+        g.transform.DOMove(energyTxt.transform.position,2f).OnComplete(() =>
         {
-            GameObject go = Instantiate(coinPaticle.gameObject) as GameObject;
+            GameObject go = Instantiate(coinPaticle.gameObject);
             go.transform.SetParent(transform);
-            go.transform.position = cointxt.transform.position;
+            go.transform.position = energyTxt.transform.position;
             go.gameObject.SetActive(true);
-            cointxt.text = "∞";
+            energyTxt.text = "∞";
 			if(GameController.instance.isSoundEnabled){
 					transform.audio_playOneShot(LifeCollectSound);
 			}
@@ -389,7 +389,7 @@ public class LevelTournament_Status : MonoBehaviour
             // Level_5 tournaments share under one event name, and every other type uses the second
             // name.
             string eventName = CurrentActiveType == TournamentTypes.Level_5 ? "Puzzle Palace" : "Treasure Trail";
-            FacebookHelper.instance.PostMessageDialog(Constants.FBSTORELINK, "I got some awesome prizes for completing the latest special event in Balloon Paradise. Want some rewards of your own? Come join me!", imagePath, eventName, new System.Action<bool>(OnShareCompleted));
+            FacebookHelper.instance.PostMessageDialog(Constants.FBSTORELINK, "I got some awesome prizes for completing the latest special event in Balloon Paradise. Want some rewards of your own? Come join me!", imagePath, eventName, OnShareCompleted);
         }
     }
 
