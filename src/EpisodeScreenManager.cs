@@ -454,22 +454,22 @@ public class EpisodeScreenManager : MonoBehaviour
 			{
 				GameController.instance.DisableTouchForDelay(0.6f);
 				LevelGiftEventController.Instance.doShowRewardScreen = false;
-				GameObject inst2 = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/LevelGiftEventWinner", false, false);
-				GameController.instance.PushWindow(inst2);
+				GameObject inst = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/LevelGiftEventWinner", false, false);
+				GameController.instance.PushWindow(inst);
 			}
 			else if (LevelGiftEventController.Instance.doShowStartScreen)
 			{
 				GameController.instance.DisableTouchForDelay(0.6f);
 				LevelGiftEventController.Instance.doShowStartScreen = false;
-				GameObject inst3 = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/LevelGiftEventStart", false, false);
-				GameController.instance.PushWindow(inst3);
+				GameObject inst = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/LevelGiftEventStart", false, false);
+				GameController.instance.PushWindow(inst);
 			}
 			else if (LevelGiftEventController.Instance.doShowCloseScreen)
 			{
 				GameController.instance.DisableTouchForDelay(0.6f);
 				LevelGiftEventController.Instance.CallOnGiftTimerComplete();
-				GameObject inst4 = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/LevelGiftEventClose", false, false);
-				GameController.instance.PushWindow(inst4);
+				GameObject inst = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/LevelGiftEventClose", false, false);
+				GameController.instance.PushWindow(inst);
 			}
 			else if (TournamentController.Instance.doShowRewardScreen && TournamentController.Instance.isRewardpopupViewed)
 			{
@@ -489,8 +489,8 @@ public class EpisodeScreenManager : MonoBehaviour
 				if (!IsRewardShowing() && GameDataManager.instance.doShowUpdateScreen && GameController.instance.isInternetAvailable())
 				{
 					GameController.instance.DisableTouchForDelay(0.6f);
-					GameObject inst5 = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/p_UpdateAvailable", false, false);
-					GameController.instance.PushWindow(inst5);
+					GameObject inst = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/p_UpdateAvailable", false, false);
+					GameController.instance.PushWindow(inst);
 					return true;
 				}
 				if (GameController.instance.CheckForMegaBonus() == 1)
@@ -502,8 +502,8 @@ public class EpisodeScreenManager : MonoBehaviour
 					if (Constants.IsSpecialModeEnabled && PlayerPrefs.GetInt("AppUpdated_" + GameDataManager.instance.DefaultSpecialModecategory + "_" + Constants.AppVersion, 0) == 0)
 					{
 						PlayerPrefs.SetInt("AppUpdated_" + GameDataManager.instance.DefaultSpecialModecategory + "_" + Constants.AppVersion, 1);
-						GameObject inst6 = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/p_Christmaspopup", false, false);
-						GameController.instance.PushWindow(inst6);
+						GameObject inst = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/p_Christmaspopup", false, false);
+						GameController.instance.PushWindow(inst);
 						return true;
 					}
 					// The super sale is shown once for each install, and only while the sale still
@@ -511,8 +511,8 @@ public class EpisodeScreenManager : MonoBehaviour
 					if (PlayerPrefs.GetInt("AppUpdatedForSale", 0) == 0 && GameDataManager.instance.Daysleft() > 0 && !isEventLevel)
 					{
 						PlayerPrefs.SetInt("AppUpdatedForSale", 1);
-						GameObject inst7 = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/p_Sale_super", false, false);
-						GameController.instance.PushWindow(inst7);
+						GameObject inst = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/p_Sale_super", false, false);
+						GameController.instance.PushWindow(inst);
 						return true;
 					}
 					if (CheckForSale())
@@ -528,8 +528,8 @@ public class EpisodeScreenManager : MonoBehaviour
 					if (!IsRewardShowing() && GameController.instance.isInternetAvailable() && spotAdmanager.instance.SessionReset && GameDataManager.instance.IsBannerDownloaded && !EpisodeData._isSpecialEpisode && !isEventLevel && GameDataManager.instance.IsDisplaySpotAd())
 					{
 						spotAdmanager.instance.SessionReset = false;
-						GameObject inst8 = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/TryOtherGameScreenLC", false, false);
-						GameController.instance.PushWindow(inst8);
+						GameObject inst = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/TryOtherGameScreenLC", false, false);
+						GameController.instance.PushWindow(inst);
 						return true;
 					}
 				}
@@ -588,13 +588,13 @@ public class EpisodeScreenManager : MonoBehaviour
 			int num = UnityEngine.Random.Range(1, 3);
 			if (num == 1)
 			{
-				GameObject inst9 = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/p_Sale", false, false);
-				GameController.instance.PushWindow(inst9);
+				GameObject inst = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/p_Sale", false, false);
+				GameController.instance.PushWindow(inst);
 			}
 			else
 			{
-				GameObject inst10 = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/p_Sale_2", false, false);
-				GameController.instance.PushWindow(inst10);
+				GameObject inst = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/p_Sale_2", false, false);
+				GameController.instance.PushWindow(inst);
 			}
 			spotAdmanager.instance.SessionReset = true;
 		}
@@ -640,8 +640,8 @@ public class EpisodeScreenManager : MonoBehaviour
 		if (GameController.instance.PeekWindow() == null && GameController.instance.PeekScreen() == "EpisodeScreen" && GameController.instance.isInternetAvailable() && !isEventLevel && !EpisodeData._isSpecialEpisode && GameController.instance.isTouchAvailable())
 		{
 			GameController.instance.DisableTouchForDelay(0.6f);
-			GameObject inst11 = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/p_UpdateAvailable", false, false);
-			GameController.instance.PushWindow(inst11);
+			GameObject inst = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/p_UpdateAvailable", false, false);
+			GameController.instance.PushWindow(inst);
 		}
 	}
 
@@ -906,12 +906,12 @@ public class EpisodeScreenManager : MonoBehaviour
 						// Puts a free-boost gift box on each configured unlock level (6, 11, 18,
 						// 30) still ahead of the player. Levels whose box already exists are
 						// skipped, so this step does not duplicate boxes.
-						foreach (int l2 in BoostPowerUnlockLevel)
+						foreach (int boostLevel in BoostPowerUnlockLevel)
 						{
-							Transform levelGiftobj = EpisodeScrollManager.Instance.levelContainer.transform.Find("Level-" + l2);
-							if (levelGiftobj != null && GameController.LastUnlockedLevel < l2 && PlayerPrefs.GetInt("FreeBoost_Intro", 0) < 2 && levelGiftobj.Find("FreeGiftBox") == null)
+							Transform levelGiftobj = EpisodeScrollManager.Instance.levelContainer.transform.Find("Level-" + boostLevel);
+							if (levelGiftobj != null && GameController.LastUnlockedLevel < boostLevel && PlayerPrefs.GetInt("FreeBoost_Intro", 0) < 2 && levelGiftobj.Find("FreeGiftBox") == null)
 							{
-								yield return StartCoroutine("checkForFreeBoostBox", l2);
+								yield return StartCoroutine("checkForFreeBoostBox", boostLevel);
 							}
 						}
 						// FreeBoost_Intro goes 0 to 1 after the first intro pass. Boxes are added
@@ -950,9 +950,9 @@ public class EpisodeScreenManager : MonoBehaviour
 						else if (BoostPowerUnlockLevel.Contains(GameController.LastUnlockedLevel) && PlayerPrefs.GetInt("BoostIntroGiven", 0) < GameController.LastUnlockedLevel && !isEventLevel)
 						{
 							Transform obj2 = EpisodeScrollManager.Instance.levelContainer.transform.Find("Level-" + GameController.LastUnlockedLevel);
-							GameObject popup2 = GameController.instance.SpawnPrefabFromResources("FreeGiftRewardPopup", false, true);
-							popup2.GetComponent<FreeGiftRewardPopup>().LevelToCheck = GameController.LastUnlockedLevel;
-							popup2.GetComponent<FreeGiftRewardPopup>().StartAnimation();
+							GameObject popup = GameController.instance.SpawnPrefabFromResources("FreeGiftRewardPopup", false, true);
+							popup.GetComponent<FreeGiftRewardPopup>().LevelToCheck = GameController.LastUnlockedLevel;
+							popup.GetComponent<FreeGiftRewardPopup>().StartAnimation();
 							if (obj2 != null && obj2.Find("FreeGiftBox") != null)
 							{
 								UnityEngine.Object.Destroy(obj2.Find("FreeGiftBox").gameObject);
@@ -1008,12 +1008,12 @@ public class EpisodeScreenManager : MonoBehaviour
 		{
 			StartCoroutine(checkForGiftBox());
 		}
-		foreach (int l in BoostPowerUnlockLevel)
+		foreach (int boostLevel in BoostPowerUnlockLevel)
 		{
-			Transform levelGiftobj2 = EpisodeScrollManager.Instance.levelContainer.transform.Find("Level-" + l);
-			if (levelGiftobj2 != null && GameController.LastUnlockedLevel < l && PlayerPrefs.GetInt("FreeBoost_Intro", 0) < 2 && levelGiftobj2.Find("FreeGiftBox") == null)
+			Transform levelGiftobj = EpisodeScrollManager.Instance.levelContainer.transform.Find("Level-" + boostLevel);
+			if (levelGiftobj != null && GameController.LastUnlockedLevel < boostLevel && PlayerPrefs.GetInt("FreeBoost_Intro", 0) < 2 && levelGiftobj.Find("FreeGiftBox") == null)
 			{
-				yield return StartCoroutine("checkForFreeBoostBox", l);
+				yield return StartCoroutine("checkForFreeBoostBox", boostLevel);
 			}
 		}
 		if (PlayerPrefs.GetInt("FreeBoost_Intro", 0) == 0)
@@ -1191,8 +1191,8 @@ public class EpisodeScreenManager : MonoBehaviour
 			if (LevelGiftEventController.Instance.doShowStartScreen && !isEventLevel)
 			{
 				LevelGiftEventController.Instance.doShowStartScreen = false;
-				GameObject inst12 = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/LevelGiftEventStart", false, false);
-				GameController.instance.PushWindow(inst12);
+				GameObject inst = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/LevelGiftEventStart", false, false);
+				GameController.instance.PushWindow(inst);
 			}
 			else if (TournamentController.Instance.doShowStartScreen && !isEventLevel)
 			{
@@ -1439,22 +1439,22 @@ public class EpisodeScreenManager : MonoBehaviour
 		{
 			GameController.instance.DisableTouchForDelay(0.6f);
 			LevelGiftEventController.Instance.doShowRewardScreen = false;
-			GameObject inst13 = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/LevelGiftEventWinner", false, false);
-			GameController.instance.PushWindow(inst13);
+			GameObject inst = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/LevelGiftEventWinner", false, false);
+			GameController.instance.PushWindow(inst);
 		}
 		else if (LevelGiftEventController.Instance.doShowStartScreen)
 		{
 			GameController.instance.DisableTouchForDelay(0.6f);
 			LevelGiftEventController.Instance.doShowStartScreen = false;
-			GameObject inst14 = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/LevelGiftEventStart", false, false);
-			GameController.instance.PushWindow(inst14);
+			GameObject inst = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/LevelGiftEventStart", false, false);
+			GameController.instance.PushWindow(inst);
 		}
 		else if (LevelGiftEventController.Instance.doShowCloseScreen)
 		{
 			GameController.instance.DisableTouchForDelay(0.6f);
 			LevelGiftEventController.Instance.CallOnGiftTimerComplete();
-			GameObject inst15 = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/LevelGiftEventClose", false, false);
-			GameController.instance.PushWindow(inst15);
+			GameObject inst = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/LevelGiftEventClose", false, false);
+			GameController.instance.PushWindow(inst);
 		}
 		else if (TournamentController.Instance.doShowRewardScreen && TournamentController.Instance.isRewardpopupViewed)
 		{
@@ -1567,17 +1567,17 @@ public class EpisodeScreenManager : MonoBehaviour
 
 	private void CallNoEnergyPopup()
 	{
-		GameObject inst16;
+		GameObject inst;
 		if (AdMobController.Instance.IsAdAvailable(AdMobController.AdPlacement.LifeScreen, AdMobController.AdType.Video) && GameController.instance.isInternetAvailable())
 		{
-			inst16 = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/p_NoLifeLeft_ad", false, false);
+			inst = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/p_NoLifeLeft_ad", false, false);
 		}
 		else
 		{
-			inst16 = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/p_NoLifeLeft", false, false);
+			inst = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/p_NoLifeLeft", false, false);
 		}
-		GameController.instance.PushWindow(inst16);
-		inst16 = null;
+		GameController.instance.PushWindow(inst);
+		inst = null;
 	}
 
 	private IEnumerator StartGameplayFromEditor(string levelNo)
@@ -1605,9 +1605,9 @@ public class EpisodeScreenManager : MonoBehaviour
 				Constants.levelName = levelNo.ToString();
 				Constants.LevelNo = levelNo.ToString();
 			}
-			GameObject loading2 = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/LoadingTips/Loading_indicator_boost", false, false);
-			loading2.GetComponent<LoadingIndicator>().LoadingDelay = 0.1f;
-			GameController.instance.PushWindow(loading2);
+			GameObject loading = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/LoadingTips/Loading_indicator_boost", false, false);
+			loading.GetComponent<LoadingIndicator>().LoadingDelay = 0.1f;
+			GameController.instance.PushWindow(loading);
 		}
 		else
 		{
@@ -1616,15 +1616,15 @@ public class EpisodeScreenManager : MonoBehaviour
 			Constants.LevelNo = levelNo.ToString();
 			if (GameDataManager.instance.GetCurrentRunningSpecialTheme() == TournamentTypes.Level_5.ToString())
 			{
-				GameObject loading3 = GameController.instance.SpawnPrefabFromResources("LevelTournament_5_Boost", false, false);
-				loading3.GetComponent<LevelTournament_Boost>().LoadingDelay = 0.1f;
-				GameController.instance.PushWindow(loading3);
+				GameObject loading = GameController.instance.SpawnPrefabFromResources("LevelTournament_5_Boost", false, false);
+				loading.GetComponent<LevelTournament_Boost>().LoadingDelay = 0.1f;
+				GameController.instance.PushWindow(loading);
 			}
 			else
 			{
-				GameObject loading4 = GameController.instance.SpawnPrefabFromResources("LevelTournament_10_Boost", false, false);
-				loading4.GetComponent<LevelTournament_Boost>().LoadingDelay = 0.1f;
-				GameController.instance.PushWindow(loading4);
+				GameObject loading = GameController.instance.SpawnPrefabFromResources("LevelTournament_10_Boost", false, false);
+				loading.GetComponent<LevelTournament_Boost>().LoadingDelay = 0.1f;
+				GameController.instance.PushWindow(loading);
 			}
 		}
 		Resources.UnloadUnusedAssets();
@@ -1653,22 +1653,22 @@ public class EpisodeScreenManager : MonoBehaviour
 			{
 				GameController.instance.DisableTouchForDelay(0.6f);
 				LevelGiftEventController.Instance.doShowRewardScreen = false;
-				GameObject inst17 = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/LevelGiftEventWinner", false, false);
-				GameController.instance.PushWindow(inst17);
+				GameObject inst = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/LevelGiftEventWinner", false, false);
+				GameController.instance.PushWindow(inst);
 			}
 			else if (LevelGiftEventController.Instance.doShowStartScreen)
 			{
 				GameController.instance.DisableTouchForDelay(0.6f);
 				LevelGiftEventController.Instance.doShowStartScreen = false;
-				GameObject inst18 = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/LevelGiftEventStart", false, false);
-				GameController.instance.PushWindow(inst18);
+				GameObject inst = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/LevelGiftEventStart", false, false);
+				GameController.instance.PushWindow(inst);
 			}
 			else if (LevelGiftEventController.Instance.doShowCloseScreen)
 			{
 				GameController.instance.DisableTouchForDelay(0.6f);
 				LevelGiftEventController.Instance.CallOnGiftTimerComplete();
-				GameObject inst19 = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/LevelGiftEventClose", false, false);
-				GameController.instance.PushWindow(inst19);
+				GameObject inst = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/LevelGiftEventClose", false, false);
+				GameController.instance.PushWindow(inst);
 			}
 			else if (TournamentController.Instance.doShowRewardScreen && TournamentController.Instance.isRewardpopupViewed)
 			{
@@ -1999,9 +1999,9 @@ public class EpisodeScreenManager : MonoBehaviour
 		}
 		else
 		{
-			int retries2 = PlayerPrefs.GetInt(TournamentManager.Instance.GetCurrentRunningLevelTournamentName() + "_Repeat_" + TournamentManager.Instance.RepeatModeCount + "_Retries", 0);
-			retries2++;
-			PlayerPrefs.SetInt(TournamentManager.Instance.GetCurrentRunningLevelTournamentName() + "_Repeat_" + TournamentManager.Instance.RepeatModeCount + "_Retries", retries2);
+			int retries = PlayerPrefs.GetInt(TournamentManager.Instance.GetCurrentRunningLevelTournamentName() + "_Repeat_" + TournamentManager.Instance.RepeatModeCount + "_Retries", 0);
+			retries++;
+			PlayerPrefs.SetInt(TournamentManager.Instance.GetCurrentRunningLevelTournamentName() + "_Repeat_" + TournamentManager.Instance.RepeatModeCount + "_Retries", retries);
 		}
 		DataBaseManager.instance.UpdateUserTournamentRetries();
 		yield return null;
