@@ -135,19 +135,19 @@ public class EpisodeScreenManager : MonoBehaviour
 		{
 			// The level number is the part of levelName before the first underscore. It never goes
 			// below 1.
-			int num = int.Parse(Constants.levelName.Split('_')[0]);
-			if (num > 1)
+			int levelNo = int.Parse(Constants.levelName.Split('_')[0]);
+			if (levelNo > 1)
 			{
-				num--;
+				levelNo--;
 			}
-			Constants.levelName = num.ToString();
+			Constants.levelName = levelNo.ToString();
 			Constants.LevelNo = Constants.levelName.Split('_')[0];
 		}
 		if (GUI.Button(new Rect(100f, 30f, 50f, 20f), "Next"))
 		{
-			int num2 = int.Parse(Constants.levelName.Split('_')[0]);
-			num2++;
-			Constants.levelName = num2.ToString();
+			int levelNo = int.Parse(Constants.levelName.Split('_')[0]);
+			levelNo++;
+			Constants.levelName = levelNo.ToString();
 			Constants.LevelNo = Constants.levelName.Split('_')[0];
 		}
 		Constants.levelName = GUI.TextField(new Rect(60f, 30f, 35f, 20f), Constants.levelName, 20);
@@ -367,8 +367,8 @@ public class EpisodeScreenManager : MonoBehaviour
 		{
 			CommonElements.Find("leftColumn/EnergyRoot").gameObject.SetActive(true);
 		}
-		int num = InAppoffersManager.instance.IsOfferActive();
-		if (num != 0)
+		int activeOfferId = InAppoffersManager.instance.IsOfferActive();
+		if (activeOfferId != 0)
 		{
 			CommonElements.Find("rightColumn/btn-specialOffer").gameObject.SetActive(true);
 		}
@@ -583,10 +583,10 @@ public class EpisodeScreenManager : MonoBehaviour
 		if (GameController.instance.PeekWindow() == null && !s_Energy.instance.ShowDailyBonus && GameController.TotalDisplaySaleCount > 1)
 		{
 			GameController.displaySaleCount++;
-			// Random.Range with int bounds excludes the upper bound, so num is 1 or 2 and each
+			// Random.Range with int bounds excludes the upper bound, so saleVariant is 1 or 2 and each
 			// sale variant is equally likely.
-			int num = UnityEngine.Random.Range(1, 3);
-			if (num == 1)
+			int saleVariant = UnityEngine.Random.Range(1, 3);
+			if (saleVariant == 1)
 			{
 				GameObject inst = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/p_Sale", false, false);
 				GameController.instance.PushWindow(inst);
@@ -614,9 +614,9 @@ public class EpisodeScreenManager : MonoBehaviour
 		return LevelNumber;
 	}
 
-	private void inappOfferStatus(bool arg1, int arg2)
+	private void inappOfferStatus(bool isActive, int offerId)
 	{
-		if (!arg1)
+		if (!isActive)
 		{
 			CommonElements.Find("rightColumn/btn-specialOffer").gameObject.SetActive(false);
 		}
@@ -691,9 +691,9 @@ public class EpisodeScreenManager : MonoBehaviour
 		LoadingObj.gameObject.SetActive(true);
 	}
 
-	private void TournamentController_OnTournamentDataFetched(bool obj)
+	private void TournamentController_OnTournamentDataFetched(bool isRunning)
 	{
-		if (obj && !isEventLevel)
+		if (isRunning && !isEventLevel)
 		{
 			BlastTournamentContainer.gameObject.SetActive(true);
 		}
@@ -703,21 +703,21 @@ public class EpisodeScreenManager : MonoBehaviour
 		}
 	}
 
-	private void TournamentController_OnTournamentScreenStatus(TournamentController.TournamentScreen obj)
+	private void TournamentController_OnTournamentScreenStatus(TournamentController.TournamentScreen screen)
 	{
 		if (!isEventLevel && !EpisodeData._callBoostScreen && !isGiftAnimationRunning && GameController.instance.PeekScreen() != null && GameController.instance.PeekScreen() == base.transform.name && GameController.instance.PeekWindow() == null)
 		{
-			if (obj == TournamentController.TournamentScreen.Start)
+			if (screen == TournamentController.TournamentScreen.Start)
 			{
 				BlastTournamentContainer.gameObject.SetActive(true);
 				ShowTournamentStartScreen();
 			}
-			else if (obj == TournamentController.TournamentScreen.Close)
+			else if (screen == TournamentController.TournamentScreen.Close)
 			{
 				BlastTournamentContainer.gameObject.SetActive(false);
 				ShowTournamentCloseScreen();
 			}
-			else if (obj == TournamentController.TournamentScreen.Win)
+			else if (screen == TournamentController.TournamentScreen.Win)
 			{
 				BlastTournamentContainer.gameObject.SetActive(false);
 				ShowTournamentCompleteScreen();
@@ -861,12 +861,12 @@ public class EpisodeScreenManager : MonoBehaviour
 		bool TournamentCompleted = false;
 		if (GameDataManager.instance.GetCurrentRunningSpecialTheme() != string.Empty)
 		{
-			int num = GameDataManager.EventlevelDetails.FindAll((LevelData o) => o.Status == 1 && o.LevelScore > 0 && o.Category == GameDataManager.instance.GetCurrentRunningSpecialTheme()).Count;
+			int passedLevels = GameDataManager.EventlevelDetails.FindAll((LevelData o) => o.Status == 1 && o.LevelScore > 0 && o.Category == GameDataManager.instance.GetCurrentRunningSpecialTheme()).Count;
 			int totalLevels = LevelTournamentManager.Instance.CurrentTournamentDetails.totalLevels;
 			// The tournament counts as finished when the unlocked event level and the number of
 			// passed levels (status 1, score > 0) both reach totalLevels. The unlock, episode and
 			// boost flags are cleared so no unlock animation or boost screen follows.
-			if (GameController.Event_LastUnlokedLevel >= totalLevels && num >= totalLevels)
+			if (GameController.Event_LastUnlokedLevel >= totalLevels && passedLevels >= totalLevels)
 			{
 				TournamentCompleted = true;
 				EpisodeData._unlockLevel = false;
@@ -938,24 +938,24 @@ public class EpisodeScreenManager : MonoBehaviour
 						// on the map node is removed once its popup opens.
 						if (GameController.LastUnlockedLevel == 4 && PlayerPrefs.GetInt("FreeCoinsGiven", 0) < 2 && !PlayerPrefs.HasKey("IsNewUser") && !isEventLevel)
 						{
-							Transform obj = EpisodeScrollManager.Instance.levelContainer.transform.Find("Level-4");
+							Transform giftLevel = EpisodeScrollManager.Instance.levelContainer.transform.Find("Level-4");
 							GameObject popup = GameController.instance.SpawnPrefabFromResources("FreeGiftRewardPopup", false, true);
 							popup.GetComponent<FreeGiftRewardPopup>().LevelToCheck = 4;
 							popup.GetComponent<FreeGiftRewardPopup>().StartAnimation();
-							if (obj != null && obj.Find("FreeGiftBox") != null)
+							if (giftLevel != null && giftLevel.Find("FreeGiftBox") != null)
 							{
-								UnityEngine.Object.Destroy(obj.Find("FreeGiftBox").gameObject);
+								UnityEngine.Object.Destroy(giftLevel.Find("FreeGiftBox").gameObject);
 							}
 						}
 						else if (BoostPowerUnlockLevel.Contains(GameController.LastUnlockedLevel) && PlayerPrefs.GetInt("BoostIntroGiven", 0) < GameController.LastUnlockedLevel && !isEventLevel)
 						{
-							Transform obj2 = EpisodeScrollManager.Instance.levelContainer.transform.Find("Level-" + GameController.LastUnlockedLevel);
+							Transform giftLevel = EpisodeScrollManager.Instance.levelContainer.transform.Find("Level-" + GameController.LastUnlockedLevel);
 							GameObject popup = GameController.instance.SpawnPrefabFromResources("FreeGiftRewardPopup", false, true);
 							popup.GetComponent<FreeGiftRewardPopup>().LevelToCheck = GameController.LastUnlockedLevel;
 							popup.GetComponent<FreeGiftRewardPopup>().StartAnimation();
-							if (obj2 != null && obj2.Find("FreeGiftBox") != null)
+							if (giftLevel != null && giftLevel.Find("FreeGiftBox") != null)
 							{
-								UnityEngine.Object.Destroy(obj2.Find("FreeGiftBox").gameObject);
+								UnityEngine.Object.Destroy(giftLevel.Find("FreeGiftBox").gameObject);
 							}
 						}
 						else if (EpisodeData._callBoostScreen)
@@ -1030,10 +1030,10 @@ public class EpisodeScreenManager : MonoBehaviour
 	{
 		// Removes the milestone button, marks the reward as shown (2) and opens the reward popup
 		// with the matching reward flag.
-		Transform transform = EpisodeScrollManager_Theme.Instance.levelContainer.transform.Find("Level-" + GameController.SpecialModeLastUnlockedLevel);
-		if (transform != null && transform.Find("btnGiftReward") != null)
+		Transform milestoneLevel = EpisodeScrollManager_Theme.Instance.levelContainer.transform.Find("Level-" + GameController.SpecialModeLastUnlockedLevel);
+		if (milestoneLevel != null && milestoneLevel.Find("btnGiftReward") != null)
 		{
-			UnityEngine.Object.Destroy(transform.Find("btnGiftReward").gameObject);
+			UnityEngine.Object.Destroy(milestoneLevel.Find("btnGiftReward").gameObject);
 		}
 		if (GameController.SpecialModeLastUnlockedLevel == 10)
 		{
@@ -1048,19 +1048,19 @@ public class EpisodeScreenManager : MonoBehaviour
 			PlayerPrefs.SetInt(string.Empty + GameDataManager.instance.DefaultSpecialModecategory + "_Reward_Third", 2);
 		}
 		GameController.instance.DisableTouchForDelay(3f);
-		GameObject gameObject = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/p_ChristmasRewardNew", false, false);
-		GameController.instance.PushWindow(gameObject);
+		GameObject rewardPopup = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/p_ChristmasRewardNew", false, false);
+		GameController.instance.PushWindow(rewardPopup);
 		if (GameController.SpecialModeLastUnlockedLevel == 10)
 		{
-			gameObject.GetComponent<s_ChristmasRewardPopup>().FirstReward = true;
+			rewardPopup.GetComponent<s_ChristmasRewardPopup>().FirstReward = true;
 		}
 		else if (GameController.SpecialModeLastUnlockedLevel == 20)
 		{
-			gameObject.GetComponent<s_ChristmasRewardPopup>().SecondReward = true;
+			rewardPopup.GetComponent<s_ChristmasRewardPopup>().SecondReward = true;
 		}
 		else if (GameController.SpecialModeLastUnlockedLevel == 30 && PlayerPrefs.GetInt(string.Empty + GameDataManager.instance.DefaultSpecialModecategory + "_Completed") == 1)
 		{
-			gameObject.GetComponent<s_ChristmasRewardPopup>().ThirdReward = true;
+			rewardPopup.GetComponent<s_ChristmasRewardPopup>().ThirdReward = true;
 		}
 		GameController.instance.EnableTouch();
 	}
@@ -1072,18 +1072,18 @@ public class EpisodeScreenManager : MonoBehaviour
 		// marked shown (2).
 		if (GameController.SpecialModeLastUnlockedLevel >= 10)
 		{
-			Transform transform = EpisodeScrollManager_Theme.Instance.levelContainer.transform.Find("Level-" + 10);
-			if (transform != null && transform.Find("btnGiftReward") != null)
+			Transform milestoneLevel = EpisodeScrollManager_Theme.Instance.levelContainer.transform.Find("Level-" + 10);
+			if (milestoneLevel != null && milestoneLevel.Find("btnGiftReward") != null)
 			{
-				UnityEngine.Object.Destroy(transform.Find("btnGiftReward").gameObject);
+				UnityEngine.Object.Destroy(milestoneLevel.Find("btnGiftReward").gameObject);
 			}
 		}
 		if (GameController.SpecialModeLastUnlockedLevel >= 20)
 		{
-			Transform transform2 = EpisodeScrollManager_Theme.Instance.levelContainer.transform.Find("Level-" + 20);
-			if (transform2 != null && transform2.Find("btnGiftReward") != null)
+			Transform milestoneLevel = EpisodeScrollManager_Theme.Instance.levelContainer.transform.Find("Level-" + 20);
+			if (milestoneLevel != null && milestoneLevel.Find("btnGiftReward") != null)
 			{
-				UnityEngine.Object.Destroy(transform2.Find("btnGiftReward").gameObject);
+				UnityEngine.Object.Destroy(milestoneLevel.Find("btnGiftReward").gameObject);
 			}
 		}
 		if (GameController.SpecialModeLastUnlockedLevel >= 30 && PlayerPrefs.GetInt(string.Empty + GameDataManager.instance.DefaultSpecialModecategory + "_Reward_Third", 0) == 2 && EpisodeScrollManager_Theme.Instance.levelContainer.transform.Find("btnGiftReward") != null)
@@ -1402,8 +1402,8 @@ public class EpisodeScreenManager : MonoBehaviour
 		// 0..1.
 		if ((currentScrollrect != null && currentScrollrect.normalizedPosition.y > 0.99f) || currentScrollrect.normalizedPosition.y < 0.01f || currentScrollrect.normalizedPosition.x != 0f)
 		{
-			float num = currentScrollrect.normalizedPosition.y;
-			currentScrollrect.normalizedPosition = new Vector2(0f, (num <= 1f) ? ((num >= 0f) ? num : 0f) : 1f);
+			float scrollY = currentScrollrect.normalizedPosition.y;
+			currentScrollrect.normalizedPosition = new Vector2(0f, (scrollY <= 1f) ? ((scrollY >= 0f) ? scrollY : 0f) : 1f);
 		}
 		_container_episodeLevel = _container_episodeContent.Find("EpisodeContainer").Find("LevelContainer");
 		_movingObject = _container_episodeLevel.Find("MovingObject").GetComponent<EpisodeScreenFrameMove>();
@@ -2050,12 +2050,12 @@ public class EpisodeScreenManager : MonoBehaviour
 					yield return new WaitWhile(() => DOTween.IsTweening(CurrentScrollContent));
 				}
 				Vector3 objPos = CurrentScrollContent.position;
-				Transform obj2 = _container_episodeLevel.Find("Level-" + GameController.Event_LastUnlokedLevel);
+				Transform levelObj = _container_episodeLevel.Find("Level-" + GameController.Event_LastUnlokedLevel);
 				// Direction is +1 when the level node lies above the world origin (positive y),
 				// else -1. The update callback uses it to stop the tween once the scroll rect runs
 				// past the end it is moving toward.
-				float direction = ((objPos.y > objPos.y - obj2.transform.position.y) ? 1 : (-1));
-				objPos.y -= obj2.transform.position.y;
+				float direction = ((objPos.y > objPos.y - levelObj.transform.position.y) ? 1 : (-1));
+				objPos.y -= levelObj.transform.position.y;
 				CurrentScrollContent.DOMove(objPos, 0.5f).OnUpdate(delegate
 				{
 					// The tween is stopped once the scroll rect goes past the end it is moving
