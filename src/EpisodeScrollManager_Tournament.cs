@@ -208,7 +208,7 @@ public class EpisodeScrollManager_Tournament : MonoBehaviour
 						_levelContent2=_levelContent.gameObject;
 					else
 					{
-						_levelContent2=GameObject.Instantiate(levelButtonContent) as GameObject;		//IF NOT FILLED THEN INSTANTIATE THE CONATINER OBJECT
+						_levelContent2=GameObject.Instantiate(levelButtonContent);		//IF NOT FILLED THEN INSTANTIATE THE CONATINER OBJECT
 						_levelContent2.transform.SetParent(obj.transform);
 						// New content is shown at 0.9 scale, centred on its level slot.
 						_levelContent2.transform.localScale=new Vector3(0.9f,0.9f,0.9f);

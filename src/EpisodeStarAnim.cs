@@ -42,7 +42,7 @@ public class EpisodeStarAnim : MonoBehaviour {
                 // During a special theme only the first star gets a particle burst.
                 if (GameDataManager.instance.GetCurrentRunningSpecialTheme() == string.Empty || i == 1)
                 {
-                    GameObject Star = Instantiate(StarParticle.gameObject) as GameObject;
+                    GameObject Star = Instantiate(StarParticle.gameObject);
                     Star.transform.SetParent(_containerStar.Find(i.ToString()));
                     RectTransform rect = Star.GetComponent<RectTransform>();
                     rect.localPosition = new Vector3(0, 0, -1);

@@ -107,7 +107,7 @@ public class FreeGiftRewardPopup : MonoBehaviour {
 		Text cointxt=transform.Find("btn-Coins/txt-coins").GetComponent<Text>();
 		// Spawns a coin every two units, so 20 coins show 11 flying icons, 0.05 s apart.
 		for (int i = currentbalance; i <= currentbalance+coinsToAdd; i+=2) {
-			GameObject coin=GameObject.Instantiate(img_coin.gameObject) as GameObject;
+			GameObject coin=GameObject.Instantiate(img_coin.gameObject);
 			coin.transform.SetParent(img_coin.parent);
 			coin.transform.localScale=Vector3.one;
 			coin.transform.position=spawnposition_coin.position;

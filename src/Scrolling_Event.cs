@@ -83,8 +83,8 @@ public class Scrolling_Event : MonoBehaviour
 			}
 			foreach (var item in objectDetails) {
 				// Example: a scroll delta of 10 with MoveFactor 0.5 moves the layer 5 units.
-				float tmp =  ((RectTransform)item.ObjectToMove.transform.GetComponent<RectTransform> ()).anchoredPosition.y + newpos * item.MoveFactor * smotthing_factor;
-				((RectTransform)item.ObjectToMove.GetComponent<RectTransform> ()).anchoredPosition = new Vector3 (item.ObjectToMove.transform.GetComponent<RectTransform> ().anchoredPosition.x, tmp);
+				float tmp =  item.ObjectToMove.transform.GetComponent<RectTransform> ().anchoredPosition.y + newpos * item.MoveFactor * smotthing_factor;
+				item.ObjectToMove.GetComponent<RectTransform> ().anchoredPosition = new Vector3 (item.ObjectToMove.transform.GetComponent<RectTransform> ().anchoredPosition.x, tmp);
 			}
 			startpos = GetComponent<RectTransform> ().anchoredPosition.y;
 			CancelInvoke ("OnScrollEnd");
