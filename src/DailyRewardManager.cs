@@ -81,8 +81,7 @@ public class DailyRewardManager : Singleton<DailyRewardManager> {
             if(PlayerPrefs.HasKey("NextDailyRewardDate"))
             {
                 DateTime dateNow = DateTime.Now;
-                long temp = long.Parse(PlayerPrefs.GetString("NextDailyRewardDate"));
-                DateTime nextDate = DateTime.FromBinary(temp);
+                DateTime nextDate = DateTime.FromBinary(long.Parse(PlayerPrefs.GetString("NextDailyRewardDate")));
 
                 if (nextDate > dateNow)
                 {

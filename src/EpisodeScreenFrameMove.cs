@@ -222,8 +222,7 @@ public class EpisodeScreenFrameMove : MonoBehaviour
         int currentUnlockedLevelNumber = CurrentUnlockedLevel - previousLevels;
         if (currentUnlockedLevelNumber == 1)
         {
-            Transform LevelObject=null;
-                LevelObject = transform.parent.Find("Level-" + currentUnlockedLevelNumber + "/Level-Content");
+            Transform LevelObject = transform.parent.Find("Level-" + currentUnlockedLevelNumber + "/Level-Content");
             LevelObj = LevelObject;
 
             // Puts the marker on the side away from the level button: to its left when the button

@@ -605,8 +605,7 @@ public class EpisodeScreenManager : MonoBehaviour
 		// Maps a global level number to its 1-based slot within a 15-level episode. Example: level
 		// 31 gives ceil(31/15)=3, so 31 - 2*15 = 1; level 45 gives 45 - 2*15 = 15. Level 0 gives 0
 		// - (-1*15) = 15, so inputs below 1 do not map into 1..15.
-		int result = LevelNumber - (Mathf.CeilToInt((LevelNumber) / 15f) - 1) * 15;
-		return result;
+		return LevelNumber - (Mathf.CeilToInt((LevelNumber) / 15f) - 1) * 15;
 	}
 
 	public static int getLevelNumber_SpecialMode(int LevelNumber)

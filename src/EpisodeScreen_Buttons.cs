@@ -319,9 +319,7 @@ public class EpisodeScreen_Buttons : MonoBehaviour
 	{
 		yield return new WaitForSeconds(0.5f);
 		
-		GameObject shopScreen = null;
-		
-		shopScreen = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/ShopScreen",false,false);	
+		GameObject shopScreen = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/ShopScreen",false,false);	
 		
 		if(FromShopButton)
 		{
