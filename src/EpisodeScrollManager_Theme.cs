@@ -113,9 +113,9 @@ public class EpisodeScrollManager_Theme : MonoBehaviour {
     void GetEpisodeInScrollRange(int scrollPosition) {
         // An episode whose range does not contain the position is deactivated, so only nearby
         // sections stay in the hierarchy.
-        var list = episodeData.FindAll(o => o.velocityStartRange <= scrollPosition && o.velocityEndRange >= scrollPosition);
+        var currentEpisodes = episodeData.FindAll(o => o.velocityStartRange <= scrollPosition && o.velocityEndRange >= scrollPosition);
         foreach (var episode in episodeData) {
-            if (list.Contains(episode)) {
+            if (currentEpisodes.Contains(episode)) {
                 episode.ActivateEpisode();
             }
             else {
@@ -151,18 +151,18 @@ public class EpisodeScrollManager_Theme : MonoBehaviour {
                 // The level number comes from the button's name, so buttons must be named
                 // "Level-N".
                 var levelNo = o.name.Replace("Level-", string.Empty).TryParseInt();
-                var level = levelContent.transform.Find("txt-level").GetComponent<Text>();
-                level.text = levelNo.ToString();
-                var value = data.Find(o1 => o1.LevelNo == levelNo);
+                var levelNoText = levelContent.transform.Find("txt-level").GetComponent<Text>();
+                levelNoText.text = levelNo.ToString();
+                var levelStatus = data.Find(o1 => o1.LevelNo == levelNo);
                 var IsHardLevel = false;
-                if (value != null) {
-                    if (value.Status == 1) {
+                if (levelStatus != null) {
+                    if (levelStatus.Status == 1) {
                         var disable = levelContent.transform.Find("disable");
                         var enable = levelContent.transform.Find("enable");
                         if (enable != null) {
                             // While an unlock is in progress the newest level is shown disabled,
                             // so the unlock animation can reveal it.
-                            if (EpisodeScreenManager.instance.EpisodeData._unlockLevel && value.LevelNo == GameController.SpecialModeLastUnlockedLevel) {
+                            if (EpisodeScreenManager.instance.EpisodeData._unlockLevel && levelStatus.LevelNo == GameController.SpecialModeLastUnlockedLevel) {
                                 disable.gameObject.SetActive(true);
                                 enable.gameObject.SetActive(false);
                             }
@@ -170,24 +170,24 @@ public class EpisodeScrollManager_Theme : MonoBehaviour {
                                 disable.gameObject.SetActive(false);
                                 enable.gameObject.SetActive(true);
                             }
-                            var starCount = value.LevelStar;
+                            var starCount = levelStatus.LevelStar;
                             // Newest unlocked level with no score yet gets the current-level
                             // sprite and no stars; any other unlocked level counts as completed.
-                            if (levelNo == GameController.SpecialModeLastUnlockedLevel && value.LevelScore <= 0) {
+                            if (levelNo == GameController.SpecialModeLastUnlockedLevel && levelStatus.LevelScore <= 0) {
                                 enable.GetComponent<Image>().sprite = lastUnlockLevelSprite;
-                                if (level.GetComponent<Outline>() != null)
-                                    level.GetComponent<Outline>().effectColor = UnlockedLevelButtonStroke;
+                                if (levelNoText.GetComponent<Outline>() != null)
+                                    levelNoText.GetComponent<Outline>().effectColor = UnlockedLevelButtonStroke;
                                 enable.transform.Find("star").gameObject.SetActive(true);
                                 for (var i = 1; i <= 3; i++) {
                                     enable.transform.Find("star/" + i).gameObject.SetActive(false);
                                 }
                                 SetCurrentLevelParticle(o.transform);
-                                SetCurrentUnlockLevelImage(value.LevelNo);
+                                SetCurrentUnlockLevelImage(levelStatus.LevelNo);
                             }
                             else {
                                 enable.GetComponent<Image>().sprite = completeLevelSprite;
-                                if (level.GetComponent<Outline>() != null)
-                                    level.GetComponent<Outline>().effectColor = CompletedLevelButtonStroke;
+                                if (levelNoText.GetComponent<Outline>() != null)
+                                    levelNoText.GetComponent<Outline>().effectColor = CompletedLevelButtonStroke;
                                 enable.transform.Find("star").gameObject.SetActive(true);
                                 for (var i = 1; i <= 3; i++) {
                                     if (i <= starCount) {
@@ -201,7 +201,7 @@ public class EpisodeScrollManager_Theme : MonoBehaviour {
                                 }
                             }
                         }
-                        level.gameObject.SetActive(true);
+                        levelNoText.gameObject.SetActive(true);
                     }
                     else {
                         var enable = levelContent.transform.Find("enable");
@@ -216,7 +216,7 @@ public class EpisodeScrollManager_Theme : MonoBehaviour {
                                 }
                                 enable.gameObject.SetActive(false);
                             }
-                            level.gameObject.SetActive(false);
+                            levelNoText.gameObject.SetActive(false);
                         }
                     }
                 }
@@ -231,7 +231,7 @@ public class EpisodeScrollManager_Theme : MonoBehaviour {
                             }
                             enable.gameObject.SetActive(false);
                         }
-                        level.gameObject.SetActive(false);
+                        levelNoText.gameObject.SetActive(false);
                     }
                 }
             }
@@ -262,17 +262,17 @@ public class EpisodeScrollManager_Theme : MonoBehaviour {
     /// level start at zero scale during an unlock, ready to be animated in.
     /// </summary>
     public void SetCurrentUnlockLevelImage(int levelNo) {
-        var prevLevelData = levelContainer.transform.Find("Level-" + (levelNo - 1));
-        if (prevLevelData != null) {
-            prevLevelData.transform.Find("Level-Content/enable").gameObject.SetActive(true);
-            prevLevelData.transform.Find("Level-Content/enable").GetComponent<Image>().sprite = completeLevelSprite;
-            if (prevLevelData.Find("Level-Content/txt-level").GetComponent<Text>().GetComponent<Outline>() != null)
-                prevLevelData.Find("Level-Content/txt-level").GetComponent<Text>().GetComponent<Outline>().effectColor = CompletedLevelButtonStroke;
-            var tmp = GameDataManager.SpeciallevelDetails.Find(o => o.LevelNo == (levelNo - 1));
-            if (tmp != null) {
+        var previousLevel = levelContainer.transform.Find("Level-" + (levelNo - 1));
+        if (previousLevel != null) {
+            previousLevel.transform.Find("Level-Content/enable").gameObject.SetActive(true);
+            previousLevel.transform.Find("Level-Content/enable").GetComponent<Image>().sprite = completeLevelSprite;
+            if (previousLevel.Find("Level-Content/txt-level").GetComponent<Text>().GetComponent<Outline>() != null)
+                previousLevel.Find("Level-Content/txt-level").GetComponent<Text>().GetComponent<Outline>().effectColor = CompletedLevelButtonStroke;
+            var levelData = GameDataManager.SpeciallevelDetails.Find(o => o.LevelNo == (levelNo - 1));
+            if (levelData != null) {
                 // Only stars up to LevelStar are touched; the rest keep their earlier state.
-                for (int i = 1; i <= tmp.LevelStar; i++) {
-                    var star = prevLevelData.transform.Find("Level-Content/enable/star/" + i);
+                for (int i = 1; i <= levelData.LevelStar; i++) {
+                    var star = previousLevel.transform.Find("Level-Content/enable/star/" + i);
                     if (EpisodeScreenManager.instance.EpisodeData._unlockLevel) {
                         star.localScale = Vector3.zero;
                     }
@@ -283,13 +283,13 @@ public class EpisodeScrollManager_Theme : MonoBehaviour {
                 }
             }
         }
-        var currentLevelData = levelContainer.transform.Find("Level-" + levelNo);
-        if (currentLevelData != null) {
-            currentLevelData.transform.Find("Level-Content/disable").gameObject.SetActive(EpisodeScreenManager.instance.EpisodeData._unlockLevel);
-            currentLevelData.transform.Find("Level-Content/enable").GetComponent<Image>().sprite = lastUnlockLevelSprite;
-            if (currentLevelData.Find("Level-Content/txt-level").GetComponent<Outline>() != null)
-                currentLevelData.Find("Level-Content/txt-level").GetComponent<Outline>().effectColor = UnlockedLevelButtonStroke;
-            SetCurrentLevelParticle(currentLevelData);
+        var currentLevel = levelContainer.transform.Find("Level-" + levelNo);
+        if (currentLevel != null) {
+            currentLevel.transform.Find("Level-Content/disable").gameObject.SetActive(EpisodeScreenManager.instance.EpisodeData._unlockLevel);
+            currentLevel.transform.Find("Level-Content/enable").GetComponent<Image>().sprite = lastUnlockLevelSprite;
+            if (currentLevel.Find("Level-Content/txt-level").GetComponent<Outline>() != null)
+                currentLevel.Find("Level-Content/txt-level").GetComponent<Outline>().effectColor = UnlockedLevelButtonStroke;
+            SetCurrentLevelParticle(currentLevel);
         }
     }
 

@@ -370,16 +370,16 @@ public class EpisodeScrollManager_Tournament : MonoBehaviour
 			if(_mp!=null)
 			{
 				for (int i = 1; i <= _mp.LevelStar; i++) {
-					Transform _time=lastLevel.transform.Find("Level-Content/enable/star/"+i);
+					Transform star=lastLevel.transform.Find("Level-Content/enable/star/"+i);
 					// While an unlock animation is pending, stars start at zero scale so they can
 					// be animated up; otherwise they are shown at full size.
 					if(EpisodeScreenManager.instance.EpisodeData._unlockLevel)
 					{
-						_time.localScale=Vector3.zero;
+						star.localScale=Vector3.zero;
 					}else{
-						_time.localScale=Vector3.one;
+						star.localScale=Vector3.one;
 					}
-					_time.gameObject.SetActive(true);
+					star.gameObject.SetActive(true);
 				}
 			}
 		}
@@ -413,18 +413,18 @@ public class EpisodeScrollManager_Tournament : MonoBehaviour
 			// 1136 is taken as the screen height in scaled units; the level is placed a quarter of
 			// that height from the bottom. For example at scale 1 a level at y 2000 gives -(2000 -
 			// 284) = -1716.
-			int y1=(int)(1136/scaleFactorY);
-			int position = (int)(-((y-(y1/4)) * scaleFactorY));
+			int screenSize=(int)(1136/scaleFactorY);
+			int position = (int)(-((y-(screenSize/4)) * scaleFactorY));
 			
 			// Clamped so the map never scrolls past either end: a positive value becomes 0, and
 			// the magnitude never exceeds content height times scale minus 1136.
 			if(position>0)
 				position=0;
 			else{
-				int _arg0=(int)(episodeContent.GetComponent<RectTransform>().rect.size.y*scaleFactorY - 1136);
-				if(Mathf.Abs(position)>_arg0)
+				int maxScroll=(int)(episodeContent.GetComponent<RectTransform>().rect.size.y*scaleFactorY - 1136);
+				if(Mathf.Abs(position)>maxScroll)
 				{
-					position=(int)(Mathf.Sign(position)*_arg0);
+					position=(int)(Mathf.Sign(position)*maxScroll);
 				}
 			}
 			
