@@ -59,11 +59,11 @@ public class CanvasScaleSetter : MonoBehaviour
         }
     }
 
-    private void OrientationDetector_OnOrientationChanged(ScreenOrientation obj)
+    private void OrientationDetector_OnOrientationChanged(ScreenOrientation orientation)
     {
         // Both landscape orientations get the landscape value; every other orientation gets the
         // portrait values.
-        if (obj == ScreenOrientation.LandscapeLeft || obj == ScreenOrientation.LandscapeRight)
+        if (orientation == ScreenOrientation.LandscapeLeft || orientation == ScreenOrientation.LandscapeRight)
         {
             GetComponent<CanvasScaler>().matchWidthOrHeight = 0.8f;
         }

@@ -614,8 +614,8 @@ public class EpisodeScreen_Buttons : MonoBehaviour
 			// button is hidden instead of the popup opening.
 			if(PlayerPrefs.GetInt("ChristmasCookieSale"+ "_"+ GameDataManager.instance.DefaultSpecialModecategory,0) < GameController.saleOfferPurchaseLimit)
 			{
-				GameObject GO_RateMe=GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/p_Sale_super",false,false);
-				GameController.instance.PushWindow(GO_RateMe);
+				GameObject GO_Sale=GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/p_Sale_super",false,false);
+				GameController.instance.PushWindow(GO_Sale);
 			}
 			else
 			{

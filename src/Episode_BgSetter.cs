@@ -32,11 +32,11 @@ public class Episode_BgSetter : MonoBehaviour
 				item.anchorMin = new Vector2 (0.5f, 0.5f);
 				item.anchorMax = new Vector2 (0.5f, 0.5f);
 				item.pivot = new Vector2 (0.5f, 0.5f);
-				float tmp = (float)Screen.width / (float)Screen.height;
+				float aspectRatio = (float)Screen.width / (float)Screen.height;
 				// Scales a 1136 reference by the aspect ratio, e.g. 1920x1080 gives 1.777 * 1136,
 				// truncated to 2019.
-				int tmp1 = (int)(tmp * 1136);
-				item.sizeDelta = new Vector2 (tmp1, tmp1);
+				int size = (int)(aspectRatio * 1136);
+				item.sizeDelta = new Vector2 (size, size);
 			}
 
 		} else {

@@ -134,16 +134,16 @@ public class FreeGiftRewardPopup : MonoBehaviour {
 		yield return new WaitForSeconds(1.5f);
 		// Power objects must be named exactly as the GameRewardType value; if none matches,
 		// nothing is shown.
-		Transform obj=PowerObjs.Find (delegate(Transform o) {
+		Transform powerObj=PowerObjs.Find (delegate(Transform o) {
 			return o.name==powerName.ToString();
 		});
-		if (obj != null) {
-			obj.gameObject.SetActive (true);
-			obj.GetComponent<RectTransform> ().DOAnchorPosY (200,0.5f);
+		if (powerObj != null) {
+			powerObj.gameObject.SetActive (true);
+			powerObj.GetComponent<RectTransform> ().DOAnchorPosY (200,0.5f);
 			yield return new WaitForSeconds (.2f);
-			if (obj.GetComponent<Canvas> () != null) {
+			if (powerObj.GetComponent<Canvas> () != null) {
 				// Raises the canvas order after the move starts so the icon draws above the popup.
-				obj.GetComponent<Canvas> ().sortingOrder = 6;
+				powerObj.GetComponent<Canvas> ().sortingOrder = 6;
 			}
 		}
 

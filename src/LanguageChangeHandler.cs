@@ -21,8 +21,8 @@ public class LanguageChangeHandler : MonoBehaviour {
         LocaleManager.OnLocaleChangedEvent += LocaleManager_OnLocaleChangedEvent;
     }
 
-    void LocaleManager_OnLocaleChangedEvent (LocaleManager.Locales obj)	{
-        languageName.text = obj.ToString();
+    void LocaleManager_OnLocaleChangedEvent (LocaleManager.Locales locale)	{
+        languageName.text = locale.ToString();
     }
 
     IEnumerator Start () {

@@ -12,7 +12,7 @@ public class Scrolling_Event : MonoBehaviour
 	float smotthing_factor = 1;
 	float startpos;
 	float offset;
-	float xPos;
+	float yPos;
 	float lastpos;
 	float newpos;
 	bool isScrolling;
@@ -35,14 +35,14 @@ public class Scrolling_Event : MonoBehaviour
 		// A NaN position is reset so the later Abs and delta math starts from a real value.
 		if (float.IsNaN (currentObj.anchoredPosition.x))
 			currentObj.anchoredPosition3D = Vector3.zero;
-		xPos = Mathf.Abs (GetComponent<RectTransform> ().anchoredPosition.y);
+		yPos = Mathf.Abs (GetComponent<RectTransform> ().anchoredPosition.y);
 		OrientationDetector.OnOrientationChanged += OrientationDetector_OnOrientationChanged;
 		OrientationDetector_OnOrientationChanged (OrientationDetector.instance.currentOrientation);
 	}
 
-	void OrientationDetector_OnOrientationChanged (ScreenOrientation obj)
+	void OrientationDetector_OnOrientationChanged (ScreenOrientation orientation)
 	{
-		if (obj == ScreenOrientation.Portrait) {
+		if (orientation == ScreenOrientation.Portrait) {
 			transform.parent.GetComponent<ScrollRect> ().enabled = false;
 		} else {
 			transform.parent.GetComponent<ScrollRect> ().enabled = false;
@@ -56,7 +56,7 @@ public class Scrolling_Event : MonoBehaviour
 	void EnableScrollRect ()
 	{
 		startpos = GetComponent<RectTransform> ().anchoredPosition.y;
-		xPos = Mathf.Abs (GetComponent<RectTransform> ().anchoredPosition.y);
+		yPos = Mathf.Abs (GetComponent<RectTransform> ().anchoredPosition.y);
 		// This is always zero because startpos was just set from the same value.
 		newpos = GetComponent<RectTransform> ().anchoredPosition.y - startpos;
 		transform.parent.GetComponent<ScrollRect> ().enabled = true;
@@ -71,11 +71,11 @@ public class Scrolling_Event : MonoBehaviour
 	{
 		if (OrientationDetector.instance.currentOrientation == ScreenOrientation.LandscapeLeft) {
 
-			xPos = Mathf.Abs (GetComponent<RectTransform> ().anchoredPosition.y);
+			yPos = Mathf.Abs (GetComponent<RectTransform> ().anchoredPosition.y);
 			// Delta since the last callback; startpos is reset below so each call applies only the
 			// new movement.
 			newpos = GetComponent<RectTransform> ().anchoredPosition.y - startpos;
-			if (xPos > lastpos) {
+			if (yPos > lastpos) {
 
 				scrollDirection = 1.0f;
 			} else {
@@ -83,13 +83,13 @@ public class Scrolling_Event : MonoBehaviour
 			}
 			foreach (var item in objectDetails) {
 				// Example: a scroll delta of 10 with MoveFactor 0.5 moves the layer 5 units.
-				float tmp =  item.ObjectToMove.transform.GetComponent<RectTransform> ().anchoredPosition.y + newpos * item.MoveFactor * smotthing_factor;
-				item.ObjectToMove.GetComponent<RectTransform> ().anchoredPosition = new Vector3 (item.ObjectToMove.transform.GetComponent<RectTransform> ().anchoredPosition.x, tmp);
+				float newY =  item.ObjectToMove.transform.GetComponent<RectTransform> ().anchoredPosition.y + newpos * item.MoveFactor * smotthing_factor;
+				item.ObjectToMove.GetComponent<RectTransform> ().anchoredPosition = new Vector3 (item.ObjectToMove.transform.GetComponent<RectTransform> ().anchoredPosition.x, newY);
 			}
 			startpos = GetComponent<RectTransform> ().anchoredPosition.y;
 			CancelInvoke ("OnScrollEnd");
 			Invoke ("OnScrollEnd", 0.1f);
-			lastpos = xPos;
+			lastpos = yPos;
 
 		} else {
 			foreach (var item in objectDetails) {
