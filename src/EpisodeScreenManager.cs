@@ -1845,11 +1845,11 @@ public class EpisodeScreenManager : MonoBehaviour
 		// Resource suffix: "-SPL" for special episodes, "-" plus the tournament type for events,
 		// none for the regular map. SetEpisodeEnvironment relies on these suffixes in the instance
 		// name to detect a swap.
-		string path = (EpisodeData._isSpecialEpisode ? "-SPL" : ((!isEventLevel) ? string.Empty : ("-" + LevelTournamentManager.Instance.CurrentTournamentDetails.tournamentType)));
-		GameObject levelobj = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("EpisodeScreen-Content-1" + path));
+		string suffix = (EpisodeData._isSpecialEpisode ? "-SPL" : ((!isEventLevel) ? string.Empty : ("-" + LevelTournamentManager.Instance.CurrentTournamentDetails.tournamentType)));
+		GameObject episodeContent = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("EpisodeScreen-Content-1" + suffix));
 		// Removing "(Clone)" keeps the name checks against the container name working.
-		levelobj.name = levelobj.name.Replace("(Clone)", string.Empty);
-		return levelobj;
+		episodeContent.name = episodeContent.name.Replace("(Clone)", string.Empty);
+		return episodeContent;
 	}
 
 	private IEnumerator addThreeMoves()
