@@ -135,19 +135,19 @@ public class EpisodeScreenManager : MonoBehaviour
 		{
 			// The level number is the part of levelName before the first underscore. It never goes
 			// below 1.
-			int num = int.Parse(Constants.levelName.Split('_')[0]);
-			if (num > 1)
+			int levelNo = int.Parse(Constants.levelName.Split('_')[0]);
+			if (levelNo > 1)
 			{
-				num--;
+				levelNo--;
 			}
-			Constants.levelName = num.ToString();
+			Constants.levelName = levelNo.ToString();
 			Constants.LevelNo = Constants.levelName.Split('_')[0];
 		}
 		if (GUI.Button(new Rect(100f, 30f, 50f, 20f), "Next"))
 		{
-			int num2 = int.Parse(Constants.levelName.Split('_')[0]);
-			num2++;
-			Constants.levelName = num2.ToString();
+			int levelNo = int.Parse(Constants.levelName.Split('_')[0]);
+			levelNo++;
+			Constants.levelName = levelNo.ToString();
 			Constants.LevelNo = Constants.levelName.Split('_')[0];
 		}
 		Constants.levelName = GUI.TextField(new Rect(60f, 30f, 35f, 20f), Constants.levelName, 20);
@@ -367,8 +367,8 @@ public class EpisodeScreenManager : MonoBehaviour
 		{
 			CommonElements.Find("leftColumn/EnergyRoot").gameObject.SetActive(true);
 		}
-		int num = InAppoffersManager.instance.IsOfferActive();
-		if (num != 0)
+		int activeOfferId = InAppoffersManager.instance.IsOfferActive();
+		if (activeOfferId != 0)
 		{
 			CommonElements.Find("rightColumn/btn-specialOffer").gameObject.SetActive(true);
 		}
@@ -454,22 +454,22 @@ public class EpisodeScreenManager : MonoBehaviour
 			{
 				GameController.instance.DisableTouchForDelay(0.6f);
 				LevelGiftEventController.Instance.doShowRewardScreen = false;
-				GameObject inst2 = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/LevelGiftEventWinner", false, false);
-				GameController.instance.PushWindow(inst2);
+				GameObject inst = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/LevelGiftEventWinner", false, false);
+				GameController.instance.PushWindow(inst);
 			}
 			else if (LevelGiftEventController.Instance.doShowStartScreen)
 			{
 				GameController.instance.DisableTouchForDelay(0.6f);
 				LevelGiftEventController.Instance.doShowStartScreen = false;
-				GameObject inst3 = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/LevelGiftEventStart", false, false);
-				GameController.instance.PushWindow(inst3);
+				GameObject inst = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/LevelGiftEventStart", false, false);
+				GameController.instance.PushWindow(inst);
 			}
 			else if (LevelGiftEventController.Instance.doShowCloseScreen)
 			{
 				GameController.instance.DisableTouchForDelay(0.6f);
 				LevelGiftEventController.Instance.CallOnGiftTimerComplete();
-				GameObject inst4 = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/LevelGiftEventClose", false, false);
-				GameController.instance.PushWindow(inst4);
+				GameObject inst = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/LevelGiftEventClose", false, false);
+				GameController.instance.PushWindow(inst);
 			}
 			else if (TournamentController.Instance.doShowRewardScreen && TournamentController.Instance.isRewardpopupViewed)
 			{
@@ -489,8 +489,8 @@ public class EpisodeScreenManager : MonoBehaviour
 				if (!IsRewardShowing() && GameDataManager.instance.doShowUpdateScreen && GameController.instance.isInternetAvailable())
 				{
 					GameController.instance.DisableTouchForDelay(0.6f);
-					GameObject inst5 = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/p_UpdateAvailable", false, false);
-					GameController.instance.PushWindow(inst5);
+					GameObject inst = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/p_UpdateAvailable", false, false);
+					GameController.instance.PushWindow(inst);
 					return true;
 				}
 				if (GameController.instance.CheckForMegaBonus() == 1)
@@ -502,8 +502,8 @@ public class EpisodeScreenManager : MonoBehaviour
 					if (Constants.IsSpecialModeEnabled && PlayerPrefs.GetInt("AppUpdated_" + GameDataManager.instance.DefaultSpecialModecategory + "_" + Constants.AppVersion, 0) == 0)
 					{
 						PlayerPrefs.SetInt("AppUpdated_" + GameDataManager.instance.DefaultSpecialModecategory + "_" + Constants.AppVersion, 1);
-						GameObject inst6 = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/p_Christmaspopup", false, false);
-						GameController.instance.PushWindow(inst6);
+						GameObject inst = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/p_Christmaspopup", false, false);
+						GameController.instance.PushWindow(inst);
 						return true;
 					}
 					// The super sale is shown once for each install, and only while the sale still
@@ -511,8 +511,8 @@ public class EpisodeScreenManager : MonoBehaviour
 					if (PlayerPrefs.GetInt("AppUpdatedForSale", 0) == 0 && GameDataManager.instance.Daysleft() > 0 && !isEventLevel)
 					{
 						PlayerPrefs.SetInt("AppUpdatedForSale", 1);
-						GameObject inst7 = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/p_Sale_super", false, false);
-						GameController.instance.PushWindow(inst7);
+						GameObject inst = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/p_Sale_super", false, false);
+						GameController.instance.PushWindow(inst);
 						return true;
 					}
 					if (CheckForSale())
@@ -528,8 +528,8 @@ public class EpisodeScreenManager : MonoBehaviour
 					if (!IsRewardShowing() && GameController.instance.isInternetAvailable() && spotAdmanager.instance.SessionReset && GameDataManager.instance.IsBannerDownloaded && !EpisodeData._isSpecialEpisode && !isEventLevel && GameDataManager.instance.IsDisplaySpotAd())
 					{
 						spotAdmanager.instance.SessionReset = false;
-						GameObject inst8 = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/TryOtherGameScreenLC", false, false);
-						GameController.instance.PushWindow(inst8);
+						GameObject inst = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/TryOtherGameScreenLC", false, false);
+						GameController.instance.PushWindow(inst);
 						return true;
 					}
 				}
@@ -583,18 +583,18 @@ public class EpisodeScreenManager : MonoBehaviour
 		if (GameController.instance.PeekWindow() == null && !s_Energy.instance.ShowDailyBonus && GameController.TotalDisplaySaleCount > 1)
 		{
 			GameController.displaySaleCount++;
-			// Random.Range with int bounds excludes the upper bound, so num is 1 or 2 and each
+			// Random.Range with int bounds excludes the upper bound, so saleVariant is 1 or 2 and each
 			// sale variant is equally likely.
-			int num = UnityEngine.Random.Range(1, 3);
-			if (num == 1)
+			int saleVariant = UnityEngine.Random.Range(1, 3);
+			if (saleVariant == 1)
 			{
-				GameObject inst9 = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/p_Sale", false, false);
-				GameController.instance.PushWindow(inst9);
+				GameObject inst = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/p_Sale", false, false);
+				GameController.instance.PushWindow(inst);
 			}
 			else
 			{
-				GameObject inst10 = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/p_Sale_2", false, false);
-				GameController.instance.PushWindow(inst10);
+				GameObject inst = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/p_Sale_2", false, false);
+				GameController.instance.PushWindow(inst);
 			}
 			spotAdmanager.instance.SessionReset = true;
 		}
@@ -605,8 +605,7 @@ public class EpisodeScreenManager : MonoBehaviour
 		// Maps a global level number to its 1-based slot within a 15-level episode. Example: level
 		// 31 gives ceil(31/15)=3, so 31 - 2*15 = 1; level 45 gives 45 - 2*15 = 15. Level 0 gives 0
 		// - (-1*15) = 15, so inputs below 1 do not map into 1..15.
-		int result = LevelNumber - (Mathf.CeilToInt((LevelNumber) / 15f) - 1) * 15;
-		return result;
+		return LevelNumber - (Mathf.CeilToInt((LevelNumber) / 15f) - 1) * 15;
 	}
 
 	public static int getLevelNumber_SpecialMode(int LevelNumber)
@@ -614,9 +613,9 @@ public class EpisodeScreenManager : MonoBehaviour
 		return LevelNumber;
 	}
 
-	private void inappOfferStatus(bool arg1, int arg2)
+	private void inappOfferStatus(bool isActive, int offerId)
 	{
-		if (!arg1)
+		if (!isActive)
 		{
 			CommonElements.Find("rightColumn/btn-specialOffer").gameObject.SetActive(false);
 		}
@@ -640,8 +639,8 @@ public class EpisodeScreenManager : MonoBehaviour
 		if (GameController.instance.PeekWindow() == null && GameController.instance.PeekScreen() == "EpisodeScreen" && GameController.instance.isInternetAvailable() && !isEventLevel && !EpisodeData._isSpecialEpisode && GameController.instance.isTouchAvailable())
 		{
 			GameController.instance.DisableTouchForDelay(0.6f);
-			GameObject inst11 = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/p_UpdateAvailable", false, false);
-			GameController.instance.PushWindow(inst11);
+			GameObject inst = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/p_UpdateAvailable", false, false);
+			GameController.instance.PushWindow(inst);
 		}
 	}
 
@@ -691,9 +690,9 @@ public class EpisodeScreenManager : MonoBehaviour
 		LoadingObj.gameObject.SetActive(true);
 	}
 
-	private void TournamentController_OnTournamentDataFetched(bool obj)
+	private void TournamentController_OnTournamentDataFetched(bool isRunning)
 	{
-		if (obj && !isEventLevel)
+		if (isRunning && !isEventLevel)
 		{
 			BlastTournamentContainer.gameObject.SetActive(true);
 		}
@@ -703,21 +702,21 @@ public class EpisodeScreenManager : MonoBehaviour
 		}
 	}
 
-	private void TournamentController_OnTournamentScreenStatus(TournamentController.TournamentScreen obj)
+	private void TournamentController_OnTournamentScreenStatus(TournamentController.TournamentScreen screen)
 	{
 		if (!isEventLevel && !EpisodeData._callBoostScreen && !isGiftAnimationRunning && GameController.instance.PeekScreen() != null && GameController.instance.PeekScreen() == base.transform.name && GameController.instance.PeekWindow() == null)
 		{
-			if (obj == TournamentController.TournamentScreen.Start)
+			if (screen == TournamentController.TournamentScreen.Start)
 			{
 				BlastTournamentContainer.gameObject.SetActive(true);
 				ShowTournamentStartScreen();
 			}
-			else if (obj == TournamentController.TournamentScreen.Close)
+			else if (screen == TournamentController.TournamentScreen.Close)
 			{
 				BlastTournamentContainer.gameObject.SetActive(false);
 				ShowTournamentCloseScreen();
 			}
-			else if (obj == TournamentController.TournamentScreen.Win)
+			else if (screen == TournamentController.TournamentScreen.Win)
 			{
 				BlastTournamentContainer.gameObject.SetActive(false);
 				ShowTournamentCompleteScreen();
@@ -861,12 +860,12 @@ public class EpisodeScreenManager : MonoBehaviour
 		bool TournamentCompleted = false;
 		if (GameDataManager.instance.GetCurrentRunningSpecialTheme() != string.Empty)
 		{
-			int num = GameDataManager.EventlevelDetails.FindAll((LevelData o) => o.Status == 1 && o.LevelScore > 0 && o.Category == GameDataManager.instance.GetCurrentRunningSpecialTheme()).Count;
+			int passedLevels = GameDataManager.EventlevelDetails.FindAll((LevelData o) => o.Status == 1 && o.LevelScore > 0 && o.Category == GameDataManager.instance.GetCurrentRunningSpecialTheme()).Count;
 			int totalLevels = LevelTournamentManager.Instance.CurrentTournamentDetails.totalLevels;
 			// The tournament counts as finished when the unlocked event level and the number of
 			// passed levels (status 1, score > 0) both reach totalLevels. The unlock, episode and
 			// boost flags are cleared so no unlock animation or boost screen follows.
-			if (GameController.Event_LastUnlokedLevel >= totalLevels && num >= totalLevels)
+			if (GameController.Event_LastUnlokedLevel >= totalLevels && passedLevels >= totalLevels)
 			{
 				TournamentCompleted = true;
 				EpisodeData._unlockLevel = false;
@@ -906,12 +905,12 @@ public class EpisodeScreenManager : MonoBehaviour
 						// Puts a free-boost gift box on each configured unlock level (6, 11, 18,
 						// 30) still ahead of the player. Levels whose box already exists are
 						// skipped, so this step does not duplicate boxes.
-						foreach (int l2 in BoostPowerUnlockLevel)
+						foreach (int boostLevel in BoostPowerUnlockLevel)
 						{
-							Transform levelGiftobj = EpisodeScrollManager.Instance.levelContainer.transform.Find("Level-" + l2);
-							if (levelGiftobj != null && GameController.LastUnlockedLevel < l2 && PlayerPrefs.GetInt("FreeBoost_Intro", 0) < 2 && levelGiftobj.Find("FreeGiftBox") == null)
+							Transform levelGiftobj = EpisodeScrollManager.Instance.levelContainer.transform.Find("Level-" + boostLevel);
+							if (levelGiftobj != null && GameController.LastUnlockedLevel < boostLevel && PlayerPrefs.GetInt("FreeBoost_Intro", 0) < 2 && levelGiftobj.Find("FreeGiftBox") == null)
 							{
-								yield return StartCoroutine("checkForFreeBoostBox", l2);
+								yield return StartCoroutine("checkForFreeBoostBox", boostLevel);
 							}
 						}
 						// FreeBoost_Intro goes 0 to 1 after the first intro pass. Boxes are added
@@ -938,24 +937,24 @@ public class EpisodeScreenManager : MonoBehaviour
 						// on the map node is removed once its popup opens.
 						if (GameController.LastUnlockedLevel == 4 && PlayerPrefs.GetInt("FreeCoinsGiven", 0) < 2 && !PlayerPrefs.HasKey("IsNewUser") && !isEventLevel)
 						{
-							Transform obj = EpisodeScrollManager.Instance.levelContainer.transform.Find("Level-4");
+							Transform giftLevel = EpisodeScrollManager.Instance.levelContainer.transform.Find("Level-4");
 							GameObject popup = GameController.instance.SpawnPrefabFromResources("FreeGiftRewardPopup", false, true);
 							popup.GetComponent<FreeGiftRewardPopup>().LevelToCheck = 4;
 							popup.GetComponent<FreeGiftRewardPopup>().StartAnimation();
-							if (obj != null && obj.Find("FreeGiftBox") != null)
+							if (giftLevel != null && giftLevel.Find("FreeGiftBox") != null)
 							{
-								UnityEngine.Object.Destroy(obj.Find("FreeGiftBox").gameObject);
+								UnityEngine.Object.Destroy(giftLevel.Find("FreeGiftBox").gameObject);
 							}
 						}
 						else if (BoostPowerUnlockLevel.Contains(GameController.LastUnlockedLevel) && PlayerPrefs.GetInt("BoostIntroGiven", 0) < GameController.LastUnlockedLevel && !isEventLevel)
 						{
-							Transform obj2 = EpisodeScrollManager.Instance.levelContainer.transform.Find("Level-" + GameController.LastUnlockedLevel);
-							GameObject popup2 = GameController.instance.SpawnPrefabFromResources("FreeGiftRewardPopup", false, true);
-							popup2.GetComponent<FreeGiftRewardPopup>().LevelToCheck = GameController.LastUnlockedLevel;
-							popup2.GetComponent<FreeGiftRewardPopup>().StartAnimation();
-							if (obj2 != null && obj2.Find("FreeGiftBox") != null)
+							Transform giftLevel = EpisodeScrollManager.Instance.levelContainer.transform.Find("Level-" + GameController.LastUnlockedLevel);
+							GameObject popup = GameController.instance.SpawnPrefabFromResources("FreeGiftRewardPopup", false, true);
+							popup.GetComponent<FreeGiftRewardPopup>().LevelToCheck = GameController.LastUnlockedLevel;
+							popup.GetComponent<FreeGiftRewardPopup>().StartAnimation();
+							if (giftLevel != null && giftLevel.Find("FreeGiftBox") != null)
 							{
-								UnityEngine.Object.Destroy(obj2.Find("FreeGiftBox").gameObject);
+								UnityEngine.Object.Destroy(giftLevel.Find("FreeGiftBox").gameObject);
 							}
 						}
 						else if (EpisodeData._callBoostScreen)
@@ -1008,12 +1007,12 @@ public class EpisodeScreenManager : MonoBehaviour
 		{
 			StartCoroutine(checkForGiftBox());
 		}
-		foreach (int l in BoostPowerUnlockLevel)
+		foreach (int boostLevel in BoostPowerUnlockLevel)
 		{
-			Transform levelGiftobj2 = EpisodeScrollManager.Instance.levelContainer.transform.Find("Level-" + l);
-			if (levelGiftobj2 != null && GameController.LastUnlockedLevel < l && PlayerPrefs.GetInt("FreeBoost_Intro", 0) < 2 && levelGiftobj2.Find("FreeGiftBox") == null)
+			Transform levelGiftobj = EpisodeScrollManager.Instance.levelContainer.transform.Find("Level-" + boostLevel);
+			if (levelGiftobj != null && GameController.LastUnlockedLevel < boostLevel && PlayerPrefs.GetInt("FreeBoost_Intro", 0) < 2 && levelGiftobj.Find("FreeGiftBox") == null)
 			{
-				yield return StartCoroutine("checkForFreeBoostBox", l);
+				yield return StartCoroutine("checkForFreeBoostBox", boostLevel);
 			}
 		}
 		if (PlayerPrefs.GetInt("FreeBoost_Intro", 0) == 0)
@@ -1030,10 +1029,10 @@ public class EpisodeScreenManager : MonoBehaviour
 	{
 		// Removes the milestone button, marks the reward as shown (2) and opens the reward popup
 		// with the matching reward flag.
-		Transform transform = EpisodeScrollManager_Theme.Instance.levelContainer.transform.Find("Level-" + GameController.SpecialModeLastUnlockedLevel);
-		if (transform != null && transform.Find("btnGiftReward") != null)
+		Transform milestoneLevel = EpisodeScrollManager_Theme.Instance.levelContainer.transform.Find("Level-" + GameController.SpecialModeLastUnlockedLevel);
+		if (milestoneLevel != null && milestoneLevel.Find("btnGiftReward") != null)
 		{
-			UnityEngine.Object.Destroy(transform.Find("btnGiftReward").gameObject);
+			UnityEngine.Object.Destroy(milestoneLevel.Find("btnGiftReward").gameObject);
 		}
 		if (GameController.SpecialModeLastUnlockedLevel == 10)
 		{
@@ -1048,19 +1047,19 @@ public class EpisodeScreenManager : MonoBehaviour
 			PlayerPrefs.SetInt(string.Empty + GameDataManager.instance.DefaultSpecialModecategory + "_Reward_Third", 2);
 		}
 		GameController.instance.DisableTouchForDelay(3f);
-		GameObject gameObject = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/p_ChristmasRewardNew", false, false);
-		GameController.instance.PushWindow(gameObject);
+		GameObject rewardPopup = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/p_ChristmasRewardNew", false, false);
+		GameController.instance.PushWindow(rewardPopup);
 		if (GameController.SpecialModeLastUnlockedLevel == 10)
 		{
-			gameObject.GetComponent<s_ChristmasRewardPopup>().FirstReward = true;
+			rewardPopup.GetComponent<s_ChristmasRewardPopup>().FirstReward = true;
 		}
 		else if (GameController.SpecialModeLastUnlockedLevel == 20)
 		{
-			gameObject.GetComponent<s_ChristmasRewardPopup>().SecondReward = true;
+			rewardPopup.GetComponent<s_ChristmasRewardPopup>().SecondReward = true;
 		}
 		else if (GameController.SpecialModeLastUnlockedLevel == 30 && PlayerPrefs.GetInt(string.Empty + GameDataManager.instance.DefaultSpecialModecategory + "_Completed") == 1)
 		{
-			gameObject.GetComponent<s_ChristmasRewardPopup>().ThirdReward = true;
+			rewardPopup.GetComponent<s_ChristmasRewardPopup>().ThirdReward = true;
 		}
 		GameController.instance.EnableTouch();
 	}
@@ -1072,18 +1071,18 @@ public class EpisodeScreenManager : MonoBehaviour
 		// marked shown (2).
 		if (GameController.SpecialModeLastUnlockedLevel >= 10)
 		{
-			Transform transform = EpisodeScrollManager_Theme.Instance.levelContainer.transform.Find("Level-" + 10);
-			if (transform != null && transform.Find("btnGiftReward") != null)
+			Transform milestoneLevel = EpisodeScrollManager_Theme.Instance.levelContainer.transform.Find("Level-" + 10);
+			if (milestoneLevel != null && milestoneLevel.Find("btnGiftReward") != null)
 			{
-				UnityEngine.Object.Destroy(transform.Find("btnGiftReward").gameObject);
+				UnityEngine.Object.Destroy(milestoneLevel.Find("btnGiftReward").gameObject);
 			}
 		}
 		if (GameController.SpecialModeLastUnlockedLevel >= 20)
 		{
-			Transform transform2 = EpisodeScrollManager_Theme.Instance.levelContainer.transform.Find("Level-" + 20);
-			if (transform2 != null && transform2.Find("btnGiftReward") != null)
+			Transform milestoneLevel = EpisodeScrollManager_Theme.Instance.levelContainer.transform.Find("Level-" + 20);
+			if (milestoneLevel != null && milestoneLevel.Find("btnGiftReward") != null)
 			{
-				UnityEngine.Object.Destroy(transform2.Find("btnGiftReward").gameObject);
+				UnityEngine.Object.Destroy(milestoneLevel.Find("btnGiftReward").gameObject);
 			}
 		}
 		if (GameController.SpecialModeLastUnlockedLevel >= 30 && PlayerPrefs.GetInt(string.Empty + GameDataManager.instance.DefaultSpecialModecategory + "_Reward_Third", 0) == 2 && EpisodeScrollManager_Theme.Instance.levelContainer.transform.Find("btnGiftReward") != null)
@@ -1191,8 +1190,8 @@ public class EpisodeScreenManager : MonoBehaviour
 			if (LevelGiftEventController.Instance.doShowStartScreen && !isEventLevel)
 			{
 				LevelGiftEventController.Instance.doShowStartScreen = false;
-				GameObject inst12 = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/LevelGiftEventStart", false, false);
-				GameController.instance.PushWindow(inst12);
+				GameObject inst = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/LevelGiftEventStart", false, false);
+				GameController.instance.PushWindow(inst);
 			}
 			else if (TournamentController.Instance.doShowStartScreen && !isEventLevel)
 			{
@@ -1402,8 +1401,8 @@ public class EpisodeScreenManager : MonoBehaviour
 		// 0..1.
 		if ((currentScrollrect != null && currentScrollrect.normalizedPosition.y > 0.99f) || currentScrollrect.normalizedPosition.y < 0.01f || currentScrollrect.normalizedPosition.x != 0f)
 		{
-			float num = currentScrollrect.normalizedPosition.y;
-			currentScrollrect.normalizedPosition = new Vector2(0f, (num <= 1f) ? ((num >= 0f) ? num : 0f) : 1f);
+			float scrollY = currentScrollrect.normalizedPosition.y;
+			currentScrollrect.normalizedPosition = new Vector2(0f, (scrollY <= 1f) ? ((scrollY >= 0f) ? scrollY : 0f) : 1f);
 		}
 		_container_episodeLevel = _container_episodeContent.Find("EpisodeContainer").Find("LevelContainer");
 		_movingObject = _container_episodeLevel.Find("MovingObject").GetComponent<EpisodeScreenFrameMove>();
@@ -1439,22 +1438,22 @@ public class EpisodeScreenManager : MonoBehaviour
 		{
 			GameController.instance.DisableTouchForDelay(0.6f);
 			LevelGiftEventController.Instance.doShowRewardScreen = false;
-			GameObject inst13 = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/LevelGiftEventWinner", false, false);
-			GameController.instance.PushWindow(inst13);
+			GameObject inst = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/LevelGiftEventWinner", false, false);
+			GameController.instance.PushWindow(inst);
 		}
 		else if (LevelGiftEventController.Instance.doShowStartScreen)
 		{
 			GameController.instance.DisableTouchForDelay(0.6f);
 			LevelGiftEventController.Instance.doShowStartScreen = false;
-			GameObject inst14 = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/LevelGiftEventStart", false, false);
-			GameController.instance.PushWindow(inst14);
+			GameObject inst = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/LevelGiftEventStart", false, false);
+			GameController.instance.PushWindow(inst);
 		}
 		else if (LevelGiftEventController.Instance.doShowCloseScreen)
 		{
 			GameController.instance.DisableTouchForDelay(0.6f);
 			LevelGiftEventController.Instance.CallOnGiftTimerComplete();
-			GameObject inst15 = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/LevelGiftEventClose", false, false);
-			GameController.instance.PushWindow(inst15);
+			GameObject inst = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/LevelGiftEventClose", false, false);
+			GameController.instance.PushWindow(inst);
 		}
 		else if (TournamentController.Instance.doShowRewardScreen && TournamentController.Instance.isRewardpopupViewed)
 		{
@@ -1567,17 +1566,17 @@ public class EpisodeScreenManager : MonoBehaviour
 
 	private void CallNoEnergyPopup()
 	{
-		GameObject inst16;
+		GameObject inst;
 		if (AdMobController.Instance.IsAdAvailable(AdMobController.AdPlacement.LifeScreen, AdMobController.AdType.Video) && GameController.instance.isInternetAvailable())
 		{
-			inst16 = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/p_NoLifeLeft_ad", false, false);
+			inst = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/p_NoLifeLeft_ad", false, false);
 		}
 		else
 		{
-			inst16 = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/p_NoLifeLeft", false, false);
+			inst = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/p_NoLifeLeft", false, false);
 		}
-		GameController.instance.PushWindow(inst16);
-		inst16 = null;
+		GameController.instance.PushWindow(inst);
+		inst = null;
 	}
 
 	private IEnumerator StartGameplayFromEditor(string levelNo)
@@ -1605,9 +1604,9 @@ public class EpisodeScreenManager : MonoBehaviour
 				Constants.levelName = levelNo.ToString();
 				Constants.LevelNo = levelNo.ToString();
 			}
-			GameObject loading2 = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/LoadingTips/Loading_indicator_boost", false, false);
-			loading2.GetComponent<LoadingIndicator>().LoadingDelay = 0.1f;
-			GameController.instance.PushWindow(loading2);
+			GameObject loading = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/LoadingTips/Loading_indicator_boost", false, false);
+			loading.GetComponent<LoadingIndicator>().LoadingDelay = 0.1f;
+			GameController.instance.PushWindow(loading);
 		}
 		else
 		{
@@ -1616,15 +1615,15 @@ public class EpisodeScreenManager : MonoBehaviour
 			Constants.LevelNo = levelNo.ToString();
 			if (GameDataManager.instance.GetCurrentRunningSpecialTheme() == TournamentTypes.Level_5.ToString())
 			{
-				GameObject loading3 = GameController.instance.SpawnPrefabFromResources("LevelTournament_5_Boost", false, false);
-				loading3.GetComponent<LevelTournament_Boost>().LoadingDelay = 0.1f;
-				GameController.instance.PushWindow(loading3);
+				GameObject loading = GameController.instance.SpawnPrefabFromResources("LevelTournament_5_Boost", false, false);
+				loading.GetComponent<LevelTournament_Boost>().LoadingDelay = 0.1f;
+				GameController.instance.PushWindow(loading);
 			}
 			else
 			{
-				GameObject loading4 = GameController.instance.SpawnPrefabFromResources("LevelTournament_10_Boost", false, false);
-				loading4.GetComponent<LevelTournament_Boost>().LoadingDelay = 0.1f;
-				GameController.instance.PushWindow(loading4);
+				GameObject loading = GameController.instance.SpawnPrefabFromResources("LevelTournament_10_Boost", false, false);
+				loading.GetComponent<LevelTournament_Boost>().LoadingDelay = 0.1f;
+				GameController.instance.PushWindow(loading);
 			}
 		}
 		Resources.UnloadUnusedAssets();
@@ -1653,22 +1652,22 @@ public class EpisodeScreenManager : MonoBehaviour
 			{
 				GameController.instance.DisableTouchForDelay(0.6f);
 				LevelGiftEventController.Instance.doShowRewardScreen = false;
-				GameObject inst17 = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/LevelGiftEventWinner", false, false);
-				GameController.instance.PushWindow(inst17);
+				GameObject inst = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/LevelGiftEventWinner", false, false);
+				GameController.instance.PushWindow(inst);
 			}
 			else if (LevelGiftEventController.Instance.doShowStartScreen)
 			{
 				GameController.instance.DisableTouchForDelay(0.6f);
 				LevelGiftEventController.Instance.doShowStartScreen = false;
-				GameObject inst18 = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/LevelGiftEventStart", false, false);
-				GameController.instance.PushWindow(inst18);
+				GameObject inst = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/LevelGiftEventStart", false, false);
+				GameController.instance.PushWindow(inst);
 			}
 			else if (LevelGiftEventController.Instance.doShowCloseScreen)
 			{
 				GameController.instance.DisableTouchForDelay(0.6f);
 				LevelGiftEventController.Instance.CallOnGiftTimerComplete();
-				GameObject inst19 = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/LevelGiftEventClose", false, false);
-				GameController.instance.PushWindow(inst19);
+				GameObject inst = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/LevelGiftEventClose", false, false);
+				GameController.instance.PushWindow(inst);
 			}
 			else if (TournamentController.Instance.doShowRewardScreen && TournamentController.Instance.isRewardpopupViewed)
 			{
@@ -1846,11 +1845,11 @@ public class EpisodeScreenManager : MonoBehaviour
 		// Resource suffix: "-SPL" for special episodes, "-" plus the tournament type for events,
 		// none for the regular map. SetEpisodeEnvironment relies on these suffixes in the instance
 		// name to detect a swap.
-		string path = (EpisodeData._isSpecialEpisode ? "-SPL" : ((!isEventLevel) ? string.Empty : ("-" + LevelTournamentManager.Instance.CurrentTournamentDetails.tournamentType)));
-		GameObject levelobj = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("EpisodeScreen-Content-1" + path));
+		string suffix = (EpisodeData._isSpecialEpisode ? "-SPL" : ((!isEventLevel) ? string.Empty : ("-" + LevelTournamentManager.Instance.CurrentTournamentDetails.tournamentType)));
+		GameObject episodeContent = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("EpisodeScreen-Content-1" + suffix));
 		// Removing "(Clone)" keeps the name checks against the container name working.
-		levelobj.name = levelobj.name.Replace("(Clone)", string.Empty);
-		return levelobj;
+		episodeContent.name = episodeContent.name.Replace("(Clone)", string.Empty);
+		return episodeContent;
 	}
 
 	private IEnumerator addThreeMoves()
@@ -1999,9 +1998,9 @@ public class EpisodeScreenManager : MonoBehaviour
 		}
 		else
 		{
-			int retries2 = PlayerPrefs.GetInt(TournamentManager.Instance.GetCurrentRunningLevelTournamentName() + "_Repeat_" + TournamentManager.Instance.RepeatModeCount + "_Retries", 0);
-			retries2++;
-			PlayerPrefs.SetInt(TournamentManager.Instance.GetCurrentRunningLevelTournamentName() + "_Repeat_" + TournamentManager.Instance.RepeatModeCount + "_Retries", retries2);
+			int retries = PlayerPrefs.GetInt(TournamentManager.Instance.GetCurrentRunningLevelTournamentName() + "_Repeat_" + TournamentManager.Instance.RepeatModeCount + "_Retries", 0);
+			retries++;
+			PlayerPrefs.SetInt(TournamentManager.Instance.GetCurrentRunningLevelTournamentName() + "_Repeat_" + TournamentManager.Instance.RepeatModeCount + "_Retries", retries);
 		}
 		DataBaseManager.instance.UpdateUserTournamentRetries();
 		yield return null;
@@ -2050,12 +2049,12 @@ public class EpisodeScreenManager : MonoBehaviour
 					yield return new WaitWhile(() => DOTween.IsTweening(CurrentScrollContent));
 				}
 				Vector3 objPos = CurrentScrollContent.position;
-				Transform obj2 = _container_episodeLevel.Find("Level-" + GameController.Event_LastUnlokedLevel);
+				Transform levelObj = _container_episodeLevel.Find("Level-" + GameController.Event_LastUnlokedLevel);
 				// Direction is +1 when the level node lies above the world origin (positive y),
 				// else -1. The update callback uses it to stop the tween once the scroll rect runs
 				// past the end it is moving toward.
-				float direction = ((objPos.y > objPos.y - obj2.transform.position.y) ? 1 : (-1));
-				objPos.y -= obj2.transform.position.y;
+				float direction = ((objPos.y > objPos.y - levelObj.transform.position.y) ? 1 : (-1));
+				objPos.y -= levelObj.transform.position.y;
 				CurrentScrollContent.DOMove(objPos, 0.5f).OnUpdate(delegate
 				{
 					// The tween is stopped once the scroll rect goes past the end it is moving

@@ -319,9 +319,7 @@ public class EpisodeScreen_Buttons : MonoBehaviour
 	{
 		yield return new WaitForSeconds(0.5f);
 		
-		GameObject shopScreen = null;
-		
-		shopScreen = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/ShopScreen",false,false);	
+		GameObject shopScreen = GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/ShopScreen",false,false);	
 		
 		if(FromShopButton)
 		{
@@ -616,8 +614,8 @@ public class EpisodeScreen_Buttons : MonoBehaviour
 			// button is hidden instead of the popup opening.
 			if(PlayerPrefs.GetInt("ChristmasCookieSale"+ "_"+ GameDataManager.instance.DefaultSpecialModecategory,0) < GameController.saleOfferPurchaseLimit)
 			{
-				GameObject GO_RateMe=GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/p_Sale_super",false,false);
-				GameController.instance.PushWindow(GO_RateMe);
+				GameObject GO_Sale=GameController.instance.SpawnPrefabFromResources("Prefabs/Popups/p_Sale_super",false,false);
+				GameController.instance.PushWindow(GO_Sale);
 			}
 			else
 			{

@@ -107,7 +107,7 @@ public class FreeGiftRewardPopup : MonoBehaviour {
 		Text cointxt=transform.Find("btn-Coins/txt-coins").GetComponent<Text>();
 		// Spawns a coin every two units, so 20 coins show 11 flying icons, 0.05 s apart.
 		for (int i = currentbalance; i <= currentbalance+coinsToAdd; i+=2) {
-			GameObject coin=GameObject.Instantiate(img_coin.gameObject) as GameObject;
+			GameObject coin=GameObject.Instantiate(img_coin.gameObject);
 			coin.transform.SetParent(img_coin.parent);
 			coin.transform.localScale=Vector3.one;
 			coin.transform.position=spawnposition_coin.position;
@@ -134,16 +134,16 @@ public class FreeGiftRewardPopup : MonoBehaviour {
 		yield return new WaitForSeconds(1.5f);
 		// Power objects must be named exactly as the GameRewardType value; if none matches,
 		// nothing is shown.
-		Transform obj=PowerObjs.Find (delegate(Transform o) {
+		Transform powerObj=PowerObjs.Find (delegate(Transform o) {
 			return o.name==powerName.ToString();
 		});
-		if (obj != null) {
-			obj.gameObject.SetActive (true);
-			obj.GetComponent<RectTransform> ().DOAnchorPosY (200,0.5f);
+		if (powerObj != null) {
+			powerObj.gameObject.SetActive (true);
+			powerObj.GetComponent<RectTransform> ().DOAnchorPosY (200,0.5f);
 			yield return new WaitForSeconds (.2f);
-			if (obj.GetComponent<Canvas> () != null) {
+			if (powerObj.GetComponent<Canvas> () != null) {
 				// Raises the canvas order after the move starts so the icon draws above the popup.
-				obj.GetComponent<Canvas> ().sortingOrder = 6;
+				powerObj.GetComponent<Canvas> ().sortingOrder = 6;
 			}
 		}
 
