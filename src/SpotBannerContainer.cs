@@ -74,8 +74,8 @@ public class SpotBannerContainer:MonoBehaviour,IDragHandler, IBeginDragHandler {
 					// Each step shifts every banner by 600 local units, so banners are assumed to
 					// sit 600 apart. Example: from index 1, banners at 0/600/1200 become
 					// -600/0/600.
-					Vector3 abc = new Vector3(go.localPosition.x-600,go.localPosition.y,go.localPosition.z);
-					iTween.MoveTo(go.gameObject,iTween.Hash("position",abc,"easetype",iTween.EaseType.linear,"islocal",true,"time",0.3f));
+					Vector3 targetPosition = new Vector3(go.localPosition.x-600,go.localPosition.y,go.localPosition.z);
+					iTween.MoveTo(go.gameObject,iTween.Hash("position",targetPosition,"easetype",iTween.EaseType.linear,"islocal",true,"time",0.3f));
 				}
 			}
 			else if(CurrentOnScreenimage == Images.Count-1)
@@ -84,8 +84,8 @@ public class SpotBannerContainer:MonoBehaviour,IDragHandler, IBeginDragHandler {
 				CurrentOnScreenimage--;
 				foreach(Transform go in Images)
 				{
-					Vector3 abc = new Vector3(go.localPosition.x+600,go.localPosition.y,go.localPosition.z);
-					iTween.MoveTo(go.gameObject,iTween.Hash("position",abc,"easetype",iTween.EaseType.linear,"islocal",true,"time",0.3f));
+					Vector3 targetPosition = new Vector3(go.localPosition.x+600,go.localPosition.y,go.localPosition.z);
+					iTween.MoveTo(go.gameObject,iTween.Hash("position",targetPosition,"easetype",iTween.EaseType.linear,"islocal",true,"time",0.3f));
 				}
 			}
 
@@ -97,8 +97,8 @@ public class SpotBannerContainer:MonoBehaviour,IDragHandler, IBeginDragHandler {
 				CurrentOnScreenimage--;
 				foreach(Transform go in Images)
 				{
-					Vector3 abc = new Vector3(go.localPosition.x+600,go.localPosition.y,go.localPosition.z);
-					iTween.MoveTo(go.gameObject,iTween.Hash("position",abc,"easetype",iTween.EaseType.linear,"islocal",true,"time",0.3f));
+					Vector3 targetPosition = new Vector3(go.localPosition.x+600,go.localPosition.y,go.localPosition.z);
+					iTween.MoveTo(go.gameObject,iTween.Hash("position",targetPosition,"easetype",iTween.EaseType.linear,"islocal",true,"time",0.3f));
 				}
 			}
 			else if(CurrentOnScreenimage == 0)
@@ -107,8 +107,8 @@ public class SpotBannerContainer:MonoBehaviour,IDragHandler, IBeginDragHandler {
 				CurrentOnScreenimage++;
 				foreach(Transform go in Images)
 				{
-					Vector3 abc = new Vector3(go.localPosition.x-600,go.localPosition.y,go.localPosition.z);
-					iTween.MoveTo(go.gameObject,iTween.Hash("position",abc,"easetype",iTween.EaseType.linear,"islocal",true,"time",0.3f));
+					Vector3 targetPosition = new Vector3(go.localPosition.x-600,go.localPosition.y,go.localPosition.z);
+					iTween.MoveTo(go.gameObject,iTween.Hash("position",targetPosition,"easetype",iTween.EaseType.linear,"islocal",true,"time",0.3f));
 				}
 			}
 		}
