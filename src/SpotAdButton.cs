@@ -91,10 +91,10 @@ public class SpotAdButton : MonoBehaviour
 		LocaleManager.OnLocaleChangedEvent -= OnLocaleChanged;
 		GameDataManager.OnSpotAdsUpdate -= SpotAdsManager_OnSpotAdsUpdate;
 	}
-	void OnLocaleChanged(LocaleManager.Locales obj)
+	void OnLocaleChanged(LocaleManager.Locales locale)
 	{
 		GameName.gameObject.SetActive (false);
-		if(obj == LocaleManager.Locales.EN) {
+		if(locale == LocaleManager.Locales.EN) {
 			GameName.gameObject.SetActive (true);
 		}
 	}
