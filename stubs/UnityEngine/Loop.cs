@@ -32,7 +32,6 @@ namespace UnityEngine
 			public string method;
 			public Action action;
 			public float due, repeat;
-			public bool realtime;
 		}
 
 		/// <summary>Runs an action as game code, on the main thread's scheduler.</summary>
@@ -109,7 +108,7 @@ namespace UnityEngine
 			foreach (var t in timers.OrderBy(t => t.due).ToList())
 			{
 				if (!timers.Contains(t)) continue;
-				if ((t.realtime ? Time.realtimeSinceStartup : Time.time) < t.due) continue;
+				if (Time.time < t.due) continue;
 				if (t.owner != null && t.owner.destroyed) { timers.Remove(t); continue; }
 				if (t.repeat > 0) t.due += t.repeat; else timers.Remove(t);
 				if (t.action != null) Guard(t.action);
