@@ -142,7 +142,7 @@ public class HelpColorGenerator : MonoBehaviour {
         // uses the same locale check, so the two must change together.
         if (LocaleManager.instance.currentLocale == LocaleManager.Locales.EN)
         {
-            GameObject text2 = GameObject.Instantiate(text1) as GameObject;
+            GameObject text2 = GameObject.Instantiate(text1);
             text2.transform.parent = gp.transform;
             TextMesh text2p = text2.GetComponent<TextMesh>();
             text2p.transform.localPosition = new Vector3(0.23f, 0.8f, -0.02f);

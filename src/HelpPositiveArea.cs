@@ -125,7 +125,7 @@ public class HelpPositiveArea : MonoBehaviour
 		{
 			// The copy is made from the help text after the LocaleText component has already been
 			// added, so it may carry a LocaleText of its own before the next AddComponent.
-			GameObject textDown = (GameObject)GameObject.Instantiate(text);
+			GameObject textDown = GameObject.Instantiate(text);
 			textDown.transform.parent = HelpBox.transform;
 			TextMesh text2TextMesh = textDown.GetComponent<TextMesh>();
 			text2TextMesh.transform.localPosition = new Vector3(0.23f,0.8f,-0.02f);

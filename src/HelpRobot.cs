@@ -183,7 +183,7 @@ public class HelpRobot : MonoBehaviour {
 		// Only for the IN locale, a copy of the help text object is added above the main text
 		// and bound to a separate text ID.
 		if (LocaleManager.instance.currentLocale == LocaleManager.Locales.IN) {
-			GameObject helptextObjHindi=(GameObject)Instantiate(helptextObj);
+			GameObject helptextObjHindi=Instantiate(helptextObj);
 			helptextObjHindi.transform.parent = helpDialog.transform;
 			TextMesh helptextHindi = helptextObjHindi.GetComponent<TextMesh> ();
 			helptextHindi.transform.localPosition = new Vector3 (0.23f, 0.8f, -0.02f);
@@ -406,7 +406,7 @@ public class HelpRobot : MonoBehaviour {
         girl.gameObject.SetActive(false);
         if (LocaleManager.instance.currentLocale == LocaleManager.Locales.IN)
         {
-            GameObject helptextObjHindi = (GameObject)Instantiate(helptextObj);
+            GameObject helptextObjHindi = Instantiate(helptextObj);
             helptextObjHindi.transform.parent = helpDialog.transform;
             TextMesh helptextHindi = helptextObjHindi.GetComponent<TextMesh>();
             helptextHindi.transform.localPosition = new Vector3(0.23f, 0.8f, -0.02f);
@@ -599,7 +599,7 @@ public class HelpRobot : MonoBehaviour {
         girl.gameObject.SetActive(false);
         if (LocaleManager.instance.currentLocale == LocaleManager.Locales.IN)
         {
-            GameObject helptextObjHindi = (GameObject)Instantiate(helptextObj);
+            GameObject helptextObjHindi = Instantiate(helptextObj);
             helptextObjHindi.transform.parent = helpDialog.transform;
             TextMesh helptextHindi = helptextObjHindi.GetComponent<TextMesh>();
             helptextHindi.transform.localPosition = new Vector3(0.23f, 0.8f, -0.02f);

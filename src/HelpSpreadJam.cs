@@ -165,7 +165,7 @@ public class HelpSpreadJam : MonoBehaviour {
                 if (LocaleManager.instance.currentLocale == LocaleManager.Locales.EN)
 				{
 					// A clone of helpText, so it inherits its font, size and LocaleText.
-					GameObject helpName = GameObject.Instantiate(helpText) as GameObject;
+					GameObject helpName = GameObject.Instantiate(helpText);
 					helpName.transform.parent = helpBoxPrefab.transform;
 					TextMesh tm2 = helpName.GetComponent<TextMesh>();
 					tm2.transform.localPosition = new Vector3(0.23f, 0.8f, -0.02f);

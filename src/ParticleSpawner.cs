@@ -20,7 +20,7 @@ public class ParticleSpawner : MonoBehaviour
 	public Transform Spawn (string particleName)
 	{
 		GameObject prefab = particles.Find (p => p.name == particleName);
-		GameObject particle = prefab != null ? (GameObject)Instantiate (prefab) : new GameObject ();
+		GameObject particle = prefab != null ? Instantiate (prefab) : new GameObject ();
 		particle.name = particleName;
 		Destroy (particle, lifeTime);
 		return particle.transform;

@@ -321,7 +321,7 @@ public class helpNewBomb : MonoBehaviour
 		
 		if (LocaleManager.instance.currentLocale == LocaleManager.Locales.EN) {
 			// English gets a second text object, cloned from the first, showing helpLT2.
-			GameObject helpText2 = Object.Instantiate(helptextObj) as GameObject;
+			GameObject helpText2 = Object.Instantiate(helptextObj);
 			helpText2.transform.parent = helpDialog.transform;
 			TextMesh helpText2Mesh = helpText2.GetComponent<TextMesh>();
 			helpText2Mesh.transform.localPosition = new Vector3 (0.71f, 0.86f, -0.02f);

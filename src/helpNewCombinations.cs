@@ -106,7 +106,7 @@ public class helpNewCombinations : MonoBehaviour
 		helpBoxAsset.GetComponent<tk2dSlicedSprite>().dimensions = new Vector2 (600, 675);
 		
 		///text mesh 
-		TextMesh helpMesh = (TextMesh) helpBoxAsset.transform.Find("HelpText").GetComponent<TextMesh>();
+		TextMesh helpMesh = helpBoxAsset.transform.Find("HelpText").GetComponent<TextMesh>();
 		helpMesh.transform.localPosition = new Vector3(0,2.32F,helpMesh.transform.localPosition.z);
 		helpMesh.gameObject.AddComponent<LocaleText>();
 		helpMesh.gameObject.GetComponent<LocaleText>().SetLocaleTextID("helpSW2",5.5f);
@@ -146,7 +146,7 @@ public class helpNewCombinations : MonoBehaviour
 		candyIcon.transform.localPosition = new Vector3(0.6f,0,-0.01f);
 		
 		//patti copy
-		GameObject patti1 = Instantiate(patti) as GameObject;
+		GameObject patti1 = Instantiate(patti);
 		patti1.transform.parent = helpBoxAsset.transform;
 		patti1.transform.localPosition = new Vector3(1.3f,0.95f,-0.01f);
 		
@@ -159,7 +159,7 @@ public class helpNewCombinations : MonoBehaviour
 		spro.spriteId = spro.GetSpriteIdByName("Candy_2_Wrapper");
 		
 		//patti copy 2
-		GameObject patti2 = Instantiate(patti) as GameObject;
+		GameObject patti2 = Instantiate(patti);
 		patti2.transform.parent = helpBoxAsset.transform;
 		patti2.transform.localPosition = new Vector3(-1.3f,-0.35f,-0.01f);
 		
@@ -172,7 +172,7 @@ public class helpNewCombinations : MonoBehaviour
 		spro.spriteId = spro.GetSpriteIdByName("Candy_7_Wrapper");
 		
 		//patti copy 3
-		GameObject patti3 = Instantiate(patti) as GameObject;
+		GameObject patti3 = Instantiate(patti);
 		patti3.transform.parent = helpBoxAsset.transform;
 		patti3.transform.localPosition = new Vector3(1.3f,-0.35f,-0.01f);
 		
@@ -185,7 +185,7 @@ public class helpNewCombinations : MonoBehaviour
 		spro.spriteId = spro.GetSpriteIdByName("Candy_5_Stripe_Side");
 		
 		//patti copy 4
-		GameObject patti4 = Instantiate(patti) as GameObject;
+		GameObject patti4 = Instantiate(patti);
 		patti4.transform.parent = helpBoxAsset.transform;
 		patti4.transform.localPosition = new Vector3(-1.3f,-1.65f,-0.01f);
 		
@@ -198,7 +198,7 @@ public class helpNewCombinations : MonoBehaviour
 		spro.spriteId = spro.GetSpriteIdByName("Candy_3_Wrapper");
 		
 		//patti copy 5
-		GameObject patti5 = Instantiate(patti) as GameObject;
+		GameObject patti5 = Instantiate(patti);
 		patti5.transform.parent = helpBoxAsset.transform;
 		patti5.transform.localPosition = new Vector3(1.3f,-1.65f,-0.01f);
 		

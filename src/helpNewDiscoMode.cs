@@ -175,7 +175,7 @@ public class helpNewDiscoMode : MonoBehaviour {
     // Russian text is split into two meshes. The clone holds the first line next to the circle,
     // and the main text is made smaller to fit.
     if (LocaleManager.instance.currentLocale == LocaleManager.Locales.RU) {
-      GameObject TextClone = Instantiate(helpTextObject) as GameObject;
+      GameObject TextClone = Instantiate(helpTextObject);
       TextClone.transform.parent = helpDialog.transform;
       TextMesh TextCloneTextMesh = TextClone.GetComponent<TextMesh>();
       TextCloneTextMesh.transform.localPosition = new Vector3(0.65f, 0.62f, -0.02f);

@@ -161,7 +161,7 @@ public class helpNewGift : MonoBehaviour
 		//Text2
 		if(LocaleManager.instance.currentLocale == LocaleManager.Locales.EN)
 		{
-			GameObject HelpText2 = (GameObject)Instantiate( HelpText);
+			GameObject HelpText2 = Instantiate( HelpText);
 			HelpText2.transform.parent = helpDialog.transform;
 			TextMesh helpText2 = HelpText2.GetComponent<TextMesh>();
 			helpText2.transform.localPosition = new Vector3(0.23f,0.8f,-0.02f);
@@ -350,14 +350,14 @@ public class helpNewGift : MonoBehaviour
 		
 		
 		//Line2
-		GameObject line2 = (GameObject)Instantiate(line);
+		GameObject line2 = Instantiate(line);
 		line2.transform.parent = helpDialog.transform;
 		line2.transform.localPosition = new Vector3(-0.77f,1.35f,-0.01f);
 		line2.transform.localEulerAngles = new Vector3(0f,0f,30f);
 		
 		
 		//Line3
-		GameObject line4 = (GameObject)Instantiate(line);
+		GameObject line4 = Instantiate(line);
 		line4.transform.parent = helpDialog.transform;
 		line4.transform.localPosition = new Vector3(0.77f,1.35f,-0.01f);
 		line4.transform.localEulerAngles = new Vector3(0f,0f,142f);
@@ -382,7 +382,7 @@ public class helpNewGift : MonoBehaviour
 		candy1.transform.localScale = new Vector3(1.2f,1.2f,1f);
 		
 		//candy bg circle
-		GameObject circle_2 = (GameObject)Instantiate(circle_1);
+		GameObject circle_2 = Instantiate(circle_1);
 		circle_2.transform.parent = helpDialog.transform;
 		circle_2.transform.localPosition = new Vector3(0,0.18f,-0.01f);
 		
@@ -392,7 +392,7 @@ public class helpNewGift : MonoBehaviour
 		candy2_ts.spriteId = candy2_ts.GetSpriteIdByName("Candy_6_Wrapper");
 		
 		//candy bg circle
-		GameObject circle_3 = (GameObject)Instantiate(circle_1);
+		GameObject circle_3 = Instantiate(circle_1);
 		circle_3.transform.parent = helpDialog.transform;
 		circle_3.transform.localPosition = new Vector3(-1.47f,0.77f,-0.01f);
 		
@@ -402,7 +402,7 @@ public class helpNewGift : MonoBehaviour
 		candy3_ts.spriteId = candy3_ts.GetSpriteIdByName("butterflyMain");
 		
 		//candy bg circle
-		GameObject circle_4 = (GameObject)Instantiate(circle_1);
+		GameObject circle_4 = Instantiate(circle_1);
 		circle_4.transform.parent = helpDialog.transform;
 		circle_4.transform.localPosition = new Vector3(0,2,-0.01f);
 		circle_4.transform.localScale = new Vector3(1.3f,1.3f,1f);

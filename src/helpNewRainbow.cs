@@ -290,7 +290,7 @@ public class helpNewRainbow : MonoBehaviour {
 		if ((int)LocaleManager.instance.currentLocale == 0){
 			// Cloning the HelpText object gives the copy the same font and material; a fresh
 			// LocaleText is added to it.
-			GameObject help1 = (GameObject)Instantiate(helptextObj);
+			GameObject help1 = Instantiate(helptextObj);
 			help1.transform.parent = helpDialog.transform;
 			TextMesh help1Text = help1.GetComponent<TextMesh>();
 			help1Text.transform.localPosition = new Vector3(0.46f, 0.96f, -0.02f);
