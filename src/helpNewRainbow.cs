@@ -157,7 +157,7 @@ public class helpNewRainbow : MonoBehaviour {
 
 
 		// The four offsets place the hand relative to the start and end tiles; here both carry the
-		// 0.25 x shift used at line 54.
+		// 0.25 x shift used for the hand above.
 		gameObject.AddComponent<HandAnim>().StartHandAnim(block1,block2,hand,0.25f,0f,0.25f,-0.25f);
 
 		// Input is turned on only after the overlay and blockers are in place.
@@ -285,9 +285,9 @@ public class helpNewRainbow : MonoBehaviour {
 
 		Transform girl = helpDialog.transform.Find("girl");
 		girl.gameObject.SetActive(false);
-		// Locale 0 gets an extra text line copied from HelpText, and its circle is shifted left at
-		// line 268 to make room; other locales centre the circle.
-		if ((int)LocaleManager.instance.currentLocale == 0){
+		// English gets an extra text line copied from HelpText, and its circle is shifted left
+		// below to make room; other locales centre the circle.
+		if (LocaleManager.instance.currentLocale == LocaleManager.Locales.EN){
 			// Cloning the HelpText object gives the copy the same font and material; a fresh
 			// LocaleText is added to it.
 			GameObject help1 = Instantiate(helptextObj);
@@ -306,7 +306,7 @@ public class helpNewRainbow : MonoBehaviour {
 		GameObject circle = helpDialog.transform.Find("circle").gameObject;
 		circle.SetActive(true);
 
-		if ((int)LocaleManager.instance.currentLocale == 0){
+		if (LocaleManager.instance.currentLocale == LocaleManager.Locales.EN){
 			circle.transform.localPosition = new Vector3(-1.72f, 0.93f, circle.transform.localPosition.z);
 		}else{
 			circle.transform.localPosition = new Vector3(0f, 0.93f, circle.transform.localPosition.z);
@@ -419,8 +419,8 @@ public class helpNewRainbow : MonoBehaviour {
 		maskBg.transform.localPosition = new Vector3(block1.localPosition.x,block1.localPosition.y, -5.5f);	
 		GameObject hand = (GameObject)Instantiate(Resources.Load("Prefabs/GamePlay/Hand"));
 		hand.transform.parent = helpRoot.transform;
-		// Here the hand sits 0.25 below block1, matching the y offset passed to HandAnim at line
-		// 401.
+		// Here the hand sits 0.25 below block1, matching the y offset passed to HandAnim
+		// below.
 		hand.transform.localPosition = new Vector3(block1.localPosition.x,block1.localPosition.y-0.25f, -8f);
 
 
