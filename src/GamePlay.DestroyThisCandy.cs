@@ -366,10 +366,10 @@ public partial class GamePlay : MonoBehaviour
                             TextMesh t_count_text = tempCandy.transform.Find("hide").GetComponent<TextMesh>();
                             if (t_count_text != null && int.Parse(t_count_text.text) > 0)
                             {
-                                int id = int.Parse(t_count_text.text);
-                                if (id < finalCount)
+                                int count = int.Parse(t_count_text.text);
+                                if (count < finalCount)
                                 {
-                                    finalCount = id;
+                                    finalCount = count;
                                     lockk = tempCandy;
                                 }
                             }
@@ -380,8 +380,8 @@ public partial class GamePlay : MonoBehaviour
                     if (lockk != null && lockk.name.Equals(b._Candy.name))
                     {
                         GameObject keyy3 = ParticleSpawner.ParticlePool.Spawn("Candy_1").gameObject;
-                        tk2dSprite keyx3 = keyy3.GetComponent<tk2dSprite>();
-                        keyx3.spriteId = keyx3.GetSpriteIdByName(keyx3.name.Substring(0, 6) + candyNo.ToString() + "_key");
+                        tk2dSprite keySprite = keyy3.GetComponent<tk2dSprite>();
+                        keySprite.spriteId = keySprite.GetSpriteIdByName(keySprite.name.Substring(0, 6) + candyNo.ToString() + "_key");
                         GameObject mainn3 = lockk.transform.Find("main").gameObject;
                         keyy3.transform.position = new Vector3(b._Candy.transform.position.x, b._Candy.transform.position.y, -7.5f);
                         iTween.MoveTo(keyy3, iTween.Hash("x", lockk.transform.position.x, "y", lockk.transform.position.y, "time", 0.5f, "easeType", iTween.EaseType.linear, "oncompletetarget", gameObject, "oncomplete", "destroyCandiesForLock", "oncompleteparams", new collectCandyComplete(keyy3, mainn3.transform, null), "ignoretimescale", true));
