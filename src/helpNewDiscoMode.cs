@@ -222,10 +222,10 @@ public class helpNewDiscoMode : MonoBehaviour {
 
     ccms.EnableGameInput();
 
-    var bottomUIObject = transform.Find("GamePlayUI/BottomUI/Dragon").gameObject;
+    var dragonObject = transform.Find("GamePlayUI/BottomUI/Dragon").gameObject;
     // The Dragon button is put on UILayer while this step runs. finish1Start2 moves it to
     // BackgroundLayer.
-    bottomUIObject.SetLayerRecursively(LayerMask.NameToLayer("UILayer"));
+    dragonObject.SetLayerRecursively(LayerMask.NameToLayer("UILayer"));
 
     //hide hint
     ccms.helpTouch = false;
@@ -237,8 +237,8 @@ public class helpNewDiscoMode : MonoBehaviour {
   /// the colliders removed in Start.
   /// </summary>
   public void finish1Start2() {
-    var bottomUIObject = transform.Find("GamePlayUI/BottomUI/Dragon").gameObject;
-    bottomUIObject.SetLayerRecursively(LayerMask.NameToLayer("BackgroundLayer"));
+    var dragonObject = transform.Find("GamePlayUI/BottomUI/Dragon").gameObject;
+    dragonObject.SetLayerRecursively(LayerMask.NameToLayer("BackgroundLayer"));
 
     foreach (Transform child in helpRoot.transform) {
       Destroy(child.gameObject);
