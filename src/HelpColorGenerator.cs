@@ -102,30 +102,30 @@ public class HelpColorGenerator : MonoBehaviour {
 
 
 
-        GameObject gp = (GameObject)GameObject.Instantiate(Resources.Load("Prefabs/GamePlay/HelpBox2"));
-        gp.transform.parent = helpRoot.transform;
+        GameObject helpDialog = (GameObject)GameObject.Instantiate(Resources.Load("Prefabs/GamePlay/HelpBox2"));
+        helpDialog.transform.parent = helpRoot.transform;
 
-        helpBox hr = gp.GetComponent<helpBox>();
-        hr.OverwriteAniamtions = true;
-        hr.LandscapeScale = new Vector3(0.8f, 0.8f, 1);
-        hr.UpdatePosition = true;
-        hr.UpdateToCameraPosition = false;
-        hr.LandScapePosition = new Vector3(2.2f, 2f, -7.6f);
-        hr.PortraitPosition = new Vector3(0f, 3.1f, -7.6f);
+        helpBox helpBoxScript = helpDialog.GetComponent<helpBox>();
+        helpBoxScript.OverwriteAniamtions = true;
+        helpBoxScript.LandscapeScale = new Vector3(0.8f, 0.8f, 1);
+        helpBoxScript.UpdatePosition = true;
+        helpBoxScript.UpdateToCameraPosition = false;
+        helpBoxScript.LandScapePosition = new Vector3(2.2f, 2f, -7.6f);
+        helpBoxScript.PortraitPosition = new Vector3(0f, 3.1f, -7.6f);
 
         // The box starts at the position for the current orientation. If the orientation is
         // neither LandscapeLeft nor Portrait, it keeps the prefab's position.
         if (OrientationDetector.instance.currentOrientation == ScreenOrientation.LandscapeLeft)
-            gp.transform.localPosition = hr.LandScapePosition;
+            helpDialog.transform.localPosition = helpBoxScript.LandScapePosition;
         else if (OrientationDetector.instance.currentOrientation == ScreenOrientation.Portrait)
-            gp.transform.localPosition = hr.PortraitPosition;
+            helpDialog.transform.localPosition = helpBoxScript.PortraitPosition;
 
 
 
-        tk2dSlicedSprite sp = gp.GetComponent<tk2dSlicedSprite>();
+        tk2dSlicedSprite sp = helpDialog.GetComponent<tk2dSlicedSprite>();
         sp.dimensions = new Vector2(630, 350f);
 
-        GameObject text1 = gp.transform.Find("HelpText").gameObject;
+        GameObject text1 = helpDialog.transform.Find("HelpText").gameObject;
         TextMesh text1p = text1.GetComponent<TextMesh>();
         text1p.transform.localPosition = new Vector3(0, -0.8f, text1p.transform.localPosition.z);
         text1p.gameObject.AddComponent<LocaleText>();
@@ -135,7 +135,7 @@ public class HelpColorGenerator : MonoBehaviour {
 
         text1p.characterSize = 0.08f;
 
-        Transform girlPicTransform = gp.transform.Find("girl");
+        Transform girlPicTransform = helpDialog.transform.Find("girl");
         girlPicTransform.gameObject.SetActive(false);
 
         // The extra title text is only cloned for English. The circle's x position further down
@@ -143,7 +143,7 @@ public class HelpColorGenerator : MonoBehaviour {
         if (LocaleManager.instance.currentLocale == LocaleManager.Locales.EN)
         {
             GameObject text2 = GameObject.Instantiate(text1);
-            text2.transform.parent = gp.transform;
+            text2.transform.parent = helpDialog.transform;
             TextMesh text2p = text2.GetComponent<TextMesh>();
             text2p.transform.localPosition = new Vector3(0.23f, 0.8f, -0.02f);
             text2p.gameObject.AddComponent<LocaleText>();
@@ -152,12 +152,12 @@ public class HelpColorGenerator : MonoBehaviour {
             text2p.gameObject.GetComponent<LocaleText>().SetLocaleTextID("txtSprayName", 4f);
         }
 
-        GameObject line = gp.transform.Find("line").gameObject;
+        GameObject line = helpDialog.transform.Find("line").gameObject;
         line.SetActive(true);
         line.transform.localPosition = new Vector3(0, 0.09f, line.transform.localPosition.z);
         line.transform.localScale = new Vector3(1f, 1f, 1f);
 
-        GameObject circle = gp.transform.Find("circle").gameObject;
+        GameObject circle = helpDialog.transform.Find("circle").gameObject;
         circle.SetActive(true);
         if (LocaleManager.instance.currentLocale == LocaleManager.Locales.EN)
             circle.transform.localPosition = new Vector3(-1.98f, 0.8f, circle.transform.localPosition.z);

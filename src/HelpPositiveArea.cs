@@ -88,22 +88,22 @@ public class HelpPositiveArea : MonoBehaviour
 		
 		GameObject HelpBox = (GameObject)GameObject.Instantiate(Resources.Load("Prefabs/GamePlay/HelpBox2"));
 		HelpBox.transform.parent = helpRoot.transform;
-		helpBox hst = HelpBox.GetComponent<helpBox>();
-		hst.OverwriteAniamtions = true;
-		hst.LandscapeScale = new Vector3(0.8f,0.8f,1f);
-		hst.UpdatePosition = true;
-		hst.UpdateToCameraPosition = false;
-		hst.LandScapePosition = new Vector3(-3.2f,2f,-7.6f);
-		hst.PortraitPosition = new Vector3(0f,3.1f,-7.6f);
+		helpBox helpBoxScript = HelpBox.GetComponent<helpBox>();
+		helpBoxScript.OverwriteAniamtions = true;
+		helpBoxScript.LandscapeScale = new Vector3(0.8f,0.8f,1f);
+		helpBoxScript.UpdatePosition = true;
+		helpBoxScript.UpdateToCameraPosition = false;
+		helpBoxScript.LandScapePosition = new Vector3(-3.2f,2f,-7.6f);
+		helpBoxScript.PortraitPosition = new Vector3(0f,3.1f,-7.6f);
 		// Only Landscape and Portrait are handled here. Any other orientation value leaves the box
 		// at its prefab position.
 		if(OrientationDetector.instance.currentOrientation == ScreenOrientation.Landscape)
 		{
-			HelpBox.transform.localPosition = hst.LandScapePosition;
+			HelpBox.transform.localPosition = helpBoxScript.LandScapePosition;
 		}
 		else if(OrientationDetector.instance.currentOrientation == ScreenOrientation.Portrait)
 		{
-			HelpBox.transform.localPosition = hst.PortraitPosition;
+			HelpBox.transform.localPosition = helpBoxScript.PortraitPosition;
 		}
 		HelpBox.GetComponent<tk2dSlicedSprite>().dimensions= new Vector2(630,350);
 		GameObject text = HelpBox.transform.Find("HelpText").gameObject;

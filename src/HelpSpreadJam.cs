@@ -121,23 +121,23 @@ public class HelpSpreadJam : MonoBehaviour {
 				GameObject helpBoxPrefab = (GameObject)Instantiate (Resources.Load ("Prefabs/GamePlay/HelpBox2"));
 				helpBoxPrefab.transform.parent = helpRoot.transform;
 				
-                helpBox temp = helpBoxPrefab.GetComponent<helpBox>();
-                temp.OverwriteAniamtions = true;
-                temp.LandscapeScale = new Vector3(0.8f, 0.8f, 1);
-                temp.UpdatePosition = true;
-                temp.UpdateToCameraPosition = false;
-                temp.LandScapePosition = new Vector3(-3.2f, 2, -7.6f);
-                temp.PortraitPosition = new Vector3(0, 4, -7.6f);
+                helpBox helpBoxScript = helpBoxPrefab.GetComponent<helpBox>();
+                helpBoxScript.OverwriteAniamtions = true;
+                helpBoxScript.LandscapeScale = new Vector3(0.8f, 0.8f, 1);
+                helpBoxScript.UpdatePosition = true;
+                helpBoxScript.UpdateToCameraPosition = false;
+                helpBoxScript.LandScapePosition = new Vector3(-3.2f, 2, -7.6f);
+                helpBoxScript.PortraitPosition = new Vector3(0, 4, -7.6f);
                 
                 // Only LandscapeLeft and Portrait are handled. In any other orientation the box
                 // keeps its instantiated position until helpBox updates it.
                 if (OrientationDetector.instance.currentOrientation == ScreenOrientation.LandscapeLeft)
                 {
-                    helpBoxPrefab.transform.localPosition = temp.LandScapePosition;
+                    helpBoxPrefab.transform.localPosition = helpBoxScript.LandScapePosition;
                 }
                 else if (OrientationDetector.instance.currentOrientation == ScreenOrientation.Portrait)
                 {
-                    helpBoxPrefab.transform.localPosition = temp.PortraitPosition;
+                    helpBoxPrefab.transform.localPosition = helpBoxScript.PortraitPosition;
                 }
 				
 				
