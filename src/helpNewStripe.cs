@@ -167,9 +167,9 @@ public class helpNewStripe : MonoBehaviour
 	    {
 		    skipButton.transform.localPosition = potraitPos;
 	    }				
-	Transform b = skipButton.transform.Find ("Text");
-	b.gameObject.AddComponent<LocaleText> ();
-	b.GetComponent<LocaleText> ().SetLocaleTextID ("txt_skip", 0);
+	Transform skipText = skipButton.transform.Find ("Text");
+	skipText.gameObject.AddComponent<LocaleText> ();
+	skipText.GetComponent<LocaleText> ().SetLocaleTextID ("txt_skip", 0);
     }
 
 	/// <summary>
