@@ -175,7 +175,7 @@ public class helpNewDiscoMode : MonoBehaviour {
     // Russian text is split into two meshes. The clone holds the first line next to the circle,
     // and the main text is made smaller to fit.
     if (LocaleManager.instance.currentLocale == LocaleManager.Locales.RU) {
-      GameObject TextClone = Instantiate(helpTextObject) as GameObject;
+      GameObject TextClone = Instantiate(helpTextObject);
       TextClone.transform.parent = helpDialog.transform;
       TextMesh TextCloneTextMesh = TextClone.GetComponent<TextMesh>();
       TextCloneTextMesh.transform.localPosition = new Vector3(0.65f, 0.62f, -0.02f);
@@ -222,10 +222,10 @@ public class helpNewDiscoMode : MonoBehaviour {
 
     ccms.EnableGameInput();
 
-    var bottomUIObject = transform.Find("GamePlayUI/BottomUI/Dragon").gameObject;
+    var dragonObject = transform.Find("GamePlayUI/BottomUI/Dragon").gameObject;
     // The Dragon button is put on UILayer while this step runs. finish1Start2 moves it to
     // BackgroundLayer.
-    bottomUIObject.SetLayerRecursively(LayerMask.NameToLayer("UILayer"));
+    dragonObject.SetLayerRecursively(LayerMask.NameToLayer("UILayer"));
 
     //hide hint
     ccms.helpTouch = false;
@@ -237,8 +237,8 @@ public class helpNewDiscoMode : MonoBehaviour {
   /// the colliders removed in Start.
   /// </summary>
   public void finish1Start2() {
-    var bottomUIObject = transform.Find("GamePlayUI/BottomUI/Dragon").gameObject;
-    bottomUIObject.SetLayerRecursively(LayerMask.NameToLayer("BackgroundLayer"));
+    var dragonObject = transform.Find("GamePlayUI/BottomUI/Dragon").gameObject;
+    dragonObject.SetLayerRecursively(LayerMask.NameToLayer("BackgroundLayer"));
 
     foreach (Transform child in helpRoot.transform) {
       Destroy(child.gameObject);
